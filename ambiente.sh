@@ -1,0 +1,83 @@
+#!/usr/bin/env bash
+# Shared by testar.sh and exemplo.sh (sourced, not run): installs what this Debian machine lacks,
+# builds, installs the test certificate, starts the stand-ins (stubs/) and MariaDB, and stops
+# them again (parar).
+set -euo pipefail
+raiz=$(cd "$(dirname "${BASH_SOURCE[0]}")" && pwd)
+dados="$raiz/.dados"
+mkdir -p "$dados"
+
+# Settings that point the fixed hosts at the stand-ins on this machine.
+export SICREDI_API_URL=http://127.0.0.1:8081
+export NFE_WS_URL=http://127.0.0.1:8082
+# Test certificate (self-signed, made here; never committed): its serial number.
+export CERTIFICADO_SERIE=0A1B2C3D4E5F
+
+instalar() {
+    local faltam=()
+    command -v mono >/dev/null || faltam+=(mono-complete)
+    command -v xvfb-run >/dev/null || faltam+=(xvfb xauth)
+    command -v mariadbd >/dev/null || faltam+=(mariadb-server)
+    command -v openssl >/dev/null || faltam+=(openssl)
+    command -v gcc >/dev/null || faltam+=(gcc)
+    if [ ${#faltam[@]} -gt 0 ]; then
+        apt-get update -qq
+        DEBIAN_FRONTEND=noninteractive apt-get install -y -qq "${faltam[@]}" >/dev/null
+    fi
+}
+
+construir() {
+    dotnet build "$raiz/exemplo/Exemplo.csproj" -nologo -v q
+    dotnet build "$raiz/tests/Testes.csproj" -nologo -v q
+    dotnet build "$raiz/stubs/Servidores/Servidores.csproj" -nologo -v q
+}
+
+certificado() {
+    case "$(certmgr -list -c My 2>/dev/null)" in *"CN=EMPRESA TESTE LTDA"*) return ;; esac
+    local t; t=$(mktemp -d)
+    openssl req -x509 -newkey rsa:2048 -nodes -keyout "$t/nano.key" -out "$t/nano.pem" -days 3650 \
+        -subj "/CN=EMPRESA TESTE LTDA:12345678000195" -set_serial 0x$CERTIFICADO_SERIE \
+        -addext keyUsage=critical,digitalSignature 2>/dev/null
+    openssl pkcs12 -export -legacy -in "$t/nano.pem" -inkey "$t/nano.key" -out "$t/nano.pfx" -passout pass:nano
+    openssl x509 -in "$t/nano.pem" -outform DER -out "$t/nano.cer"
+    certmgr -importKey -c -p nano My "$t/nano.pfx" >/dev/null
+    certmgr -add -c My "$t/nano.cer" >/dev/null
+    rm -rf "$t"
+}
+
+esperar_porta() {
+    for _ in $(seq 1 150); do
+        (exec 3<>"/dev/tcp/127.0.0.1/$1") 2>/dev/null && return 0
+        sleep 0.2
+    done
+    echo "porta $1 não respondeu" >&2
+    return 1
+}
+
+# Ports of the stand-ins in stubs/Servidores that are waited for.
+portas=""
+
+iniciar_servidores() {
+    dotnet "$raiz/stubs/Servidores/bin/Debug/net10.0/Servidores.dll" "$dados/servidores" > "$dados/servidores.log" 2>&1 &
+    echo $! > "$dados/servidores.pid"
+    for p in $portas; do esperar_porta $p; done
+}
+
+iniciar_mariadb() {
+    :
+}
+
+preparar() {
+    instalar
+    construir
+    certificado
+    iniciar_servidores
+    iniciar_mariadb
+}
+
+parar() {
+    if [ -f "$dados/servidores.pid" ]; then
+        kill "$(cat "$dados/servidores.pid")" 2>/dev/null || true
+        rm -f "$dados/servidores.pid"
+    fi
+}

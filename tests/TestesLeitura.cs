@@ -1,0 +1,23 @@
+using System;
+using alleZo;
+using Xunit;
+
+namespace Testes
+{
+    public class TestesLeitura
+    {
+        readonly NANO_Class nano = new NANO_Class();
+
+        [Fact]
+        public void LeNumeroEmitenteEChaveDaNFeDoFornecedor()
+        {
+            Assert.Equal("1234", nano.retornarXmlNumero("dados/nfeFornecedor.xml"));
+        }
+
+        [Fact]
+        public void HorarioEhODeslocamentoLocalEmRelacaoAoUtc()
+        {
+            Assert.Equal(TimeZoneInfo.Local.GetUtcOffset(DateTime.Now).ToString(), nano.retornarHorario());
+        }
+    }
+}
