@@ -21,6 +21,7 @@ namespace alleZo
     /// Código SOAP comum a todas as referências web: cada classe de serviço só declara a sua
     /// operação e chama Invocar.
     /// </summary>
+    [System.Web.Services.WebServiceBinding]
     public class ClienteSoap : SoapHttpClientProtocol
     {
         const string soap12 = "http://www.w3.org/2003/05/soap-envelope";
