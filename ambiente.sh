@@ -63,8 +63,23 @@ iniciar_servidores() {
     for p in $portas; do esperar_porta $p; done
 }
 
+# Central database (MariaDB, real): its own data folder and socket, TCP on 127.0.0.1:3306; made
+# anew on each start with 002_alleZo/sql/central.sql and the test rows.
+export SENHA_CENTRAL=nano123
 iniciar_mariadb() {
-    :
+    local bd="$dados/mariadb"
+    [ -d "$bd/mysql" ] || mariadb-install-db --user=root --datadir="$bd" >/dev/null
+    mariadbd --user=root --datadir="$bd" --socket="$bd/mysqld.sock" --pid-file="$bd/mysqld.pid" \
+        --bind-address=127.0.0.1 --port=3306 > "$dados/mariadb.log" 2>&1 &
+    echo $! > "$dados/mariadb.pid"
+    esperar_porta 3306
+    mariadb --socket="$bd/mysqld.sock" -uroot <<SQL
+DROP DATABASE IF EXISTS nanocentral;
+CREATE DATABASE nanocentral;
+CREATE USER IF NOT EXISTS 'nano'@'localhost' IDENTIFIED BY '$SENHA_CENTRAL';
+GRANT ALL ON nanocentral.* TO 'nano'@'localhost';
+SQL
+    cat "$raiz/002_alleZo/sql/central.sql" "$raiz/tests/dados/central.sql" | mariadb --socket="$bd/mysqld.sock" -uroot nanocentral
 }
 
 preparar() {
@@ -76,8 +91,10 @@ preparar() {
 }
 
 parar() {
-    if [ -f "$dados/servidores.pid" ]; then
-        kill "$(cat "$dados/servidores.pid")" 2>/dev/null || true
-        rm -f "$dados/servidores.pid"
-    fi
+    for p in servidores mariadb; do
+        if [ -f "$dados/$p.pid" ]; then
+            kill "$(cat "$dados/$p.pid")" 2>/dev/null || true
+            rm -f "$dados/$p.pid"
+        fi
+    done
 }

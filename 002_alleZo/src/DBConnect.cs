@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using MySql.Data.MySqlClient;
+using MySqlConnector;
 
 namespace alleZo
 {

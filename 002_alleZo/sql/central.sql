@@ -1,0 +1,30 @@
+-- Banco central (MySQL/MariaDB) lido por DBConnect: empresas clientes e as tabelas IBPT e CEST
+-- que são copiadas para o banco do ERP. Os valores da IBPT ficam como texto, como vêm do arquivo
+-- da tabela; a conversão é feita ao inserir no ERP.
+CREATE TABLE EMPRESAS (
+    ID INT AUTO_INCREMENT PRIMARY KEY,
+    CNPJ VARCHAR(14) NOT NULL UNIQUE,
+    RAZAO_SOCIAL VARCHAR(150),
+    SITUACAO INT NOT NULL DEFAULT 1
+);
+
+CREATE TABLE IBPT (
+    NCM VARCHAR(10) NOT NULL,
+    EX VARCHAR(3),
+    TIPO VARCHAR(2),
+    DESCRICAO VARCHAR(500),
+    NACIONAL VARCHAR(10),
+    IMPORTADOS VARCHAR(10),
+    ESTADUAL VARCHAR(10),
+    MUNICIPAL VARCHAR(10),
+    VIGENCIAINICIO VARCHAR(10),
+    VIGENCIAFIM VARCHAR(10),
+    VERSAO VARCHAR(10),
+    FONTE VARCHAR(50)
+);
+
+CREATE TABLE CEST (
+    CEST VARCHAR(7) NOT NULL,
+    NCM VARCHAR(10),
+    DESCRICAO VARCHAR(500)
+);
