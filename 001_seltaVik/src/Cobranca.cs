@@ -33,6 +33,11 @@ namespace seltaVik
         public static string _CODIGOBARRAS = string.Empty;
 
         /// <summary>
+        /// Host of every call but RetornaToken: SICREDI_API_URL when set (read once), else the bank's.
+        /// </summary>
+        internal static readonly string _URLAPI = Environment.GetEnvironmentVariable("SICREDI_API_URL") ?? "https://api-parceiro.sicredi.com.br";
+
+        /// <summary>
         /// Shared client used only by the token calls; the slip calls create and dispose their own
         /// client per request.
         /// </summary>
@@ -52,7 +57,7 @@ namespace seltaVik
                 {
                     // Blocking on .Result wraps failures in AggregateException, which is why the
                     // first catch unpacks InnerExceptions.
-                    var response = httpClient.GetAsync("https://api-parceiro.sicredi.com.br").Result;
+                    var response = httpClient.GetAsync(_URLAPI).Result;
                     return $"Status: {response.StatusCode}";
                 }
             }
@@ -159,7 +164,7 @@ namespace seltaVik
 
             System.Net.ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Tls12;
 
-            string UrlServico = "https://api-parceiro.sicredi.com.br/auth/openapi/token";
+            string UrlServico = _URLAPI + "/auth/openapi/token";
 
             var request = new HttpRequestMessage(HttpMethod.Post, UrlServico);
 
@@ -226,7 +231,7 @@ namespace seltaVik
                 // slip's line in place. The other three cached fields are not cleared.
                 _LINHADIGITAVEL = "";
 
-                string UrlServico = "https://api-parceiro.sicredi.com.br/cobranca/boleto/v1/boletos";
+                string UrlServico = _URLAPI + "/cobranca/boleto/v1/boletos";
 
                 using (HttpClient client = new HttpClient())
                 {
@@ -295,7 +300,7 @@ namespace seltaVik
                 {
                     // linhaDigitavel goes into the query without escaping, so it must already be
                     // URL-safe.
-                    string url = $"https://api-parceiro.sicredi.com.br/cobranca/boleto/v1/boletos/pdf?linhaDigitavel={linhaDigitavel}";
+                    string url = $"{_URLAPI}/cobranca/boleto/v1/boletos/pdf?linhaDigitavel={linhaDigitavel}";
 
                     client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", _TOKEN);
 
@@ -355,7 +360,7 @@ namespace seltaVik
             {
                 System.Net.ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Tls12;
 
-                string baseUrl = "https://api-parceiro.sicredi.com.br/cobranca/boleto/v1/boletos/liquidados/dia";
+                string baseUrl = _URLAPI + "/cobranca/boleto/v1/boletos/liquidados/dia";
                 string query = $"?codigoBeneficiario={codigoBeneficiario}&dia={Uri.EscapeDataString(dia)}";
                 string requestUrl = baseUrl + query;
 

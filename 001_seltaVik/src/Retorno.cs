@@ -22,7 +22,7 @@ namespace seltaVik
             {
                 System.Net.ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Tls12;
 
-                string url = $"https://api-parceiro.sicredi.com.br/cobranca/boleto/v1/boletos/liquidados/dia?" +
+                string url = $"{Cobranca._URLAPI}/cobranca/boleto/v1/boletos/liquidados/dia?" +
                              $"codigoBeneficiario={beneficiario}" +
                              $"&dia={Uri.EscapeDataString(data)}";
 
