@@ -55,7 +55,7 @@ esperar_porta() {
 }
 
 # Ports of the stand-ins in stubs/Servidores that are waited for.
-portas=""
+portas="14330"
 
 iniciar_servidores() {
     dotnet "$raiz/stubs/Servidores/bin/Debug/net10.0/Servidores.dll" "$dados/servidores" > "$dados/servidores.log" 2>&1 &
@@ -65,6 +65,23 @@ iniciar_servidores() {
 
 iniciar_mariadb() {
     :
+}
+
+# Creates the ERP catalog $1 afresh through SqlClient, as tests/BancoErp.cs does: drops it, creates
+# it, runs 002_alleZo/sql/erp.sql in it, then any further SQL files given (the ERP's own rows).
+catalogo_erp() {
+    local arquivos="$raiz/002_alleZo/sql/erp.sql" a
+    for a in "${@:2}"; do arquivos+=":$a"; done
+    ERP_CATALOGO="$1" ERP_ARQUIVOS="$arquivos" csharp -r:System.Data -e '
+        System.Action<string, string> sql = (catalogo, texto) => {
+            using (var c = new System.Data.SqlClient.SqlConnection("Data Source=127.0.0.1,14330;Initial Catalog=" + catalogo + ";User ID=erp;Password=erp"))
+            { c.Open(); new System.Data.SqlClient.SqlCommand(texto, c).ExecuteNonQuery(); } };
+        string nome = System.Environment.GetEnvironmentVariable("ERP_CATALOGO");
+        try { sql("master", "DROP DATABASE [" + nome + "]"); } catch (System.Data.SqlClient.SqlException) { }
+        try {
+            sql("master", "CREATE DATABASE [" + nome + "]");
+            foreach (string f in System.Environment.GetEnvironmentVariable("ERP_ARQUIVOS").Split(char.Parse(":"))) sql(nome, System.IO.File.ReadAllText(f));
+        } catch (System.Exception e) { System.Console.Error.WriteLine(e.Message); System.Environment.Exit(1); }'
 }
 
 preparar() {
