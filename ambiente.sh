@@ -12,6 +12,8 @@ export SICREDI_API_URL=http://127.0.0.1:8081
 export NFE_WS_URL=http://127.0.0.1:8082
 # Test certificate (self-signed, made here; never committed): its serial number.
 export CERTIFICADO_SERIE=0A1B2C3D4E5F
+# Where the SMTP stand-in (port 2525) saves the messages it receives, one .eml file each.
+export EMAILS_RECEBIDOS="$dados/servidores/emails"
 
 instalar() {
     local faltam=()
@@ -33,6 +35,11 @@ construir() {
 }
 
 certificado() {
+    # Certificado.SelecionarCertificado opens the store as "MY" (Windows ignores case); Mono's
+    # store folders are case-sensitive, so MY is made a link to My.
+    local lojas="${XDG_CONFIG_HOME:-$HOME/.config}/.mono/certs"
+    mkdir -p "$lojas"
+    [ -e "$lojas/MY" ] || ln -sfn My "$lojas/MY"
     case "$(certmgr -list -c My 2>/dev/null)" in *"CN=EMPRESA TESTE LTDA"*) return ;; esac
     local t; t=$(mktemp -d)
     openssl req -x509 -newkey rsa:2048 -nodes -keyout "$t/nano.key" -out "$t/nano.pem" -days 3650 \
@@ -55,7 +62,7 @@ esperar_porta() {
 }
 
 # Ports of the stand-ins in stubs/Servidores that are waited for.
-portas=""
+portas="2525"
 
 iniciar_servidores() {
     dotnet "$raiz/stubs/Servidores/bin/Debug/net10.0/Servidores.dll" "$dados/servidores" > "$dados/servidores.log" 2>&1 &
