@@ -5,5 +5,6 @@
 source "$(dirname "$0")/ambiente.sh"
 trap parar EXIT
 preparar
+catalogo_erp exemplo "$raiz/exemplo/banco.sql"
 mkdir -p 'C:\Prisarix\Cobranca'
 xvfb-run -a mono "$raiz/exemplo/bin/Debug/net48/Exemplo.exe" "$@"

@@ -18,7 +18,7 @@ namespace Servidores;
 static class ServidorTds
 {
     static string pasta;
-    /// <summary>Latin1_General_CI_AS, sent with every character column.</summary>
+    /// <summary>SQL_Latin1_General_CP1_CI_AS, sent with every character column.</summary>
     static readonly byte[] collation = { 0x09, 0x04, 0xD0, 0x00, 0x34 };
     static readonly CultureInfo inv = CultureInfo.InvariantCulture;
 
@@ -46,14 +46,23 @@ static class ServidorTds
             while (Ler(rede) is (byte tipo, byte[] dados))
             {
                 var s = new Saida();
-                switch (tipo)
+                try
                 {
-                    case 0x12: PreLogin(s); break;
-                    case 0x10: tamanho = Login(s, dados, ref catalogo); break;
-                    case 0x01: Executar(s, catalogo, Encoding.Unicode.GetString(dados, Cabecalhos(dados), dados.Length - Cabecalhos(dados)), null); break;
-                    case 0x03: Rpc(s, catalogo, dados); break;
-                    case 0x06: s.Done(0xFD, 0x20, 0, 0); break; // attention
-                    default: s.Erro(0, "Pacote TDS não atendido: " + tipo); s.Done(0xFD, 0x02, 0, 0); break;
+                    switch (tipo)
+                    {
+                        case 0x12: PreLogin(s); break;
+                        case 0x10: tamanho = Login(s, dados, ref catalogo); break;
+                        case 0x01: Executar(s, catalogo, Encoding.Unicode.GetString(dados, Cabecalhos(dados), dados.Length - Cabecalhos(dados)), null); break;
+                        case 0x03: Rpc(s, catalogo, dados); break;
+                        case 0x06: s.Done(0xFD, 0x20, 0, 0); break; // attention
+                        default: throw new NotSupportedException($"Pacote TDS não atendido: 0x{tipo:X2}.");
+                    }
+                }
+                catch (Exception ex) when (ex is not IOException)
+                {
+                    s = new Saida();
+                    s.Erro(50000, ex.Message);
+                    s.Done(0xFD, 0x02, 0, 0);
                 }
                 Escrever(rede, s.Bytes(), tamanho);
             }
@@ -119,7 +128,7 @@ static class ServidorTds
         string banco = Encoding.Unicode.GetString(d, BitConverter.ToUInt16(d, 68), BitConverter.ToUInt16(d, 70) * 2);
         string usuario = Encoding.Unicode.GetString(d, BitConverter.ToUInt16(d, 40), BitConverter.ToUInt16(d, 42) * 2);
         if (banco == "") banco = "master";
-        if (!File.Exists(Arquivo(banco)) && !banco.Equals("master", StringComparison.OrdinalIgnoreCase))
+        if (!File.Exists(Arquivo(banco)))
         {
             s.Erro(4060, $"Cannot open database \"{banco}\" requested by the login. The login failed.", 11);
             s.Erro(18456, $"Login failed for user '{usuario}'.", 14);
@@ -171,7 +180,7 @@ static class ServidorTds
         Executar(s, catalogo, (string)valores[0].Item2, valores.Skip(2).ToList());
     }
 
-    /// <summary>Reads one parameter's TYPE_INFO and value; DATETIME goes to SQLite as ISO text.</summary>
+    /// <summary>Reads one parameter's TYPE_INFO and value.</summary>
     static object Valor(byte[] d, ref int p)
     {
         byte tipo = d[p++];
@@ -189,8 +198,7 @@ static class ServidorTds
                     (0x26, _) => BitConverter.ToInt64(d, i),
                     (0x6D, 4) => (double)BitConverter.ToSingle(d, i),
                     (0x6D, _) => BitConverter.ToDouble(d, i),
-                    _ => new DateTime(1900, 1, 1).AddDays(BitConverter.ToInt32(d, i))
-                        .AddMilliseconds(Math.Round(BitConverter.ToUInt32(d, i + 4) / 0.3)).ToString("yyyy-MM-dd HH:mm:ss.fff", inv),
+                    _ => Data(new DateTime(1900, 1, 1).AddDays(BitConverter.ToInt32(d, i)).AddMilliseconds(Math.Round(BitConverter.ToUInt32(d, i + 4) / 0.3))),
                 };
             case 0xE7: case 0xEF: case 0xA7: case 0xAF: // NVARCHAR, NCHAR, VARCHAR, CHAR
                 ushort max = BitConverter.ToUInt16(d, p); p += 2 + 5;
@@ -206,6 +214,10 @@ static class ServidorTds
                 throw new NotSupportedException($"Tipo de parâmetro TDS não atendido: 0x{tipo:X2}.");
         }
     }
+
+    /// <summary>ISO text that sorts like the dates, midnight as the bare date, so that a column
+    /// compares with a date given as text ('2026-01-31') as SQL Server compares them.</summary>
+    static string Data(DateTime t) => t.ToString(t.TimeOfDay == TimeSpan.Zero ? "yyyy-MM-dd" : "yyyy-MM-dd HH:mm:ss.fff", inv);
 
     static byte[] Curto(byte[] d, ref int p)
     {
