@@ -55,7 +55,7 @@ esperar_porta() {
 }
 
 # Ports of the stand-ins in stubs/Servidores that are waited for.
-portas=""
+portas="8082"
 
 iniciar_servidores() {
     dotnet "$raiz/stubs/Servidores/bin/Debug/net10.0/Servidores.dll" "$dados/servidores" > "$dados/servidores.log" 2>&1 &

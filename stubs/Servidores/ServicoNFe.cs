@@ -35,6 +35,8 @@ static partial class ServicoNFe
         public string Status = "100";
         public string CnpjDestinatario;
         public long Nsu;
+        /// <summary>The authorization's protNFe as answered to enviNFe.</summary>
+        public XElement ProtNFe;
     }
 
     /// <summary>A new 15-digit number (protocol or receipt) starting with the state's code.</summary>
