@@ -103,6 +103,27 @@ namespace Testes
         }
 
         [Fact]
+        public void ContingenciaNFCeGeraComQrCodeSemEnviarEDepoisReenviaComoEsta()
+        {
+            Assert.Null(nano.retornarGerarNFe3CONTINGENCIA(UF, certificado, ambiente, nfce65, "envHomNFCe", chave65, token, csc));
+            Assert.StartsWith("https://www.dfeportal.fazenda.pr.gov.br/dfe-portal/rest/servico/consultaNFCe?chNFe=" + chave65, QrCode());
+            string gerada3 = nano._xmlNFeAssinado.OuterXml;
+
+            Assert.Null(nano.retornarGerarNFe4CONTINGENCIA(UF, certificado, ambiente, nfce65, "envHomNFCe", chave65, token, csc));
+            string digest = nano._xmlNFeAssinado.GetElementsByTagName("DigestValue")[0].InnerText;
+            string dados = chave65 + "|2|2|01|100.00|" + BitConverter.ToString(Encoding.UTF8.GetBytes(digest)).Replace("-", "").ToLower() + "|1";
+            Assert.Equal("http://www.fazenda.pr.gov.br/nfce/qrcode?p=" + dados + "|" + Sha1(dados + csc), QrCode());
+            string gerada4 = nano._xmlNFeAssinado.OuterXml;
+            Assert.Null(nano._Recibo);
+
+            Assert.Equal(processado, nano.retornarRenviarNFe3CONTINGENCIA(UF, certificado, ambiente, gerada3, "envHomNFCe", chave65, token, csc));
+            Assert.Equal(autorizado, nano.retornarReciboNFCe());
+            Assert.Equal(processado, nano.retornarRenviarNFe4CONTINGENCIA(UF, certificado, ambiente, gerada4, "envHomNFCe", chave65, token, csc));
+            Assert.Equal(autorizado, nano.retornarReciboNFCe());
+            Assert.Equal(gerada4, nano._xmlNFeAssinado.OuterXml);
+        }
+
+        [Fact]
         public void NFeAssinadaAlteradaDepoisEhRejeitada()
         {
             Assert.Null(nano.retornarGerarNFe4CONTINGENCIA(UF, certificado, ambiente, nfe55, "410201", chave55, token, csc));
