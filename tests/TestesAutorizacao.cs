@@ -1,4 +1,5 @@
 using System;
+using System.Data;
 using System.IO;
 using System.Security.Cryptography;
 using System.Text;
@@ -37,6 +38,11 @@ namespace Testes
         {
             using (SHA1 sha1 = SHA1.Create())
                 return BitConverter.ToString(sha1.ComputeHash(Encoding.UTF8.GetBytes(texto))).Replace("-", "").ToLower();
+        }
+
+        static DataRow Linha(string conexao, string tabela, int documento)
+        {
+            return BancoErp.Consultar(conexao, "SELECT * FROM " + tabela + " WHERE TRA_DOCUMENTO = @p0", documento).Rows[0];
         }
 
         string QrCode()
@@ -88,6 +94,57 @@ namespace Testes
         }
 
         [Fact]
+        public void NFCe4GuardaACopiaAssinadaComQrCodeSemEnviarOuAntesDeEnviar()
+        {
+            string conexao = BancoErp.NovoCatalogo("autorizacao_copia");
+            BancoErp.Executar(conexao, "INSERT INTO TRANSACOES_OS (TRA_DOCUMENTO) VALUES (701); INSERT INTO TRANSACOES_OS (TRA_DOCUMENTO) VALUES (702)");
+            string dados = chave65 + "|2|2|1";
+            string qrCode = "http://www.fazenda.pr.gov.br/nfce/qrcode?p=" + dados + "|" + Sha1(dados + csc);
+
+            Assert.Equal("1", nano.retornarAssinarSalvar("701", "2", conexao, "65", certificado, ambiente, nfce65, chave65, token, csc));
+            Assert.Equal(qrCode, QrCode());
+            Assert.Null(nano._Recibo);
+            Assert.Equal(nano._xmlNFeAssinado.InnerXml, Linha(conexao, "TRANSACOES_OS", 701)["TRA_NFE_XML_ASSINADO"]);
+
+            Assert.Equal(processado, nano.retornarEnviarNFe4(UF, certificado, ambiente, nfce65, "envHomNFCe", chave65, token, csc, "65", "702", conexao));
+            Assert.Equal(qrCode, QrCode());
+            Assert.Equal(nano._xmlNFeAssinado.InnerXml, Linha(conexao, "TRANSACOES_OS", 702)["TRA_NFE_XML_ASSINADO"]);
+            Assert.Equal(autorizado, nano.retornarReciboNFCe());
+        }
+
+        [Fact]
+        public void DocumentoAutorizadoViraNfeProcEVaiParaOBanco()
+        {
+            string conexao = BancoErp.NovoCatalogo("autorizacao_proc");
+            BancoErp.Executar(conexao, "INSERT INTO TRANSACOES_VENDAS (TRA_DOCUMENTO) VALUES (601); INSERT INTO TRANSACOES_VENDAS (TRA_DOCUMENTO) VALUES (602); INSERT INTO TRANSACOES_VENDAS (TRA_DOCUMENTO) VALUES (603)");
+            nano.retornarEnviarNFe4(UF, certificado, ambiente, nfe55, "410201", "", "", "", "55", "", "");
+            BancoErp.Executar(conexao, "UPDATE TRANSACOES_VENDAS SET TRA_NFE_XML_PROC = @p0 WHERE TRA_DOCUMENTO = 602", nano._xmlNFeAssinado.InnerXml);
+            nano.retornarStatusNFe4(UF, chave55, ambiente, certificado, "410204", consSit55, "4.00");
+            string protocolo = nano._prot_NFe;
+
+            Assert.Null(nano.retornarProcNFe("4.00"));
+            XmlElement infProt = (XmlElement)nano._xmlNFeProc.GetElementsByTagName("infProt")[0];
+            Assert.Equal("ID" + protocolo, infProt.GetAttribute("Id"));
+            Assert.Equal(protocolo, infProt["nProt"].InnerText);
+            Assert.Equal("1", nano.retornarSalvarXmlNfe("601", 1, conexao, "1", "1", "1", "4.00"));
+            DataRow venda = Linha(conexao, "TRANSACOES_VENDAS", 601);
+            Assert.Equal(nano._xmlNFeProc.InnerXml, venda["TRA_NFE_XML_PROC"]);
+            Assert.Equal(protocolo, venda["TRA_NFE_PROT_AUTO"]);
+            Assert.Equal(chave55, venda["TRA_NFE_CHAVE"]);
+
+            Assert.Equal("1", nano.retornarGerarProc("602", "1", conexao, UF, chave55, ambiente, certificado, "410204", consSit55, "4.00"));
+            venda = Linha(conexao, "TRANSACOES_VENDAS", 602);
+            Assert.Contains("<nfeProc xmlns=\"http://www.portalfiscal.inf.br/nfe\" versao=\"4.00\"><NFe", (string)venda["TRA_NFE_XML_PROC"]);
+            Assert.Contains("<nProt>" + protocolo + "</nProt>", (string)venda["TRA_NFE_XML_PROC"]);
+            Assert.Equal(protocolo, venda["TRA_NFE_PROT_AUTO"]);
+
+            Assert.Equal("1", nano.retornarProtocolo("603", "1", conexao, UF, chave55, ambiente, certificado, "410204", consSit55, "4.00"));
+            venda = Linha(conexao, "TRANSACOES_VENDAS", 603);
+            Assert.Equal(protocolo, venda["TRA_NFE_PROT_AUTO"]);
+            Assert.Equal(chave55, venda["TRA_NFE_CHAVE"]);
+        }
+
+        [Fact]
         public void StatusPelaChaveDaNFeAutorizada()
         {
             nano.retornarEnviarNFe4(UF, certificado, ambiente, nfe55, "410201", "", "", "", "55", "", "");
@@ -115,6 +172,12 @@ namespace Testes
             Assert.Equal("http://www.fazenda.pr.gov.br/nfce/qrcode?p=" + dados + "|" + Sha1(dados + csc), QrCode());
             string gerada4 = nano._xmlNFeAssinado.OuterXml;
             Assert.Null(nano._Recibo);
+            string conexao = BancoErp.NovoCatalogo("autorizacao_contingencia");
+            BancoErp.Executar(conexao, "INSERT INTO TRANSACOES_OS (TRA_DOCUMENTO) VALUES (801)");
+            Assert.Equal("1", nano.retornarSalvarXmlNfeCONTINGENCIA("801", conexao, "9", "1", "1", "4.00", chave65));
+            DataRow os = Linha(conexao, "TRANSACOES_OS", 801);
+            Assert.Equal(nano._xmlNFeAssinado.InnerXml, os["TRA_NFE_XML_ASSINADO"]);
+            Assert.Equal(chave65, os["TRA_NFE_CHAVE"]);
 
             Assert.Equal(processado, nano.retornarRenviarNFe3CONTINGENCIA(UF, certificado, ambiente, gerada3, "envHomNFCe", chave65, token, csc));
             Assert.Equal(autorizado, nano.retornarReciboNFCe());

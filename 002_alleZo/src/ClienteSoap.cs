@@ -106,7 +106,8 @@ namespace alleZo
 
     /// <summary>
     /// Serviço da NF-e: namespace WSDL http://www.portalfiscal.inf.br/nfe/wsdl/ + nome do serviço
-    /// (o nome da classe), o XML vai em nfeDadosMsg e volta o elemento de resultado.
+    /// (o nome da classe), o XML vai em nfeDadosMsg e volta o conteúdo de nfeResultMsg (retEnviNFe,
+    /// retConsSitNFe...), como no XmlNode do proxy gerado.
     /// </summary>
     public class ClienteNFe : ClienteSoap
     {
@@ -119,7 +120,7 @@ namespace alleZo
                 cabecalho = "<nfeCabecMsg xmlns=\"" + ns + "\"><cUF>" + SecurityElementEscape(cabec.cUF) + "</cUF><versaoDados>" + SecurityElementEscape(cabec.versaoDados) + "</versaoDados></nfeCabecMsg>";
             XmlNode dados = nfeDadosMsg is XmlDocument ? ((XmlDocument)nfeDadosMsg).DocumentElement : nfeDadosMsg;
             string corpo = "<nfeDadosMsg xmlns=\"" + ns + "\">" + dados.OuterXml + "</nfeDadosMsg>";
-            return Enviar(cabecalho, corpo, ns + "/" + operacao, true);
+            return Enviar(cabecalho, corpo, ns + "/" + operacao, true).FirstChild;
         }
 
         protected virtual CabecalhoNFe Cabecalho()
