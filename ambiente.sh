@@ -62,7 +62,7 @@ esperar_porta() {
 }
 
 # Ports of the stand-ins in stubs/Servidores that are waited for.
-portas="8081 14330 2525"
+portas="8081 8082 14330 2525"
 
 iniciar_servidores() {
     dotnet "$raiz/stubs/Servidores/bin/Debug/net10.0/Servidores.dll" "$dados/servidores" > "$dados/servidores.log" 2>&1 &
