@@ -19,7 +19,7 @@ static partial class ServicoNFe
     /// <summary>The recipient's latest manifest per key, as cSitConf (1 confirmed, 2 unknown, 3 not done, 4 aware).</summary>
     static readonly ConcurrentDictionary<string, string> manifestacoes = new();
     /// <summary>NFS-e batches (LoteRps) received, by protocol.</summary>
-    static readonly ConcurrentDictionary<string, XElement> lotes = new();
+    static readonly ConcurrentDictionary<string, XElement> lotesRps = new();
 
     static partial void RegistrarEventos()
     {
@@ -51,7 +51,9 @@ static partial class ServicoNFe
         string cStat, xMotivo;
         lock (travaEventos)
         {
-            if (tipo == "110111" || tipo == "110110")
+            if (!AssinaturaValida(evento, inf))
+                (cStat, xMotivo) = ("297", motivos["297"]);
+            else if (tipo == "110111" || tipo == "110110")
             {
                 if (nota?.Status == "101")
                     (cStat, xMotivo) = ("218", "Rejeição: NF-e já está cancelada na base de dados da SEFAZ");
@@ -88,19 +90,24 @@ static partial class ServicoNFe
         string V(string nome) => (string)inf.Element(nfe + nome);
         string serie = V("CNPJ") + "|" + V("mod") + "|" + V("serie");
         long ini = long.Parse(V("nNFIni")), fin = long.Parse(V("nNFFin"));
-        bool sobrepoe;
+        string cStat = AssinaturaValida(inut, inf) ? "102" : "297";
         lock (travaEventos)
         {
-            sobrepoe = inutilizadas.Any(f => f.Serie == serie && f.Ini <= fin && ini <= f.Fin);
-            if (!sobrepoe)
+            if (cStat == "102" && inutilizadas.Any(f => f.Serie == serie && f.Ini <= fin && ini <= f.Fin))
+                cStat = "256";
+            if (cStat == "102")
                 inutilizadas.Add((serie, ini, fin));
         }
-        string nProt = sobrepoe ? null : NovoNumero(V("cUF"));
+        string nProt = cStat == "102" ? NovoNumero(V("cUF")) : null;
         return new XElement(nfe + "retInutNFe", new XAttribute("versao", (string)inut.Attribute("versao") ?? "4.00"),
             new XElement(nfe + "infInut", nProt == null ? null : new XAttribute("Id", "ID" + nProt),
                 Campo("tpAmb", V("tpAmb")), Campo("verAplic", aplicacao),
-                Campo("cStat", sobrepoe ? "256" : "102"),
-                Campo("xMotivo", sobrepoe ? "Rejeição: Uma NF-e da faixa já está inutilizada na Base de dados da SEFAZ" : "Inutilização de número homologado"),
+                Campo("cStat", cStat), Campo("xMotivo", cStat switch
+                {
+                    "102" => "Inutilização de número homologado",
+                    "256" => "Rejeição: Uma NF-e da faixa já está inutilizada na Base de dados da SEFAZ",
+                    _ => motivos["297"]
+                }),
                 Campo("cUF", V("cUF")), Campo("ano", V("ano")), Campo("CNPJ", V("CNPJ")), Campo("mod", V("mod")), Campo("serie", V("serie")),
                 Campo("nNFIni", V("nNFIni")), Campo("nNFFin", V("nNFFin")), Campo("dhRecbto", Agora()), Campo("nProt", nProt)));
     }
@@ -140,7 +147,7 @@ static partial class ServicoNFe
         XElement lote = XDocument.Parse(texto).Root.Element(abrasf + "LoteRps")
             ?? throw new InvalidOperationException("EnviarLoteRpsEnvio sem LoteRps.");
         string protocolo = NovoNumero("41");
-        lotes[protocolo] = lote;
+        lotesRps[protocolo] = lote;
         return new XElement(abrasf + "EnviarLoteRpsResposta",
             new XElement(abrasf + "NumeroLote", (string)lote.Element(abrasf + "NumeroLote")),
             new XElement(abrasf + "DataRecebimento", DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss")),
@@ -152,7 +159,7 @@ static partial class ServicoNFe
     {
         string protocolo = (string)XDocument.Parse(texto).Root.Element(abrasf + "Protocolo") ?? "";
         var erros = new List<XElement>();
-        if (lotes.TryGetValue(protocolo, out XElement lote))
+        if (lotesRps.TryGetValue(protocolo, out XElement lote))
         {
             if (!lote.Descendants(abrasf + "Rps").Any())
                 erros.Add(Mensagem("E13", "Lote sem RPS."));
