@@ -2,13 +2,17 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
+using System.Xml.Linq;
 
 namespace Exemplo
 {
     /// <summary>
     /// Faz o papel do cliente COM: cria a classe pelo nome completo (como o ProgId), mantém a
     /// mesma instância e chama os membros da interface COM pelo nome, uma chamada por linha:
-    /// membro TAB argumentos; um argumento @arquivo é trocado pelo texto do arquivo.
+    /// membro TAB argumentos; um argumento @arquivo é trocado pelo texto do arquivo, e nele
+    /// {campo@arquivo.xml} pelo texto do primeiro elemento campo de um XML que uma chamada anterior
+    /// gravou (o número que o ERP leria do seu banco, como o protocolo de autorização).
     /// </summary>
     class Program
     {
@@ -50,6 +54,8 @@ namespace Exemplo
                     string valor = i + 1 < partes.Length ? partes[i + 1] : "";
                     if (valor.StartsWith("@"))
                         valor = File.ReadAllText(valor.Substring(1));
+                    valor = Regex.Replace(valor, @"\{(\w+)@([^{}]+)\}", m =>
+                        XDocument.Parse(File.ReadAllText(m.Groups[2].Value)).Descendants().First(e => e.Name.LocalName == m.Groups[1].Value).Value);
                     valores[i] = Convert.ChangeType(valor, parametros[i].ParameterType);
                 }
                 Console.WriteLine(partes[0] + ": " + membro.Invoke(instancia, valores));

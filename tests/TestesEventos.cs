@@ -1,4 +1,5 @@
 using System;
+using System.Data;
 using System.IO;
 using System.Xml;
 using alleZo;
@@ -37,6 +38,8 @@ namespace Testes
         [Fact]
         public void CancelaNFeAutorizadaEGuardaOCancelamento()
         {
+            string conexao = BancoErp.NovoCatalogo("eventos_cancelamento");
+            BancoErp.Executar(conexao, "INSERT INTO TRANSACOES_VENDAS (TRA_DOCUMENTO) VALUES (801)");
             foreach (Func<string, string> cancelar in new Func<string, string>[] {
                 x => nano.retornarCancelNFe("41", 2, serie, "410207", x),
                 x => nano.retornarCancelNFe3("41", 2, serie, "410207", x),
@@ -50,8 +53,10 @@ namespace Testes
             XmlDocument proc = nano._xmlCancelProc;
             Assert.Equal("#ID110111" + chave + "01", ((XmlElement)proc.GetElementsByTagName("Reference")[0]).GetAttribute("URI"));
             Assert.Equal(nano._prot_Cancel, Texto(proc, "retEvento", "nProt"));
+            Assert.Equal("1", nano.retornarSalvarXmlCancelNfe("801", 1, conexao));
+            Assert.Equal(nano._prot_Cancel, nano.retornarProtocoloCancel("801", 1, conexao));
             Assert.Equal("101 - Cancelamento de NF-e homologado",
-                nano.retornarStatusNFe4("41", chave, 2, serie, "410204", Dados("consSitNFe55.xml").Replace("41261212345678000195550010000001011100001010", chave), "4.00"));
+                nano.retornarStatusNFe4("41", chave, 2, serie, "410204", Dados("consSitEventos.xml"), "4.00"));
         }
 
         [Fact]
@@ -63,8 +68,9 @@ namespace Testes
         }
 
         [Fact]
-        public void InutilizaFaixasEMontaOProc()
+        public void InutilizaFaixasEGuardaOProc()
         {
+            string conexao = BancoErp.NovoCatalogo("eventos_inutilizacao");
             Assert.Equal("102 - Inutilização de número homologado", nano.retornarInutilizacao("41", 2, serie, "410203", Inutilizacao(101, 102)));
             Assert.Equal("102 - Inutilização de número homologado", nano.retornarInutilizacao3("41", 2, serie, "410203", Inutilizacao(103, 104)));
             Assert.Equal("102 - Inutilização de número homologado", nano.retornarInutilizacao4("41", 2, serie, "410203", Inutilizacao(105, 106)));
@@ -72,11 +78,18 @@ namespace Testes
             XmlDocument proc = nano._xmlInutProc;
             Assert.Equal("ProcInutNFe", proc.DocumentElement.Name);
             Assert.Equal("105", Texto(proc, "retInutNFe", "nNFIni"));
+            Assert.Equal("1", nano.retornarSalvarXmlInutil("105", "106", "2026-12-01", conexao));
+            DataRow linha = BancoErp.Consultar(conexao, "SELECT * FROM INUTILIZACOES").Rows[0];
+            Assert.Equal(106, Convert.ToInt32(linha["INU_FISCAL_FIN"]));
+            Assert.Equal(proc.InnerXml, linha["INU_XML_PROC"]);
         }
 
         [Fact]
-        public void CartaDeCorrecaoParaNFeAutorizadaEhRegistrada()
+        public void CartaDeCorrecaoEhRegistradaGuardadaEExportada()
         {
+            string conexao = BancoErp.NovoCatalogo("eventos_carta");
+            BancoErp.Executar(conexao, "INSERT INTO CARTA_CORRECAO (CAR_CODIGO, CAR_TRANSACAO, CAR_ORIGEM, CAR_SEQUENCIA) VALUES (1, 801, 1, 1)");
+            string pasta = Directory.CreateDirectory("cartas").FullName + "/";
             Autorizar();
             Assert.Equal("135 - Evento registrado e vinculado a NF-e", nano.retornarCarta("41", 2, serie, "410207", Dados("carta.xml")));
             Assert.Equal("135 - Evento registrado e vinculado a NF-e", nano.retornarCarta3("41", 2, serie, "410207", Dados("carta.xml")));
@@ -84,6 +97,9 @@ namespace Testes
             Assert.Equal(chave, nano._chav_NFe);
             Assert.Null(nano.retornarProcCarta());
             Assert.Equal(nano._prot_Carta, Texto(nano._xmlCartaProc, "retEvento", "nProt"));
+            Assert.Equal("1", nano.retornarSalvarXmlCarta("1", conexao));
+            Assert.Equal(chave + "_01-procEventoNFe.xml", nano.retornarXmlCarta("1", conexao, pasta, 1, "", 1));
+            Assert.Equal(nano._xmlCartaProc.InnerXml, File.ReadAllText(pasta + chave + "_01-procEventoNFe.xml"));
         }
 
         [Fact]
@@ -91,8 +107,20 @@ namespace Testes
         {
             Autorizar();
             string desconhecida = "41260112345678000195550019999999991999999990";
-            Assert.Equal("135 - Evento registrado e vinculado a NF-e", nano.retornarManifesto("91", 2, serie, "", Dados("manifesto.xml").Replace(desconhecida, chave)));
-            Assert.Equal("136 - Evento registrado, mas não vinculado a NF-e", nano.retornarManifesto("91", 2, serie, "", Dados("manifesto.xml")));
+            Assert.Equal("135 - Evento registrado e vinculado a NF-e", nano.retornarManifesto("91", 2, serie, "", Dados("manifesto.xml")));
+            Assert.Equal("136 - Evento registrado, mas não vinculado a NF-e", nano.retornarManifesto("91", 2, serie, "", Dados("manifesto.xml").Replace(chave, desconhecida)));
+        }
+
+        [Fact]
+        public void GuardaAsNFeDestinadasAoCnpj()
+        {
+            string conexao = BancoErp.NovoCatalogo("eventos_destinadas");
+            Autorizar();
+            string resposta = nano.retornarSalvarDestinadas("41", serie, 2, "", Dados("consNFeDest.xml"), conexao);
+            DataRow linha = BancoErp.Consultar(conexao, "SELECT * FROM NFDESTINADAS WHERE chNFe = @p0", chave).Rows[0];
+            Assert.Equal("0" + linha["ultNSU"], resposta);
+            Assert.Equal("12345678000195", linha["CNPJ"]);
+            Assert.Equal(100m, Convert.ToDecimal(linha["vNF"]));
         }
 
         [Fact]

@@ -1,7 +1,9 @@
 // Stand-in for the tax authorities' event, voiding and recipient-query web services (NF-e
 // RecepcaoEvento, NfeInutilizacao, NFeConsultaDest) and for the municipal NFS-e service
 // (RecepcionarLoteRps, ConsultarSituacaoLoteRps), for development and tests only. It works on the
-// NF-e held in ServicoNFe.notas and answers with the NF-e manual's codes and texts.
+// NF-e held in ServicoNFe.notas and answers with the NF-e manual's codes and texts; the NFS-e
+// batch situation is ABRASF's (1 not received, 3 processed with errors, 4 processed), its
+// MensagemRetorno codes are this stand-in's own.
 using System.Collections.Concurrent;
 using System.Xml.Linq;
 
@@ -154,7 +156,6 @@ static partial class ServicoNFe
             new XElement(abrasf + "Protocolo", protocolo)).ToString(SaveOptions.DisableFormatting);
     }
 
-    /// <summary>Situacao 1 not received, 3 processed with errors (MensagemRetorno), 4 processed.</summary>
     static string ConsultarSituacaoLoteRps(string texto)
     {
         string protocolo = (string)XDocument.Parse(texto).Root.Element(abrasf + "Protocolo") ?? "";
