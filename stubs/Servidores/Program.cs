@@ -12,3 +12,19 @@ await Task.WhenAll(
     ServicoNFe.Iniciar(8082),
     ServidorTds.Iniciar(14330, pasta),
     ServidorSmtp.Iniciar(2525, pasta));
+
+/// <summary>The HTTP stand-ins' listener: 127.0.0.1 only, each request handed to atender on its own task.</summary>
+static class Ouvinte
+{
+    public static async Task Iniciar(int porta, Action<System.Net.HttpListenerContext> atender)
+    {
+        var ouvinte = new System.Net.HttpListener();
+        ouvinte.Prefixes.Add($"http://127.0.0.1:{porta}/");
+        ouvinte.Start();
+        while (true)
+        {
+            var contexto = await ouvinte.GetContextAsync();
+            _ = Task.Run(() => atender(contexto));
+        }
+    }
+}

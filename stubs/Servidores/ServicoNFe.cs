@@ -54,14 +54,7 @@ static partial class ServicoNFe
     {
         RegistrarAutorizacao();
         RegistrarEventos();
-        var ouvinte = new HttpListener();
-        ouvinte.Prefixes.Add($"http://127.0.0.1:{porta}/");
-        ouvinte.Start();
-        while (true)
-        {
-            var contexto = await ouvinte.GetContextAsync();
-            _ = Task.Run(() => Atender(contexto));
-        }
+        await Ouvinte.Iniciar(porta, Atender);
     }
 
     static void Atender(HttpListenerContext contexto)
