@@ -13,7 +13,7 @@ await Task.WhenAll(
     ServidorTds.Iniciar(14330, pasta),
     ServidorSmtp.Iniciar(2525, pasta));
 
-/// <summary>The HTTP stand-ins' listener: 127.0.0.1 only, each request handed to atender on its own task.</summary>
+/// <summary>The stand-ins' listeners: 127.0.0.1 only, each request or connection handed to atender on its own task.</summary>
 static class Ouvinte
 {
     public static async Task Iniciar(int porta, Action<System.Net.HttpListenerContext> atender)
@@ -25,6 +25,17 @@ static class Ouvinte
         {
             var contexto = await ouvinte.GetContextAsync();
             _ = Task.Run(() => atender(contexto));
+        }
+    }
+
+    public static async Task IniciarTcp(int porta, Action<System.Net.Sockets.TcpClient> atender)
+    {
+        var ouvinte = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, porta);
+        ouvinte.Start();
+        while (true)
+        {
+            var cliente = await ouvinte.AcceptTcpClientAsync();
+            _ = Task.Run(() => atender(cliente));
         }
     }
 }

@@ -17,13 +17,7 @@ static class ServidorSmtp
     {
         string caixa = Path.Combine(pasta, "emails");
         Directory.CreateDirectory(caixa);
-        var ouvinte = new TcpListener(IPAddress.Loopback, porta);
-        ouvinte.Start();
-        while (true)
-        {
-            var cliente = await ouvinte.AcceptTcpClientAsync();
-            _ = Task.Run(() => Atender(cliente, caixa));
-        }
+        await Ouvinte.IniciarTcp(porta, cliente => _ = Atender(cliente, caixa));
     }
 
     static async Task Atender(TcpClient cliente, string caixa)

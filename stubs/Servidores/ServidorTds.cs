@@ -26,13 +26,7 @@ static class ServidorTds
     {
         ServidorTds.pasta = pasta;
         if (!File.Exists(Arquivo("master"))) CriarOuApagar(true, "master");
-        var ouvinte = new TcpListener(IPAddress.Loopback, porta);
-        ouvinte.Start();
-        while (true)
-        {
-            var cliente = await ouvinte.AcceptTcpClientAsync();
-            _ = Task.Run(() => Atender(cliente));
-        }
+        await Ouvinte.IniciarTcp(porta, Atender);
     }
 
     static void Atender(TcpClient cliente)
