@@ -96,6 +96,7 @@ namespace Testes
             BoletoItem item = Assert.Single(lista.Items, i => i.NossoNumero == nossoNumero);
             Assert.Equal(new DateTime(2026, 1, 15), item.DataPagamento);
             Assert.Equal(150.75m, item.ValorLiquidado);
+            Assert.Null(new Retorno().ConsultarBoletosLiquidadosAsync(Beneficiario, Dia, Cooperativa, Posto, "token-invalido", Chave).Result);
         }
 
         [Fact]

@@ -13,8 +13,8 @@ namespace seltaVik
     public class Retorno
     {
         /// <summary>
-        /// Never throws and never returns null: an HTTP error or exception gives an empty list with
-        /// HasNext false, so callers cannot tell failure from a day with no payments.
+        /// Never throws. An HTTP error, an exception or a body that is not JSON gives null, so callers
+        /// can tell failure from a day with no payments (an empty list).
         /// </summary>
         public async Task<ResponseBoletos> ConsultarBoletosLiquidadosAsync(string beneficiario, string data, string cooperativa, string posto, string token, string apiKey)
         {
@@ -32,9 +32,7 @@ namespace seltaVik
                     http.DefaultRequestHeaders.Add("posto", posto);
                     http.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", token);
                     http.DefaultRequestHeaders.Add("x-api-key", apiKey);
-                    // Sets the Accept header to a form media type, though the reply is parsed as
-                    // JSON.
-                    http.DefaultRequestHeaders.Accept.Add(new System.Net.Http.Headers.MediaTypeWithQualityHeaderValue("application/x-www-form-urlencoded"));
+                    http.DefaultRequestHeaders.Accept.Add(new System.Net.Http.Headers.MediaTypeWithQualityHeaderValue("application/json"));
 
                     var response = await http.GetAsync(url);
                     var jsonResponse = await response.Content.ReadAsStringAsync();
@@ -46,7 +44,7 @@ namespace seltaVik
                     else
                     {
                         Console.WriteLine($"Erro na API: {response.StatusCode}");
-                        return new ResponseBoletos { Items = new List<BoletoItem>(), HasNext = false };
+                        return null;
                     }
                 }
             }
@@ -55,7 +53,7 @@ namespace seltaVik
                 Console.WriteLine("Exceção na requisição: " + ex.Message);
 
 
-                return new ResponseBoletos { Items = new List<BoletoItem>(), HasNext = false };
+                return null;
             }
         }
 
@@ -86,7 +84,7 @@ namespace seltaVik
                 Console.WriteLine("Erro na desserialização: " + ex.Message);
 
 
-                return new ResponseBoletos { Items = new List<BoletoItem>(), HasNext = false };
+                return null;
             }
         }
 
