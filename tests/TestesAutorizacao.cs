@@ -56,6 +56,7 @@ namespace Testes
             Assert.Equal("107 - Servico em Operacao", nano.retornarServico(UF, ambiente, certificado, "410205", consStatServ, "4.00"));
             Assert.Equal("107 - Servico em Operacao", nano.retornarServico3(UF, ambiente, certificado, "410205", consStatServ, "4.00"));
             Assert.Equal("107 - Servico em Operacao", nano.retornarServico4(UF, ambiente, certificado, "410205", consStatServ, "4.00"));
+            Assert.Equal("Código de endereço não atendido: 999999", nano.retornarServico(UF, ambiente, certificado, "999999", consStatServ, "4.00"));
         }
 
         [Fact]

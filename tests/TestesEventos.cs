@@ -108,6 +108,8 @@ namespace Testes
             Autorizar();
             string desconhecida = "41260112345678000195550019999999991999999990";
             Assert.Equal("135 - Evento registrado e vinculado a NF-e", nano.retornarManifesto("91", 2, serie, "", Dados("manifesto.xml")));
+            Assert.Equal(chave, nano._chav_NFe);
+            Assert.Equal(Texto(nano._xmlManifEvento, "infEvento", "nProt"), nano._prot_NFe);
             Assert.Equal("136 - Evento registrado, mas não vinculado a NF-e", nano.retornarManifesto("91", 2, serie, "", Dados("manifesto.xml").Replace(chave, desconhecida)));
         }
 

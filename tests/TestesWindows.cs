@@ -18,6 +18,9 @@ namespace Testes
     {
         readonly NANO_Class nano = new NANO_Class();
 
+        /// <summary>The rows (subjects) the last certificate dialog offered.</summary>
+        static string[] oferecidos;
+
         /// <summary>
         /// Makes the call while playing the user at the certificate dialog it opens: waits for the
         /// dialog, then, on its thread, chooses the test certificate's row and presses OK, or
@@ -37,9 +40,10 @@ namespace Testes
                 }
                 janela?.Invoke((Action)(() =>
                 {
+                    ListView lista = janela.Controls.OfType<ListView>().Single();
+                    oferecidos = lista.Items.Cast<ListViewItem>().Select(i => i.Text).ToArray();
                     if (escolher)
                     {
-                        ListView lista = janela.Controls.OfType<ListView>().Single();
                         lista.Items.Cast<ListViewItem>().Single(i => i.Text.Contains("EMPRESA TESTE LTDA")).Selected = true;
                     }
                     ((Button)(escolher ? janela.AcceptButton : janela.CancelButton)).PerformClick();
@@ -55,11 +59,21 @@ namespace Testes
         public void CertificadoEscolhidoNoDialogoDaSuaSerieEValidade()
         {
             X509Store loja = new X509Store(StoreName.My, StoreLocation.CurrentUser);
-            loja.Open(OpenFlags.ReadOnly);
+            loja.Open(OpenFlags.ReadWrite);
             X509Certificate2 teste = loja.Certificates.Find(X509FindType.FindBySerialNumber, "0A1B2C3D4E5F", false)[0];
-
-            Assert.Equal("0A1B2C3D4E5F", NoDialogo(nano.retornarCertificado, true));
-            Assert.Equal(teste.GetExpirationDateString(), nano.retornarValidade());
+            // A signing certificate that expired in 2021 is in the store too, and is not offered.
+            X509Certificate2 vencido = new X509Certificate2(File.ReadAllBytes("dados/certificadoVencido.der"));
+            loja.Add(vencido);
+            try
+            {
+                Assert.Equal("0A1B2C3D4E5F", NoDialogo(nano.retornarCertificado, true));
+                Assert.Equal(teste.GetExpirationDateString(), nano.retornarValidade());
+                Assert.DoesNotContain(oferecidos, assunto => assunto.Contains("EMPRESA VENCIDA LTDA"));
+            }
+            finally
+            {
+                loja.Remove(vencido);
+            }
         }
 
         [Fact]

@@ -67,8 +67,8 @@ namespace alleZo
 
                 X509Certificate2Collection certificadosCollections = store.Certificates;
                 X509Certificate2Collection findResult = certificadosCollections.Find(X509FindType.FindByTimeValid, DateTime.Now, false); // Certificado Valido
-                // Only certificates allowed for digital signature are offered to the user.
-                X509Certificate2Collection findResultChave = certificadosCollections.Find(X509FindType.FindByKeyUsage, X509KeyUsageFlags.DigitalSignature, false);// Certificado de Assinatura!!
+                // Only time-valid certificates allowed for digital signature are offered to the user.
+                X509Certificate2Collection findResultChave = findResult.Find(X509FindType.FindByKeyUsage, X509KeyUsageFlags.DigitalSignature, false);// Certificado de Assinatura!!
                 X509Certificate2Collection selecionado = X509Certificate2UI.SelectFromCollection(findResultChave, "Certificado(s) Instalado(s) no Windows", "Selecione o certificado!!!", X509SelectionFlag.SingleSelection);
 
                 // Closing the dialog or choosing nothing yields an empty collection, so the stored

@@ -347,7 +347,7 @@ namespace alleZo
                 {
                     alleZo.consultaDestAN.nfeCabecMsg Header = new alleZo.consultaDestAN.nfeCabecMsg();
                     alleZo.consultaDestAN.NFeConsultaDest wsNFe = new alleZo.consultaDestAN.NFeConsultaDest();
-                    wsNFe.Url = "https://www.nfe.fazenda.gov.br/NFeConsultaDest/NFeConsultaDest.asmx";
+                    wsNFe.Url = "https://hom.nfe.fazenda.gov.br/NFeConsultaDest/NFeConsultaDest.asmx";
                     wsNFe.ClientCertificates.Add(Certificado.BuscaCertificado(numeroSerial));
                     Header.cUF = UF;
                     Header.versaoDados = "1.01";
@@ -510,14 +510,14 @@ namespace alleZo
                 }
                 else if (tipoEndereco == "990202") // AN homologacao
                 {
-                    alleZo.svc.an.hom.recepcao.nfeCabecMsg Header = new alleZo.svc.an.hom.recepcao.nfeCabecMsg();
-                    alleZo.svc.an.hom.recepcao.NfeRetRecepcao2 wsNFe = new alleZo.svc.an.hom.recepcao.NfeRetRecepcao2();
+                    alleZo.svcanNFeRetAutorizacao3.nfeCabecMsg Header = new alleZo.svcanNFeRetAutorizacao3.nfeCabecMsg();
+                    alleZo.svcanNFeRetAutorizacao3.NfeRetAutorizacao wsNFe = new alleZo.svcanNFeRetAutorizacao3.NfeRetAutorizacao();
                     wsNFe.Url = enderecos._Enderecos3(tipoEndereco);
                     wsNFe.ClientCertificates.Add(Certificado.BuscaCertificado(numeroSerial));
                     Header.cUF = UF;
                     Header.versaoDados = "3.10";
                     wsNFe.nfeCabecMsgValue = Header;
-                    XmlNode retorno = wsNFe.nfeRetRecepcao2(elemento.ChildNodes[1]);
+                    XmlNode retorno = wsNFe.nfeRetAutorizacaoLote(elemento.ChildNodes[1]);
                     XElement xmlRetorno = XElement.Parse((retorno as System.Xml.XmlElement).OuterXml);
                     xmlStatusNFe = xmlRetorno;
                 }
@@ -864,15 +864,9 @@ namespace alleZo
                 }
                 else if (tipoEndereco == "420202") // Rio Grande do Sul homologacao
                 {
-                    // This code still goes through a 3.10 proxy with a header, although the method
-                    // builds a 4.00 body.
-                    alleZo.svrsHomNFeRetAutorizacao3.nfeCabecMsg Header = new alleZo.svrsHomNFeRetAutorizacao3.nfeCabecMsg();
-                    alleZo.svrsHomNFeRetAutorizacao3.NfeRetAutorizacao wsNFe = new alleZo.svrsHomNFeRetAutorizacao3.NfeRetAutorizacao();
-                    wsNFe.Url = enderecos._Enderecos3(tipoEndereco);
+                    alleZo.br.gov.rs.svrs.nfeRecibo4.NFeRetAutorizacao4 wsNFe = new alleZo.br.gov.rs.svrs.nfeRecibo4.NFeRetAutorizacao4();
+                    wsNFe.Url = "https://nfe-homologacao.svrs.rs.gov.br/ws/NfeRetAutorizacao/NFeRetAutorizacao4.asmx";
                     wsNFe.ClientCertificates.Add(Certificado.BuscaCertificado(numeroSerial));
-                    Header.cUF = UF;
-                    Header.versaoDados = "3.10";
-                    wsNFe.nfeCabecMsgValue = Header;
                     XmlNode retorno = wsNFe.nfeRetAutorizacaoLote(elemento.ChildNodes[1]);
                     XElement xmlRetorno = XElement.Parse((retorno as System.Xml.XmlElement).OuterXml);
                     xmlStatusNFe = xmlRetorno;
@@ -897,8 +891,6 @@ namespace alleZo
                 }
                 else if (tipoEndereco == "990102") // AN producao
                 {
-                    // The fixed 4.00 address is used here, while the test-environment code below
-                    // still goes through _Enderecos3.
                     alleZo.br.gov.fazenda.svc.wwwRetorno4.NFeRetAutorizacao4 wsNFe = new alleZo.br.gov.fazenda.svc.wwwRetorno4.NFeRetAutorizacao4();
                     wsNFe.Url = "https://www.svc.fazenda.gov.br/NFeRetAutorizacao4/NFeRetAutorizacao4.asmx";
                     wsNFe.ClientCertificates.Add(Certificado.BuscaCertificado(numeroSerial));
@@ -908,14 +900,10 @@ namespace alleZo
                 }
                 else if (tipoEndereco == "990202") // AN homologacao
                 {
-                    alleZo.svc.an.hom.recepcao.nfeCabecMsg Header = new alleZo.svc.an.hom.recepcao.nfeCabecMsg();
-                    alleZo.svc.an.hom.recepcao.NfeRetRecepcao2 wsNFe = new alleZo.svc.an.hom.recepcao.NfeRetRecepcao2();
-                    wsNFe.Url = enderecos._Enderecos3(tipoEndereco);
+                    alleZo.br.gov.fazenda.svc.wwwRetorno4.NFeRetAutorizacao4 wsNFe = new alleZo.br.gov.fazenda.svc.wwwRetorno4.NFeRetAutorizacao4();
+                    wsNFe.Url = "https://hom.svc.fazenda.gov.br/NFeRetAutorizacao4/NFeRetAutorizacao4.asmx";
                     wsNFe.ClientCertificates.Add(Certificado.BuscaCertificado(numeroSerial));
-                    Header.cUF = UF;
-                    Header.versaoDados = "3.10";
-                    wsNFe.nfeCabecMsgValue = Header;
-                    XmlNode retorno = wsNFe.nfeRetRecepcao2(elemento.ChildNodes[1]);
+                    XmlNode retorno = wsNFe.nfeRetAutorizacaoLote(elemento.ChildNodes[1]);
                     XElement xmlRetorno = XElement.Parse((retorno as System.Xml.XmlElement).OuterXml);
                     xmlStatusNFe = xmlRetorno;
                 }
@@ -940,6 +928,7 @@ namespace alleZo
                     XmlNode retorno = wsNFe.nfeRetAutorizacaoLote(elemento.ChildNodes[1]);
                     XElement xmlRetorno = XElement.Parse((retorno as System.Xml.XmlElement).OuterXml);
                     xmlStatusNFe = xmlRetorno;
+                    System.IO.Directory.CreateDirectory(@"C:\Prisarix");
                     xmlStatusNFe.Save(@"C:\Prisarix\NFCeRecibo.xml");
                 }
                 else if (tipoEndereco == "recHomNFCeRS") // homologacao RS
@@ -959,7 +948,8 @@ namespace alleZo
                     XmlNode retorno = wsNFe.nfeRetAutorizacaoLote(elemento.ChildNodes[1]);
                     XElement xmlRetorno = XElement.Parse((retorno as System.Xml.XmlElement).OuterXml);
                     xmlStatusNFe = xmlRetorno;
-                    xmlStatusNFe.Save(@"D:\NFE4.0\NFCeRecibo.xml");
+                    System.IO.Directory.CreateDirectory(@"C:\Prisarix");
+                    xmlStatusNFe.Save(@"C:\Prisarix\NFCeRecibo.xml");
                 }
             }
             catch (Exception ex)

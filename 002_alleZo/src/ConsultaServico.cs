@@ -15,8 +15,8 @@ namespace alleZo
     {
         /// <summary>
         /// Holds the reply from the last call that succeeded. A call that fails, or that gets an
-        /// address code with no matching branch, leaves the earlier reply in place. Callers must
-        /// rely on the return value, not on this field changing.
+        /// address code with no matching branch, leaves the earlier reply in place and returns a
+        /// message. Callers must rely on the return value, not on this field changing.
         /// </summary>
         private XElement xmlServico;
         /// <summary>
@@ -25,8 +25,8 @@ namespace alleZo
         public XElement _xmlServico { get { return xmlServico; } }
         /// <summary>
         /// Legacy status query whose endpoints come from Enderecos._Enderecos. A null return means
-        /// either the reply was stored or the code matched no branch. A non-null return is the
-        /// message of the exception that stopped the call. tipoEndereco must match one of the
+        /// the reply was stored. A non-null return is the message of the exception that stopped
+        /// the call, or of a code that matched no branch. tipoEndereco must match one of the
         /// literal codes exactly, since comparison is ordinal and case-sensitive. xmlConsulta must
         /// hold the request element as its second child node, normally right after an XML
         /// declaration.
@@ -80,7 +80,7 @@ namespace alleZo
 
                     xmlServico = xmlRetorno;
 
-                    // Success is signalled by null, the same as an unmatched code.
+                    // Success is signalled by null.
                     return null;
                 }
                 else if (tipoEndereco == "410105") //Sefaz Paraná Produção
@@ -234,9 +234,8 @@ namespace alleZo
                 }
                 else
                 {
-                    // An unknown code returns null without a request. To the caller this looks the
-                    // same as success, and xmlServico still holds the earlier reply.
-                    return null;
+                    // An unknown code makes no request and returns this message.
+                    return "Código de endereço não atendido: " + tipoEndereco;
                 }
 
             }
@@ -544,7 +543,7 @@ namespace alleZo
                 }
                 else
                 {
-                    return null;
+                    return "Código de endereço não atendido: " + tipoEndereco;
                 }
 
             }
@@ -856,9 +855,8 @@ namespace alleZo
 
                 else
                 {
-                    // An unmatched code returns null without a request, which looks the same as
-                    // success. The stored reply stays unchanged.
-                    return null;
+                    // An unmatched code makes no request and returns this message.
+                    return "Código de endereço não atendido: " + tipoEndereco;
                 }
 
             }

@@ -174,11 +174,9 @@ namespace alleZo
             if (tipoServico == "990105") { Wsdl = "https://www.svc.fazenda.gov.br/NfeStatusServico2/NfeStatusServico2.asmx"; }
             if (tipoServico == "990107") { Wsdl = "https://www.svc.fazenda.gov.br/RecepcaoEvento/RecepcaoEvento.asmx"; }
 
-            // These test entries carry the same reception addresses as in _Enderecos, so codes
-            // 990201 and 990202 resolve to different service kinds than 990101 and 990102 in this
-            // table.
-            if (tipoServico == "990201") { Wsdl = "https://hom.svc.fazenda.gov.br/NfeRecepcao2/NfeRecepcao2.asmx"; }
-            if (tipoServico == "990202") { Wsdl = "https://hom.svc.fazenda.gov.br/NfeRetRecepcao2/NfeRetRecepcao2.asmx"; }
+            // Test codes 01 and 02 go to the authorization services too.
+            if (tipoServico == "990201") { Wsdl = "https://hom.svc.fazenda.gov.br/NfeAutorizacao/NfeAutorizacao.asmx"; }
+            if (tipoServico == "990202") { Wsdl = "https://hom.svc.fazenda.gov.br/NfeRetAutorizacao/NfeRetAutorizacao.asmx"; }
             if (tipoServico == "990203") { Wsdl = "https://hom.svc.fazenda.gov.br/NfeInutilizacao2/NfeInutilizacao2.asmx"; }
             if (tipoServico == "990204") { Wsdl = "https://hom.svc.fazenda.gov.br/NfeConsulta2/NfeConsulta2.asmx"; }
             if (tipoServico == "990205") { Wsdl = "https://hom.svc.fazenda.gov.br/NfeStatusServico2/NfeStatusServico2.asmx"; }

@@ -10,8 +10,7 @@ namespace alleZo
     class Inutilizacao
     {
         /// <summary>
-        /// Set only when a request gets an answer; otherwise it keeps the value from an earlier
-        /// call or stays null.
+        /// Cleared at the start of each call and set only when a request gets an answer.
         /// </summary>
         private XElement xmlRetInutilizacao;
 
@@ -21,9 +20,8 @@ namespace alleZo
         }
 
         /// <summary>
-        /// Uses the 2.00 data layout. Returns null both when a call succeeds and when no branch
-        /// matches the code, so a caller must check the stored response to tell these apart; any
-        /// exception comes back as its message text instead.
+        /// Uses the 2.00 data layout. Returns null when a call succeeds; a code that matches no
+        /// branch, or any exception, comes back as a message text instead.
         /// </summary>
         public string inutilizarNfe(string UF, int tipoAmbiente, string numeroSerial, string tipoEndereco, System.Xml.XmlDocument xmlCancel)
         {
@@ -31,6 +29,7 @@ namespace alleZo
             {
                 Certificado certificado = new Certificado();
                 Enderecos enderecos = new Enderecos();
+                xmlRetInutilizacao = null;
                 // The codes are compared exactly and the blocks are separate ifs, not else-ifs;
                 // each code matches at most one block, and an unknown code sends nothing.
                 if (tipoEndereco == "000203") //SVSP
@@ -141,7 +140,8 @@ namespace alleZo
                     XElement arqAntigo = XElement.Parse((xRetorno as System.Xml.XmlElement).OuterXml);
                     xmlRetInutilizacao = arqAntigo;
                 }
-                // Reached on success and also when no code matched.
+                if (xmlRetInutilizacao == null)
+                    return "Código de endereço não atendido: " + tipoEndereco;
                 return null;
             }
             catch (Exception myerr)
@@ -162,6 +162,7 @@ namespace alleZo
             {
                 Certificado certificado = new Certificado();
                 Enderecos enderecos = new Enderecos();
+                xmlRetInutilizacao = null;
                 if (tipoEndereco == "000203") //SVSP
                 {
                     wsInutilizacaoScan.NfeInutilizacao2 serv = new wsInutilizacaoScan.NfeInutilizacao2();
@@ -310,7 +311,9 @@ namespace alleZo
                     XElement arqAntigo = XElement.Parse((xRetorno as System.Xml.XmlElement).OuterXml);
                     xmlRetInutilizacao = arqAntigo;
                 }
-                // As in the 2.00 method, null stands for success and for an unmatched code alike.
+                // As in the 2.00 method, null stands for success.
+                if (xmlRetInutilizacao == null)
+                    return "Código de endereço não atendido: " + tipoEndereco;
                 return null;
             }
             catch (Exception myerr)
@@ -330,6 +333,7 @@ namespace alleZo
             {
                 Certificado certificado = new Certificado();
                 Enderecos enderecos = new Enderecos();
+                xmlRetInutilizacao = null;
                 // This assignment replaces the protocol list instead of adding to it, so any other
                 // protocol that was enabled before is turned off.
                 System.Net.ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Tls12; //TLS 1.2
@@ -361,17 +365,11 @@ namespace alleZo
                     xmlRetInutilizacao = arqAntigo;
                 }
 
-                // For this code the version-3 proxy is still used with a 3.10 header, so this
-                // branch does not follow the version-4 contract.
                 if (tipoEndereco == "410203")
                 {
-                    nfe3InutilizacaoPR.NfeInutilizacao3 serv = new nfe3InutilizacaoPR.NfeInutilizacao3();
-                    serv.Url = enderecos._Enderecos3(tipoEndereco);
+                    proInutilizacaoPr4.NFeInutilizacao4 serv = new proInutilizacaoPr4.NFeInutilizacao4();
+                    serv.Url = "https://homologacao.nfe.sefa.pr.gov.br/nfe/NFeInutilizacao4?wsdl";
                     serv.ClientCertificates.Add(certificado.BuscaCertificado(numeroSerial));
-                    nfe3InutilizacaoPR.nfeCabecMsg cabecalho = new nfe3InutilizacaoPR.nfeCabecMsg();
-                    cabecalho.cUF = UF;
-                    cabecalho.versaoDados = "3.10";
-                    serv.nfeCabecMsgValue = cabecalho;
                     System.Xml.XmlNode xRetorno = serv.nfeInutilizacaoNF(xmlCancel.ChildNodes[1]);
                     XElement arqAntigo = XElement.Parse((xRetorno as System.Xml.XmlElement).OuterXml);
                     xmlRetInutilizacao = arqAntigo;
@@ -473,8 +471,9 @@ namespace alleZo
                     XElement arqAntigo = XElement.Parse((xRetorno as System.Xml.XmlElement).OuterXml);
                     xmlRetInutilizacao = arqAntigo;
                 }
-                // Null stands for success and for an unmatched code alike; check the stored
-                // response to tell them apart.
+                // Null stands for success.
+                if (xmlRetInutilizacao == null)
+                    return "Código de endereço não atendido: " + tipoEndereco;
                 return null;
             }
             catch (Exception myerr)

@@ -234,12 +234,12 @@ public class NANO_Class : NANO_Interface
         {
             string conn_String = conectar;
             string pessoa = "";
-            SqlConnection conn = new SqlConnection(conn_String.ToString());
+            using SqlConnection conn = new SqlConnection(conn_String.ToString());
             conn.Open();
 
             SqlCommand comm = new SqlCommand("SELECT * FROM PESSOAS WHERE PES_CODIGO=@PES_CODIGO", conn);
             comm.Parameters.AddWithValue("@PES_CODIGO", IDpessoa);
-            SqlDataReader dtr = comm.ExecuteReader();
+            using SqlDataReader dtr = comm.ExecuteReader();
 
             while (dtr.Read())
             {
@@ -814,6 +814,9 @@ public class NANO_Class : NANO_Interface
         {
             string cStat = "";
             string xMotivo = "";
+            // Cleared first so a rejected letter cannot leave an earlier protocol and key behind.
+            prot_Carta = "";
+            chav_NFe = "";
 
             XmlDocument xmlCancel2 = new XmlDocument();
             xmlCancel2.LoadXml(xmlCarta);
@@ -857,8 +860,8 @@ public class NANO_Class : NANO_Interface
                                 {
 
                                     prot_Carta = infEvent2.GetElementsByTagName("nProt")[0].InnerText;
-                                    // chav_NFe is set only for this event code; otherwise it keeps
-                                    // what an earlier call stored.
+                                    // chav_NFe is set only for this event code; otherwise it stays
+                                    // "".
                                     chav_NFe = infEvent2.GetElementsByTagName("chNFe")[0].InnerText;
                                 }
                             }
@@ -933,7 +936,7 @@ public class NANO_Class : NANO_Interface
             Armazenar salvarXml = new Armazenar();
 
 
-            // prot_Carta and chav_NFe come from the last call that set them.
+            // prot_Carta and chav_NFe come from the last retornarCarta* call ("" when rejected).
             string retorno = salvarXml.salvarXMLCarta(Documento, _prot_Carta, chav_NFe, Conectar, xmlCartaProc, xmlCartaEvento);
             return retorno;
 
@@ -1051,7 +1054,7 @@ public class NANO_Class : NANO_Interface
                                 cStat = infEvent2.GetElementsByTagName("cStat")[0].InnerText;
                                 xMotivo = infEvent2.GetElementsByTagName("xMotivo")[0].InnerText;
 
-                                if (cStat == "136")
+                                if (cStat == "135" || cStat == "136")
                                 {
 
                                     chav_NFe = infEvent2.GetElementsByTagName("chNFe")[0].InnerText;
@@ -1811,6 +1814,8 @@ public class NANO_Class : NANO_Interface
             string nDup = "";
             string dVenc = "";
             string vValor = "0";
+            // No dup saved gives "0", not what an earlier call left in the shared field.
+            retorno = "0";
 
             XmlDocument xml = new XmlDocument();
             xml.Load(xmlOrigem);
@@ -2232,6 +2237,9 @@ public class NANO_Class : NANO_Interface
         {
             string cStat = "";
             string xMotivo = "";
+            // Cleared first so a rejected letter cannot leave an earlier protocol and key behind.
+            prot_Carta = "";
+            chav_NFe = "";
 
             XmlDocument xmlCancel2 = new XmlDocument();
             xmlCancel2.LoadXml(xmlCarta);
@@ -2822,10 +2830,9 @@ public class NANO_Class : NANO_Interface
                             Recibo = infRece.GetElementsByTagName("nRec")[0].InnerText;
                         }
                     }
-                    // Writes the signed document to a fixed local file after a successful send. If
-                    // that folder is missing, Save throws and the method returns the message even
-                    // though the service accepted the batch. In that case Recibo is already
-                    // updated but xmlNFeConsulta is not.
+                    // Writes the signed document to a fixed local file after a successful send,
+                    // making the folder when it is missing.
+                    System.IO.Directory.CreateDirectory("C:\\Prisarix");
                     xmlNFeAssinado.Save("C:\\Prisarix\\XMLRetorno.xml");
 
                     xmlNFeConsulta = new XmlDocument();
@@ -3124,6 +3131,9 @@ public class NANO_Class : NANO_Interface
         {
             string cStat = "";
             string xMotivo = "";
+            // Cleared first so a rejected letter cannot leave an earlier protocol and key behind.
+            prot_Carta = "";
+            chav_NFe = "";
 
             XmlDocument xmlCancel2 = new XmlDocument();
             xmlCancel2.LoadXml(xmlCarta);
@@ -3890,7 +3900,7 @@ public class NANO_Class : NANO_Interface
         try
         {
             // configurando o MailMessage
-            MailMessage mMailMessage = new MailMessage();
+            using MailMessage mMailMessage = new MailMessage();
             mMailMessage.From = new MailAddress(emailOrigem, empresa);
             // MailAddressCollection.Add accepts several addresses separated by commas.
             mMailMessage.To.Add(emailDestino);
@@ -3924,7 +3934,7 @@ public class NANO_Class : NANO_Interface
             }
 
             //CONFIGURACOES DO SMTP
-            SmtpClient mSmtpClient = new SmtpClient();
+            using SmtpClient mSmtpClient = new SmtpClient();
             mSmtpClient.Host = smtp;
             // smtpAut switches SSL, not authentication; credentials are always set.
             mSmtpClient.EnableSsl = smtpAut;

@@ -283,18 +283,16 @@ namespace alleZo
                     System.Xml.Linq.XElement resultadoAutorizacao = System.Xml.Linq.XElement.Parse((xmlRetornoAutorizacao as System.Xml.XmlElement).OuterXml);
                     this.xmlAutoNFe = resultadoAutorizacao;
                 }
-                // This code uses the NfeRecepcao2 client and operation under the 3.10 header,
-                // unlike the 990101 block above.
                 if (tipoEndereco == "990201")
                 {
-                    alleZo.svc.an.hom.enviar.nfeCabecMsg cabecMsg = new svc.an.hom.enviar.nfeCabecMsg();
-                    alleZo.svc.an.hom.enviar.NfeRecepcao2 autorizacao = new svc.an.hom.enviar.NfeRecepcao2();
+                    alleZo.svcanNFeAutorizacao3.nfeCabecMsg cabecMsg = new svcanNFeAutorizacao3.nfeCabecMsg();
+                    alleZo.svcanNFeAutorizacao3.NfeAutorizacao autorizacao = new svcanNFeAutorizacao3.NfeAutorizacao();
                     autorizacao.Url = lerEndereco._Enderecos3(tipoEndereco);
                     autorizacao.ClientCertificates.Add(cert.BuscaCertificado(numeroSerial));
                     cabecMsg.cUF = UF;
                     cabecMsg.versaoDados = "3.10";
                     autorizacao.nfeCabecMsgValue = cabecMsg;
-                    System.Xml.XmlNode xmlRetornoAutorizacao = autorizacao.nfeRecepcaoLote2(xmlNFe.ChildNodes[1]);
+                    System.Xml.XmlNode xmlRetornoAutorizacao = autorizacao.nfeAutorizacaoLote(xmlNFe.ChildNodes[1]);
                     System.Xml.Linq.XElement resultadoAutorizacao = System.Xml.Linq.XElement.Parse((xmlRetornoAutorizacao as System.Xml.XmlElement).OuterXml);
                     this.xmlAutoNFe = resultadoAutorizacao;
                 }
@@ -424,16 +422,11 @@ namespace alleZo
                     System.Xml.Linq.XElement resultadoAutorizacao = System.Xml.Linq.XElement.Parse((xmlRetornoAutorizacao as System.Xml.XmlElement).OuterXml);
                     this.xmlAutoNFe = resultadoAutorizacao;
                 }
-                // This code uses the 3.10 client, header and address table inside the 4.00 method.
                 if (tipoEndereco == "420201")
                 {
-                    alleZo.svrsHomNFeAutorizacao3.nfeCabecMsg cabecMsg = new svrsHomNFeAutorizacao3.nfeCabecMsg();
-                    alleZo.svrsHomNFeAutorizacao3.NfeAutorizacao autorizacao = new svrsHomNFeAutorizacao3.NfeAutorizacao();
-                    autorizacao.Url = lerEndereco._Enderecos3(tipoEndereco);
+                    alleZo.br.gov.rs.svrs.nfe4.NFeAutorizacao4 autorizacao = new br.gov.rs.svrs.nfe4.NFeAutorizacao4();
+                    autorizacao.Url = "https://nfe-homologacao.svrs.rs.gov.br/ws/NfeAutorizacao/NFeAutorizacao4.asmx";
                     autorizacao.ClientCertificates.Add(cert.BuscaCertificado(numeroSerial));
-                    cabecMsg.cUF = UF;
-                    cabecMsg.versaoDados = "3.10";
-                    autorizacao.nfeCabecMsgValue = cabecMsg;
                     System.Xml.XmlNode xmlRetornoAutorizacao = autorizacao.nfeAutorizacaoLote(xmlNFe.ChildNodes[1]);
                     System.Xml.Linq.XElement resultadoAutorizacao = System.Xml.Linq.XElement.Parse((xmlRetornoAutorizacao as System.Xml.XmlElement).OuterXml);
                     this.xmlAutoNFe = resultadoAutorizacao;
@@ -447,9 +440,9 @@ namespace alleZo
                     System.Xml.XmlNode xmlRetornoAutorizacao = autorizacao.nfeAutorizacaoLote(xmlNFe.ChildNodes[1]);
                     System.Xml.Linq.XElement resultadoAutorizacao = System.Xml.Linq.XElement.Parse((xmlRetornoAutorizacao as System.Xml.XmlElement).OuterXml);
                     this.xmlAutoNFe = resultadoAutorizacao;
-                    // Writes the reply to a fixed path and overwrites it on every call. If the
-                    // folder is missing, Save throws after _xmlAutoNFe has already been set. The
-                    // caller then gets an error message while a valid reply is stored.
+                    // Writes the reply to a fixed path, making the folder when it is missing, and
+                    // overwrites it on every call.
+                    System.IO.Directory.CreateDirectory("C:\\Prisarix");
                     this.xmlAutoNFe.Save("C:\\Prisarix\\XMLenvio.xml");
                 }
                 if (tipoEndereco == "430201")
@@ -471,18 +464,12 @@ namespace alleZo
                     System.Xml.Linq.XElement resultadoAutorizacao = System.Xml.Linq.XElement.Parse((xmlRetornoAutorizacao as System.Xml.XmlElement).OuterXml);
                     this.xmlAutoNFe = resultadoAutorizacao;
                 }
-                // This code uses the NfeRecepcao2 client with a 3.10 header inside the 4.00
-                // method.
                 if (tipoEndereco == "990201")
                 {
-                    alleZo.svc.an.hom.enviar.nfeCabecMsg cabecMsg = new svc.an.hom.enviar.nfeCabecMsg();
-                    alleZo.svc.an.hom.enviar.NfeRecepcao2 autorizacao = new svc.an.hom.enviar.NfeRecepcao2();
-                    autorizacao.Url = lerEndereco._Enderecos3(tipoEndereco);
+                    alleZo.br.gov.fazenda.svc.wwwEnviar4.NFeAutorizacao4 autorizacao = new br.gov.fazenda.svc.wwwEnviar4.NFeAutorizacao4();
+                    autorizacao.Url = "https://hom.svc.fazenda.gov.br/NFeAutorizacao4/NFeAutorizacao4.asmx";
                     autorizacao.ClientCertificates.Add(cert.BuscaCertificado(numeroSerial));
-                    cabecMsg.cUF = UF;
-                    cabecMsg.versaoDados = "3.10";
-                    autorizacao.nfeCabecMsgValue = cabecMsg;
-                    System.Xml.XmlNode xmlRetornoAutorizacao = autorizacao.nfeRecepcaoLote2(xmlNFe.ChildNodes[1]);
+                    System.Xml.XmlNode xmlRetornoAutorizacao = autorizacao.nfeAutorizacaoLote(xmlNFe.ChildNodes[1]);
                     System.Xml.Linq.XElement resultadoAutorizacao = System.Xml.Linq.XElement.Parse((xmlRetornoAutorizacao as System.Xml.XmlElement).OuterXml);
                     this.xmlAutoNFe = resultadoAutorizacao;
                 }
@@ -523,8 +510,8 @@ namespace alleZo
                     System.Xml.XmlNode xmlRetornoAutorizacao = autorizacao.nfeAutorizacaoLote(xmlNFe.ChildNodes[1]);
                     System.Xml.Linq.XElement resultadoAutorizacao = System.Xml.Linq.XElement.Parse((xmlRetornoAutorizacao as System.Xml.XmlElement).OuterXml);
                     this.xmlAutoNFe = resultadoAutorizacao;
-                    // Same fixed-path save as above, with the same rule: a failed write returns a
-                    // message even though the reply is already stored.
+                    // Same fixed-path save as above.
+                    System.IO.Directory.CreateDirectory("C:\\Prisarix");
                     this.xmlAutoNFe.Save("C:\\Prisarix\\XMLenvio.xml");
                 }
                 // Reached both after a successful send and when no code matched.
@@ -532,8 +519,7 @@ namespace alleZo
             }
             catch (Exception ex)
             {
-                // Only the message text is passed back, and it may describe a failure that
-                // happened after the reply was stored.
+                // Only the message text is passed back.
                 return ex.Message.ToString();
             }
         }
