@@ -71,7 +71,7 @@ iniciar_servidores() {
 }
 
 # Central database (MariaDB, real): its own data folder and socket, TCP on 127.0.0.1:3306; made
-# anew on each start with 002_alleZo/sql/central.sql and the test rows.
+# anew on each start with alleZo/sql/central.sql and the test rows.
 export SENHA_CENTRAL=nano123
 iniciar_mariadb() {
     local bd="$dados/mariadb"
@@ -86,13 +86,13 @@ CREATE DATABASE nanocentral;
 CREATE USER IF NOT EXISTS 'nano'@'localhost' IDENTIFIED BY '$SENHA_CENTRAL';
 GRANT ALL ON nanocentral.* TO 'nano'@'localhost';
 SQL
-    cat "$raiz/002_alleZo/sql/central.sql" "$raiz/tests/dados/central.sql" | mariadb --socket="$bd/mysqld.sock" -uroot nanocentral
+    cat "$raiz/alleZo/sql/central.sql" "$raiz/tests/dados/central.sql" | mariadb --socket="$bd/mysqld.sock" -uroot nanocentral
 }
 
 # Creates the ERP catalog $1 afresh through SqlClient, as tests/BancoErp.cs does: drops it, creates
-# it, runs 002_alleZo/sql/erp.sql in it, then any further SQL files given (the ERP's own rows).
+# it, runs alleZo/sql/erp.sql in it, then any further SQL files given (the ERP's own rows).
 catalogo_erp() {
-    local arquivos="$raiz/002_alleZo/sql/erp.sql" a
+    local arquivos="$raiz/alleZo/sql/erp.sql" a
     for a in "${@:2}"; do arquivos+=":$a"; done
     ERP_CATALOGO="$1" ERP_ARQUIVOS="$arquivos" csharp -r:System.Data -e '
         System.Action<string, string> sql = (catalogo, texto) => {

@@ -6,7 +6,7 @@ namespace Testes
 {
     /// <summary>
     /// Catálogos do banco do ERP (SQL Server; nos testes, o substituto da porta 14330) criados pelo
-    /// SqlClient a partir do esquema 002_alleZo/sql/erp.sql, e comandos diretos para preparar e
+    /// SqlClient a partir do esquema alleZo/sql/erp.sql, e comandos diretos para preparar e
     /// conferir linhas.
     /// </summary>
     public static class BancoErp

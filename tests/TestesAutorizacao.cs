@@ -10,7 +10,7 @@ using Xunit;
 namespace Testes
 {
     /// <summary>
-    /// Authorization jobs of 002 against the tax authority stand-in (port 8082): service status,
+    /// Authorization jobs of alleZo against the tax authority stand-in (port 8082): service status,
     /// send, receipt, status by key, the authorized document and NFC-e contingency, signed with the
     /// installed test certificate.
     /// </summary>

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Testes
 {
-    /// <summary>Os trabalhos de 002 no banco do ERP (SQL Server; aqui o substituto da porta 14330),
+    /// <summary>Os trabalhos de alleZo no banco do ERP (SQL Server; aqui o substituto da porta 14330),
     /// cada teste no seu catálogo novo.</summary>
     public class TestesBanco
     {

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Testes
 {
-    // Banco central (MariaDB iniciado por ambiente.sh com 002_alleZo/sql/central.sql e dados/central.sql).
+    // Banco central (MariaDB iniciado por ambiente.sh com alleZo/sql/central.sql e dados/central.sql).
     public class TestesCentral
     {
         readonly NANO_Class nano = new NANO_Class();

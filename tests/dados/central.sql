@@ -1,4 +1,4 @@
--- Linhas de teste do banco central (carregadas por ambiente.sh depois de 002_alleZo/sql/central.sql).
+-- Linhas de teste do banco central (carregadas por ambiente.sh depois de alleZo/sql/central.sql).
 INSERT INTO EMPRESAS (CNPJ, RAZAO_SOCIAL, SITUACAO) VALUES ('11222333000181', 'EMPRESA BLOQUEADA LTDA', 2);
 INSERT INTO IBPT VALUES
 ('01012100', '', '0', 'Cavalos reprodutores de raça pura', '13.45', '15.45', '18.00', '0.00', '2026-01-01', '2026-12-31', '26.1.A', 'IBPT'),
