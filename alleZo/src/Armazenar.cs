@@ -46,8 +46,7 @@ namespace alleZo
 
                 // The connection is built from the caller's string on every call and is never kept
                 // between calls.
-                string conectarB = conectar;
-                SqlConnection conectarBanco = new SqlConnection(conectarB.ToString()); //conecta com o banco de dados
+                SqlConnection conectarBanco = new SqlConnection(conectar); //conecta com o banco de dados
 
                 SqlCommand comandoBanco = new SqlCommand(strSQL, conectarBanco);
 
@@ -90,7 +89,7 @@ namespace alleZo
             }
             catch (Exception erro)
             {
-                return erro.Message.ToString();
+                return erro.Message;
             }
         }
         #endregion
@@ -118,8 +117,7 @@ namespace alleZo
                     strSQL = @"UPDATE TRANSACOES_COMPRAS SET TRA_NFE_CHAVE=@TRA_NFE_CHAVE, TRA_NFE_PROT_AUTO=@TRA_NFE_PROT_AUTO, TRA_NFE_XML_PROC=@TRA_NFE_XML_PROC WHERE TRA_DOCUMENTO=@TRA_DOCUMENTO";
                 }
 
-                string conectarB = conectar;
-                SqlConnection conectarBanco = new SqlConnection(conectarB.ToString()); //conecta com o banco de dados
+                SqlConnection conectarBanco = new SqlConnection(conectar); //conecta com o banco de dados
 
                 SqlCommand comandoBanco = new SqlCommand(strSQL, conectarBanco);
 
@@ -148,7 +146,7 @@ namespace alleZo
             }
             catch (Exception erro)
             {
-                return erro.Message.ToString();
+                return erro.Message;
             }
         }
         #endregion
@@ -176,8 +174,7 @@ namespace alleZo
                     strSQL = @"UPDATE TRANSACOES_COMPRAS SET TRA_NFE_XML_EVEN=@TRA_NFE_XML_EVEN, TRA_NFE_XML_CANC=@TRA_NFE_XML_CANC, TRA_NFE_PROT_CANC=@TRA_NFE_PROT_CANC WHERE TRA_DOCUMENTO=@TRA_DOCUMENTO";
                 }
 
-                string conectarB = conectar;
-                SqlConnection conectarBanco = new SqlConnection(conectarB.ToString()); //conecta com o banco de dados
+                SqlConnection conectarBanco = new SqlConnection(conectar); //conecta com o banco de dados
 
                 SqlCommand comandoBanco = new SqlCommand(strSQL, conectarBanco);
 
@@ -206,7 +203,7 @@ namespace alleZo
             }
             catch (Exception erro)
             {
-                return erro.Message.ToString();
+                return erro.Message;
             }
         }
         #endregion
@@ -222,8 +219,7 @@ namespace alleZo
             {
                 strSQL = @"UPDATE CARTA_CORRECAO SET CAR_XML_AUTO=@CAR_XML_AUTO, CAR_XML_PROC=@CAR_XML_PROC, CAR_PROTOCOLO=@CAR_PROTOCOLO, CAR_CHAVE=@CAR_CHAVE WHERE CAR_CODIGO=@CAR_CODIGO";
 
-                string conectarB = conectar;
-                SqlConnection conectarBanco = new SqlConnection(conectarB.ToString()); //conecta com o banco de dados
+                SqlConnection conectarBanco = new SqlConnection(conectar); //conecta com o banco de dados
 
                 SqlCommand comandoBanco = new SqlCommand(strSQL, conectarBanco);
 
@@ -253,7 +249,7 @@ namespace alleZo
             }
             catch (Exception erro)
             {
-                return erro.Message.ToString();
+                return erro.Message;
             }
         }
         #endregion
@@ -283,8 +279,7 @@ namespace alleZo
                     strSQL = "SELECT TRA_DOCUMENTO, TRA_NFE_XML_PROC, TRA_NFE_XML_CANC, TRA_NFE_CHAVE FROM TRANSACOES_COMPRAS WHERE (TRA_DOCUMENTO = @TRA_DOCUMENTO)";
                 }
 
-                string conectarB = conectar;
-                SqlConnection conectarBanco = new SqlConnection(conectarB.ToString()); //conecta com o banco de dados
+                SqlConnection conectarBanco = new SqlConnection(conectar); //conecta com o banco de dados
 
                 SqlCommand comandoBanco = new SqlCommand(strSQL, conectarBanco);
                 comandoBanco.Parameters.AddWithValue("@TRA_DOCUMENTO", Documento);
@@ -353,7 +348,7 @@ namespace alleZo
             }
             catch (Exception erro)
             {
-                return erro.Message.ToString();
+                return erro.Message;
             }
         }
         #endregion
@@ -379,8 +374,7 @@ namespace alleZo
                     strSQL = "SELECT CAR_CODIGO, CAR_XML_PROC, CAR_XML_AUTO, CAR_CHAVE, CAR_SEQUENCIA, CAR_ORIGEM FROM CARTA_CORRECAO WHERE (CAR_ORIGEM =" + origem.ToString() + ") AND (CAR_CODIGO = @CAR_CODIGO)";
                 }                
                 
-                string conectarB = conectar;
-                SqlConnection conectarBanco = new SqlConnection(conectarB.ToString()); //conecta com o banco de dados
+                SqlConnection conectarBanco = new SqlConnection(conectar); //conecta com o banco de dados
 
                 SqlCommand comandoBanco = new SqlCommand(strSQL, conectarBanco);
                 if (Documento == "0")
@@ -456,7 +450,7 @@ namespace alleZo
             }
             catch (Exception erro)
             {
-                return erro.Message.ToString();
+                return erro.Message;
             }
         }
         #endregion
@@ -485,8 +479,7 @@ namespace alleZo
                     strSQL = "SELECT TRA_DOCUMENTO, TRA_NFE_PROT_CANC FROM TRANSACOES_COMPRAS WHERE (TRA_DOCUMENTO = @TRA_DOCUMENTO)";
                 }
 
-                string conectarB = conectar;
-                SqlConnection conectarBanco = new SqlConnection(conectarB.ToString()); //conecta com o banco de dados
+                SqlConnection conectarBanco = new SqlConnection(conectar); //conecta com o banco de dados
 
                 SqlCommand comandoBanco = new SqlCommand(strSQL, conectarBanco);
                 comandoBanco.Parameters.AddWithValue("@TRA_DOCUMENTO", Documento);
@@ -519,7 +512,7 @@ namespace alleZo
             }
             catch (Exception verInicioErro)
             {
-                return verInicioErro.Message.ToString();
+                return verInicioErro.Message;
             }
         }
 
@@ -547,8 +540,7 @@ namespace alleZo
                     strSQL = @"UPDATE TRANSACOES_COMPRAS SET TRA_NFE_XML_INUP=@TRA_NFE_XML_INUP, TRA_NFE_XML_INUD=@TRA_NFE_XML_INUD WHERE TRA_DOCUMENTO=@TRA_DOCUMENTO";
                 }
 
-                string conectarB = conectar;
-                SqlConnection conectarBanco = new SqlConnection(conectarB.ToString()); //conecta com o banco de dados
+                SqlConnection conectarBanco = new SqlConnection(conectar); //conecta com o banco de dados
 
                 SqlCommand comandoBanco = new SqlCommand(strSQL, conectarBanco);
 
@@ -578,7 +570,7 @@ namespace alleZo
             }
             catch (Exception erro)
             {
-                return erro.Message.ToString();
+                return erro.Message;
             }
         }
         #endregion
@@ -594,8 +586,7 @@ namespace alleZo
             {
                 strSQL = @"INSERT INTO INUTILIZACOES(INU_FISCAL_INI, INU_FISCAL_FIN, INU_DATA, INU_XML_PROC, INU_XML_AUTO) VALUES (@INU_FISCAL_INI, @INU_FISCAL_FIN, @INU_DATA, @INU_XML_PROC, @INU_XML_AUTO)";
                 
-                string conectarB = conectar;
-                SqlConnection conectarBanco = new SqlConnection(conectarB.ToString()); //conecta com o banco de dados
+                SqlConnection conectarBanco = new SqlConnection(conectar); //conecta com o banco de dados
 
                 SqlCommand comandoBanco = new SqlCommand(strSQL, conectarBanco);
 
@@ -627,7 +618,7 @@ namespace alleZo
             }
             catch (Exception erro)
             {
-                return erro.Message.ToString();
+                return erro.Message;
             }
         }
         #endregion
@@ -644,9 +635,7 @@ namespace alleZo
         {
             try
             {
-                string conectarB = conectar;
-
-                SqlConnection conectarBanco = new SqlConnection(conectarB.ToString());
+                SqlConnection conectarBanco = new SqlConnection(conectar);
                 SqlCommand comandoBanco;
 
                 SqlDataReader resultadoComando;
@@ -715,7 +704,7 @@ namespace alleZo
                     // is disposed first, because a connection can serve only one open reader at a
                     // time.
                     conectarBanco.Close();
-                    conectarBanco = new SqlConnection(conectarB.ToString());
+                    conectarBanco = new SqlConnection(conectar);
                     comandoBanco = new SqlCommand(strSQL, conectarBanco);
                     comandoBanco.Parameters.AddWithValue("@DATAI", DataI ?? "");
                     comandoBanco.Parameters.AddWithValue("@DATAF", DataF ?? "");
@@ -775,7 +764,7 @@ namespace alleZo
 
                     strSQL = @"SELECT TRA_DOCUMENTO, TRA_DATA_ENTRADA, TRA_NFE_XML_PROC, TRA_NFE_CHAVE, TRA_NFE_XML_CANC, TRA_DOCUMENTO_EMITENTE FROM TRANSACOES_COMPRAS WHERE (TRA_DATA_ENTRADA BETWEEN @DATAI AND @DATAF)";
                     conectarBanco.Close();
-                    conectarBanco = new SqlConnection(conectarB.ToString());
+                    conectarBanco = new SqlConnection(conectar);
                     comandoBanco = new SqlCommand(strSQL, conectarBanco);
                     comandoBanco.Parameters.AddWithValue("@DATAI", DataI ?? "");
                     comandoBanco.Parameters.AddWithValue("@DATAF", DataF ?? "");
@@ -829,7 +818,7 @@ namespace alleZo
             }
             catch (Exception erro)
             {
-                return erro.Message.ToString();
+                return erro.Message;
             }
         }
 
@@ -847,8 +836,7 @@ namespace alleZo
             {
                 strSQL = @"INSERT INTO NFDESTINADAS(ultNSU, chNFe, CNPJ, xNome, dEmi, cSitNFe, cSitConf, xmlRet, vNF) VALUES (@ultNSU, @chNFe, @CNPJ, @xNome, @dEmi, @cSitNFe, @cSitConf, @xmlRet, @vNF)";
 
-                string conectarB = conectar;
-                SqlConnection conectarBanco = new SqlConnection(conectarB.ToString()); //conecta com o banco de dados
+                SqlConnection conectarBanco = new SqlConnection(conectar); //conecta com o banco de dados
 
                 SqlCommand comandoBanco = new SqlCommand(strSQL, conectarBanco);
 
@@ -882,7 +870,7 @@ namespace alleZo
             }
             catch (Exception erro)
             {
-                return erro.Message.ToString();
+                return erro.Message;
             }
         }
         #endregion
@@ -899,8 +887,7 @@ namespace alleZo
             {
                 strSQL = @"DELETE FROM NFDESTINADAS WHERE chNFe=@chNFe";
 
-                string conectarB = conectar;
-                SqlConnection conectarBanco = new SqlConnection(conectarB.ToString()); //conecta com o banco de dados
+                SqlConnection conectarBanco = new SqlConnection(conectar); //conecta com o banco de dados
 
                 SqlCommand comandoBanco = new SqlCommand(strSQL, conectarBanco);
 
@@ -926,7 +913,7 @@ namespace alleZo
             }
             catch (Exception erro)
             {
-                return erro.Message.ToString();
+                return erro.Message;
             }
         }
         #endregion
@@ -942,8 +929,7 @@ namespace alleZo
             {
                 strSQL = @"UPDATE TRANSACOES_COMPRAS SET TRA_DOCUMENTO_NUMERO=@TRA_DOCUMENTO_NUMERO, TRA_DATA_NOTAFISCAL=@TRA_DATA_NOTAFISCAL, TRA_DOCUMENTO_SERIE=@TRA_DOCUMENTO_SERIE, TRA_DOCUMENTO_TOTAL=@TRA_DOCUMENTO_TOTAL, TRA_DOCUMENTO_TOTAL_PRODUTOS=@TRA_DOCUMENTO_TOTAL_PRODUTOS, TRA_VALOR_IPI=@TRA_VALOR_IPI, TRA_VALOR_DESPESAS=@TRA_VALOR_DESPESAS, TRA_VALOR_FRETE=@TRA_VALOR_FRETE, TRA_VALOR_SEGURO=@TRA_VALOR_SEGURO, TRA_DESCONTO_PRODUTOS=@TRA_DESCONTO_PRODUTOS, TRA_TOTAL_CALCULO_ICMS=@TRA_TOTAL_CALCULO_ICMS, TRA_VALOR_ICMS=@TRA_VALOR_ICMS, TRA_TOTAL_CALCULO_SUBSTITUICAO=@TRA_TOTAL_CALCULO_SUBSTITUICAO, TRA_VALOR_SUBSTITUICAO=@TRA_VALOR_SUBSTITUICAO, TRA_NFE_CHAVE=@TRA_NFE_CHAVE WHERE TRA_DOCUMENTO=@TRA_DOCUMENTO";
 
-                string conectarB = conectar;
-                SqlConnection conectarBanco = new SqlConnection(conectarB.ToString()); //conecta com o banco de dados
+                SqlConnection conectarBanco = new SqlConnection(conectar); //conecta com o banco de dados
 
                 SqlCommand comandoBanco = new SqlCommand(strSQL, conectarBanco);
 
@@ -985,7 +971,7 @@ namespace alleZo
             }
             catch (Exception erro)
             {
-                return erro.Message.ToString();
+                return erro.Message;
             }
         }
         #endregion
@@ -1085,8 +1071,7 @@ namespace alleZo
                 SQL.Append("@INV_CFOP_XML,");
                 SQL.Append("@INV_CEST_XML)");
 
-                string conectarB = conectar;
-                SqlConnection conectarBanco = new SqlConnection(conectarB.ToString()); //conecta com o banco de dados
+                SqlConnection conectarBanco = new SqlConnection(conectar); //conecta com o banco de dados
 
                 SqlCommand comandoBanco = new SqlCommand(SQL.ToString(), conectarBanco);
 
@@ -1160,7 +1145,7 @@ namespace alleZo
             }
             catch (Exception erro)
             {
-                return erro.Message.ToString();
+                return erro.Message;
             }
         }
         #endregion
@@ -1196,8 +1181,7 @@ namespace alleZo
                 SQL.Append("@INV_PRODUTO_DATAFAB,");
                 SQL.Append("@INV_ORIGEM)");
 
-                string conectarB = conectar;
-                SqlConnection conectarBanco = new SqlConnection(conectarB.ToString()); //conecta com o banco de dados
+                SqlConnection conectarBanco = new SqlConnection(conectar); //conecta com o banco de dados
 
                 SqlCommand comandoBanco = new SqlCommand(SQL.ToString(), conectarBanco);
 
@@ -1234,7 +1218,7 @@ namespace alleZo
             }
             catch (Exception erro)
             {
-                return erro.Message.ToString();
+                return erro.Message;
             }
         }
         #endregion
@@ -1269,8 +1253,7 @@ namespace alleZo
                 SQL.Append("@FIN_NIVEL,");
                 SQL.Append("@FIN_ORIGEM)");
 
-                string conectarB = conectar;
-                SqlConnection conectarBanco = new SqlConnection(conectarB.ToString()); //conecta com o banco de dados
+                SqlConnection conectarBanco = new SqlConnection(conectar); //conecta com o banco de dados
 
                 SqlCommand comandoBanco = new SqlCommand(SQL.ToString(), conectarBanco);
 
@@ -1308,7 +1291,7 @@ namespace alleZo
             }
             catch (Exception erro)
             {
-                return erro.Message.ToString();
+                return erro.Message;
             }
         }
         #endregion
@@ -1327,8 +1310,7 @@ namespace alleZo
             {
                 strSQL = @"UPDATE TRANSACOES_OS SET TRA_NFE_XML_PROC=@TRA_NFE_XML_PROC, TRA_NFE_CHAVE=@TRA_NFE_CHAVE, TRA_NFE_XML_ASSINADO=@TRA_NFE_XML_ASSINADO, TRA_NFE_FORMA_ENVIO=@TRA_NFE_FORMA_ENVIO, TRA_NFE_TIPO_ENVIO=@TRA_NFE_TIPO_ENVIO, TRA_NFE_FINALIDADE=@TRA_NFE_FINALIDADE, TRA_NFE_VER=@TRA_NFE_VER WHERE TRA_DOCUMENTO=@TRA_DOCUMENTO";
 
-                string conectarB = conectar;
-                SqlConnection conectarBanco = new SqlConnection(conectarB.ToString()); //conecta com o banco de dados
+                SqlConnection conectarBanco = new SqlConnection(conectar); //conecta com o banco de dados
 
                 SqlCommand comandoBanco = new SqlCommand(strSQL, conectarBanco);
 
@@ -1361,7 +1343,7 @@ namespace alleZo
             }
             catch (Exception erro)
             {
-                return erro.Message.ToString();
+                return erro.Message;
             }
         }
         #endregion
@@ -1388,8 +1370,7 @@ namespace alleZo
                 }
 
 
-                string conectarB = conectar;
-                SqlConnection conectarBanco = new SqlConnection(conectarB.ToString()); //conecta com o banco de dados
+                SqlConnection conectarBanco = new SqlConnection(conectar); //conecta com o banco de dados
 
                 SqlCommand comandoBanco = new SqlCommand(strSQL, conectarBanco);
                 comandoBanco.Parameters.AddWithValue("@TRA_NFE_XML_ASSINADO", xmlNFe.InnerXml);
@@ -1415,7 +1396,7 @@ namespace alleZo
             }
             catch (Exception erro)
             {
-                return erro.Message.ToString();
+                return erro.Message;
             }
         }
         #endregion
@@ -1458,8 +1439,7 @@ namespace alleZo
                 SQL.Append("@VERSAO,");
                 SQL.Append("@FONTE)");
 
-                string conectarB = conectar;
-                SqlConnection conectarBanco = new SqlConnection(conectarB.ToString()); //conecta com o banco de dados
+                SqlConnection conectarBanco = new SqlConnection(conectar); //conecta com o banco de dados
 
                 SqlCommand comandoBanco = new SqlCommand(SQL.ToString(), conectarBanco);
 
@@ -1499,7 +1479,7 @@ namespace alleZo
             }
             catch (Exception erro)
             {
-                return erro.Message.ToString();
+                return erro.Message;
             }
         }
         #endregion
@@ -1523,8 +1503,7 @@ namespace alleZo
                 SQL.Append("@NCM,");
                 SQL.Append("@DESCRICAO)");
 
-                string conectarB = conectar;
-                SqlConnection conectarBanco = new SqlConnection(conectarB.ToString()); //conecta com o banco de dados
+                SqlConnection conectarBanco = new SqlConnection(conectar); //conecta com o banco de dados
 
                 SqlCommand comandoBanco = new SqlCommand(SQL.ToString(), conectarBanco);
 
@@ -1555,7 +1534,7 @@ namespace alleZo
             }
             catch (Exception erro)
             {
-                return erro.Message.ToString();
+                return erro.Message;
             }
         }
         #endregion
@@ -1584,8 +1563,7 @@ namespace alleZo
                     strSQL = "SELECT TRA_DOCUMENTO, TRA_NFE_XML_PROC, TRA_NFE_XML_CANC, TRA_NFE_CHAVE FROM TRANSACOES_COMPRAS WHERE (TRA_DOCUMENTO = @TRA_DOCUMENTO)";
                 }
 
-                string conectarB = conectar;
-                SqlConnection conectarBanco = new SqlConnection(conectarB.ToString()); //conecta com o banco de dados
+                SqlConnection conectarBanco = new SqlConnection(conectar); //conecta com o banco de dados
 
                 SqlCommand comandoBanco = new SqlCommand(strSQL, conectarBanco);
                 comandoBanco.Parameters.AddWithValue("@TRA_DOCUMENTO", Documento);
@@ -1629,7 +1607,7 @@ namespace alleZo
             }
             catch (Exception erro)
             {
-                return erro.Message.ToString();
+                return erro.Message;
             }            
         }
 
@@ -1657,8 +1635,7 @@ namespace alleZo
                     strSQL = @"UPDATE TRANSACOES_COMPRAS SET TRA_NFE_XML_PROC=@TRA_NFE_XML_PROC, TRA_NFE_CHAVE=@TRA_NFE_CHAVE, TRA_NFE_PROT_AUTO=@TRA_NFE_PROT_AUTO WHERE TRA_DOCUMENTO=@TRA_DOCUMENTO";
                 }
 
-                string conectarB = conectar;
-                SqlConnection conectarBanco = new SqlConnection(conectarB.ToString()); //conecta com o banco de dados
+                SqlConnection conectarBanco = new SqlConnection(conectar); //conecta com o banco de dados
 
                 SqlCommand comandoBanco = new SqlCommand(strSQL, conectarBanco);
 
@@ -1688,7 +1665,7 @@ namespace alleZo
             }
             catch (Exception erro)
             {
-                return erro.Message.ToString();
+                return erro.Message;
             }
         }
         #endregion
@@ -1715,8 +1692,7 @@ namespace alleZo
                     strSQL = @"UPDATE TRANSACOES_COMPRAS SET TRA_NFE_CHAVE=@TRA_NFE_CHAVE, TRA_NFE_PROT_AUTO=@TRA_NFE_PROT_AUTO WHERE TRA_DOCUMENTO=@TRA_DOCUMENTO";
                 }
 
-                string conectarB = conectar;
-                SqlConnection conectarBanco = new SqlConnection(conectarB.ToString()); //conecta com o banco de dados
+                SqlConnection conectarBanco = new SqlConnection(conectar); //conecta com o banco de dados
 
                 SqlCommand comandoBanco = new SqlCommand(strSQL, conectarBanco);
 
@@ -1745,7 +1721,7 @@ namespace alleZo
             }
             catch (Exception erro)
             {
-                return erro.Message.ToString();
+                return erro.Message;
             }
         }
         #endregion

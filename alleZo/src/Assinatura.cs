@@ -53,10 +53,9 @@ namespace alleZo
 
                     // Busca o certificado
                     Certificado certificado = new Certificado();
-                    X509Certificate2 x509 = new X509Certificate2();
                     // The certificate is searched again on every element, by the same serial
                     // number.
-                    x509 = certificado.BuscaCertificado(numeroSerial);
+                    X509Certificate2 x509 = certificado.BuscaCertificado(numeroSerial);
 
                     // Adiciona a assinatura ao XML
                     SignedXml signedXml = new SignedXml(xmlNFe);
@@ -78,17 +77,10 @@ namespace alleZo
                     // Computa a Assinatura
                     signedXml.ComputeSignature();
 
-                    // Pega a representação da assinatura para saber onde vai ser colocado no XML
-                    XmlElement xmlDigitalSignature = signedXml.GetXml();
-
                     // Adiciona o no da assinatura no XML da NFe
                     nodeObjectToSign.ParentNode.AppendChild(signedXml.GetXml());
 
-                    this.XMLDoc = new XmlDocument();
-                    XMLDoc.PreserveWhitespace = false;
-
-                    // XMLDoc ends up as the same object as xmlNFe, so the new document built above
-                    // is discarded and the caller's document is the one exposed.
+                    // XMLDoc is the caller's document itself, now carrying the signature.
                     this.XMLDoc = xmlNFe;
                 }
                 // Null means success, including when no element matches the tag, in which case
@@ -99,7 +91,7 @@ namespace alleZo
             {
                 // Only the message is returned; a failure partway through leaves earlier elements
                 // already signed in xmlNFe.
-                return ex.Message.ToString();
+                return ex.Message;
             }
         }
         #endregion

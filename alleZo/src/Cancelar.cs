@@ -317,7 +317,7 @@ namespace alleZo
                 // Only the message is passed back. The exception type and stack trace are lost, so
                 // callers cannot tell a certificate problem from a service fault except by the
                 // text.
-                return e.Message.ToString();
+                return e.Message;
             }
         }
 
@@ -775,7 +775,7 @@ namespace alleZo
             catch (Exception e)
             {
                 // Only the exception message reaches the caller.
-                return e.Message.ToString();
+                return e.Message;
             }
         }
 
@@ -1170,7 +1170,7 @@ namespace alleZo
             catch (Exception e)
             {
                 // Only the exception message reaches the caller.
-                return e.Message.ToString();
+                return e.Message;
             }
         }
     }

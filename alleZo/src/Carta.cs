@@ -159,7 +159,7 @@ namespace alleZo
             {
                 // Errors are returned as text instead of being thrown, so callers must check for a
                 // non-null result.
-                return ex.Message.ToString();
+                return ex.Message;
             }
         }
 
@@ -331,7 +331,7 @@ namespace alleZo
             }
             catch (Exception ex)
             {
-                return ex.Message.ToString();
+                return ex.Message;
             }
         }
 
@@ -383,7 +383,7 @@ namespace alleZo
             }
             catch (Exception ex)
             {
-                return ex.Message.ToString();
+                return ex.Message;
             }
         }
 
@@ -550,7 +550,7 @@ namespace alleZo
             }
             catch (Exception ex)
             {
-                return ex.Message.ToString();
+                return ex.Message;
             }
         }
     }

@@ -60,8 +60,6 @@ namespace alleZo
         {
             try
             {
-                X509Certificate2 certificado = new X509Certificate2();
-
                 X509Store store = new X509Store("MY", StoreLocation.CurrentUser);
                 store.Open(OpenFlags.OpenExistingOnly);
 
@@ -79,7 +77,7 @@ namespace alleZo
                 }
                 else
                 {
-                    certificado = selecionado[0];
+                    X509Certificate2 certificado = selecionado[0];
 
                     validadeCertificado = certificado.GetExpirationDateString();
                     serieCertificado = certificado.GetSerialNumberString();
@@ -92,7 +90,7 @@ namespace alleZo
             {
                 // Errors are returned as text rather than thrown, so callers must check for a
                 // non-null result.
-                return erro.Message.ToString();
+                return erro.Message;
             }
         }
     }

@@ -167,7 +167,7 @@ namespace alleZo
                 // Returns the bare message, with no suffix. consultarRecibo and consultarNFeDest
                 // add " resposta da Web", so callers that parse messages must allow for both
                 // forms.
-                return ex.Message.ToString();
+                return ex.Message;
             }
         }
 
@@ -303,7 +303,7 @@ namespace alleZo
             {
                 // The suffix marks the message as coming from the web call path. Exceptions thrown
                 // while building the request get the same suffix.
-                return ex.Message.ToString() + " resposta da Web"; 
+                return ex.Message + " resposta da Web"; 
             }
 
             // Reached both on success and when no code matched. In both cases xmlStatusNFe holds
@@ -363,7 +363,7 @@ namespace alleZo
             {
                 // Failure returns the message with the web suffix. The reply field is not cleared,
                 // so it may still hold an earlier result.
-                return ex.Message.ToString() + " resposta da Web";
+                return ex.Message + " resposta da Web";
             }
         }
 
@@ -580,7 +580,7 @@ namespace alleZo
             {
                 // Exceptions from building the request and from the call come back alike, with the
                 // web suffix.
-                return ex.Message.ToString() + " resposta da Web";
+                return ex.Message + " resposta da Web";
             }
 
             return null;
@@ -778,7 +778,7 @@ namespace alleZo
             catch (Exception ex)
             {
                 // Returns the bare message, with no suffix, the same as consultarNfe.
-                return ex.Message.ToString();
+                return ex.Message;
             }
         }
 
@@ -955,7 +955,7 @@ namespace alleZo
             catch (Exception ex)
             {
                 // Adds the same web suffix as the other receipt methods.
-                return ex.Message.ToString() + " resposta da Web";
+                return ex.Message + " resposta da Web";
             }
 
             // Null means no exception was caught. A code that matches no branch also ends here.
@@ -1136,7 +1136,7 @@ namespace alleZo
             catch (Exception ex)
             {
                 // Returns the bare message, with no suffix, the same as the other status queries.
-                return ex.Message.ToString();
+                return ex.Message;
             }
         }
     }

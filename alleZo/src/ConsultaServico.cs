@@ -57,7 +57,7 @@ namespace alleZo
                     // the TLS handshake. It is looked up by serial number. If the lookup fails or
                     // returns a non-certificate, the call never goes out and the error text is
                     // returned instead.
-                    status.ClientCertificates.Add((X509Certificate)cert.BuscaCertificado(numeroSerial));
+                    status.ClientCertificates.Add(cert.BuscaCertificado(numeroSerial));
 
                     // The SOAP header carries the state code and the data version. Both go out as
                     // given, with no check here.
@@ -76,7 +76,7 @@ namespace alleZo
                     // The 'as' cast yields null for a reply that is not an element, and the member
                     // access then throws inside the try. Parsing OuterXml copies the reply into a
                     // LINQ to XML tree that is separate from the proxy's DOM.
-                    XElement xmlRetorno = XElement.Parse(((System.Xml.XmlElement)(nodeRetorno as System.Xml.XmlElement)).OuterXml);
+                    XElement xmlRetorno = XElement.Parse((nodeRetorno as System.Xml.XmlElement).OuterXml);
 
                     xmlServico = xmlRetorno;
 
@@ -92,7 +92,7 @@ namespace alleZo
                     Enderecos ww = new Enderecos();
 
                     status.Url = ww._Enderecos(tipoEndereco);
-                    status.ClientCertificates.Add((X509Certificate)cert.BuscaCertificado(numeroSerial));
+                    status.ClientCertificates.Add(cert.BuscaCertificado(numeroSerial));
 
                     cabec.cUF = uf;
                     cabec.versaoDados = xmlVersao;
@@ -102,7 +102,7 @@ namespace alleZo
 
                     XmlNode nodeRetorno = status.nfeStatusServicoNF2(xmlConsulta.ChildNodes[1]);
 
-                    XElement xmlRetorno = XElement.Parse(((System.Xml.XmlElement)(nodeRetorno as System.Xml.XmlElement)).OuterXml);
+                    XElement xmlRetorno = XElement.Parse((nodeRetorno as System.Xml.XmlElement).OuterXml);
 
                     xmlServico = xmlRetorno;
 
@@ -117,7 +117,7 @@ namespace alleZo
                     Enderecos ww = new Enderecos();
 
                     status.Url = ww._Enderecos(tipoEndereco);
-                    status.ClientCertificates.Add((X509Certificate)cert.BuscaCertificado(numeroSerial));
+                    status.ClientCertificates.Add(cert.BuscaCertificado(numeroSerial));
 
                     cabec.cUF = uf;
                     cabec.versaoDados = xmlVersao;
@@ -127,7 +127,7 @@ namespace alleZo
 
                     XmlNode nodeRetorno = status.nfeStatusServicoNF2(xmlConsulta.ChildNodes[1]);
 
-                    XElement xmlRetorno = XElement.Parse(((System.Xml.XmlElement)(nodeRetorno as System.Xml.XmlElement)).OuterXml);
+                    XElement xmlRetorno = XElement.Parse((nodeRetorno as System.Xml.XmlElement).OuterXml);
 
                     xmlServico = xmlRetorno;
 
@@ -142,7 +142,7 @@ namespace alleZo
                     Enderecos ww = new Enderecos();
 
                     status.Url = ww._Enderecos(tipoEndereco);
-                    status.ClientCertificates.Add((X509Certificate)cert.BuscaCertificado(numeroSerial));
+                    status.ClientCertificates.Add(cert.BuscaCertificado(numeroSerial));
 
                     cabec.cUF = uf;
                     cabec.versaoDados = xmlVersao;
@@ -152,7 +152,7 @@ namespace alleZo
 
                     XmlNode nodeRetorno = status.nfeStatusServicoNF2(xmlConsulta.ChildNodes[1]);
 
-                    XElement xmlRetorno = XElement.Parse(((System.Xml.XmlElement)(nodeRetorno as System.Xml.XmlElement)).OuterXml);
+                    XElement xmlRetorno = XElement.Parse((nodeRetorno as System.Xml.XmlElement).OuterXml);
 
                     xmlServico = xmlRetorno;
 
@@ -167,7 +167,7 @@ namespace alleZo
                     Enderecos ww = new Enderecos();
 
                     status.Url = ww._Enderecos(tipoEndereco);
-                    status.ClientCertificates.Add((X509Certificate)cert.BuscaCertificado(numeroSerial));
+                    status.ClientCertificates.Add(cert.BuscaCertificado(numeroSerial));
 
                     cabec.cUF = uf;
                     cabec.versaoDados = xmlVersao;
@@ -176,7 +176,7 @@ namespace alleZo
 
                     XmlNode nodeRetorno = status.nfeStatusServicoNF2(xmlConsulta.ChildNodes[1]);
 
-                    XElement xmlRetorno = XElement.Parse(((System.Xml.XmlElement)(nodeRetorno as System.Xml.XmlElement)).OuterXml);
+                    XElement xmlRetorno = XElement.Parse((nodeRetorno as System.Xml.XmlElement).OuterXml);
 
                     xmlServico = xmlRetorno;
 
@@ -191,7 +191,7 @@ namespace alleZo
                     Enderecos ww = new Enderecos();
 
                     status.Url = ww._Enderecos(tipoEndereco);
-                    status.ClientCertificates.Add((X509Certificate)cert.BuscaCertificado(numeroSerial));
+                    status.ClientCertificates.Add(cert.BuscaCertificado(numeroSerial));
 
                     cabec.cUF = uf;
                     cabec.versaoDados = xmlVersao;
@@ -201,7 +201,7 @@ namespace alleZo
 
                     XmlNode nodeRetorno = status.nfeStatusServicoNF2(xmlConsulta.ChildNodes[1]);
 
-                    XElement xmlRetorno = XElement.Parse(((System.Xml.XmlElement)(nodeRetorno as System.Xml.XmlElement)).OuterXml);
+                    XElement xmlRetorno = XElement.Parse((nodeRetorno as System.Xml.XmlElement).OuterXml);
 
                     xmlServico = xmlRetorno;
 
@@ -216,7 +216,7 @@ namespace alleZo
                     Enderecos ww = new Enderecos();
 
                     status.Url = ww._Enderecos(tipoEndereco);
-                    status.ClientCertificates.Add((X509Certificate)cert.BuscaCertificado(numeroSerial));
+                    status.ClientCertificates.Add(cert.BuscaCertificado(numeroSerial));
 
                     cabec.cUF = uf;
                     cabec.versaoDados = xmlVersao;
@@ -226,7 +226,7 @@ namespace alleZo
 
                     XmlNode nodeRetorno = status.nfeStatusServicoNF2(xmlConsulta.ChildNodes[1]);
 
-                    XElement xmlRetorno = XElement.Parse(((System.Xml.XmlElement)(nodeRetorno as System.Xml.XmlElement)).OuterXml);
+                    XElement xmlRetorno = XElement.Parse((nodeRetorno as System.Xml.XmlElement).OuterXml);
 
                     xmlServico = xmlRetorno;
 
@@ -243,7 +243,7 @@ namespace alleZo
             {
                 // Only the top-level message is returned. Inner exception details, such as the
                 // cause of a TLS failure, are dropped.
-                return ex.Message.ToString();
+                return ex.Message;
             }
         }
 
@@ -268,7 +268,7 @@ namespace alleZo
                     // The address now comes from _Enderecos3, so the same code can resolve to a
                     // different endpoint than in consultarServico.
                     status.Url = ww._Enderecos3(tipoEndereco);
-                    status.ClientCertificates.Add((X509Certificate)cert.BuscaCertificado(numeroSerial));
+                    status.ClientCertificates.Add(cert.BuscaCertificado(numeroSerial));
 
                     cabec.cUF = uf;
                     cabec.versaoDados = xmlVersao;
@@ -277,7 +277,7 @@ namespace alleZo
 
                     XmlNode nodeRetorno = status.nfeStatusServicoNF2(xmlConsulta.ChildNodes[1]);
 
-                    XElement xmlRetorno = XElement.Parse(((System.Xml.XmlElement)(nodeRetorno as System.Xml.XmlElement)).OuterXml);
+                    XElement xmlRetorno = XElement.Parse((nodeRetorno as System.Xml.XmlElement).OuterXml);
 
                     xmlServico = xmlRetorno;
 
@@ -294,7 +294,7 @@ namespace alleZo
                     Enderecos ww = new Enderecos();
 
                     status.Url = ww._Enderecos3(tipoEndereco);
-                    status.ClientCertificates.Add((X509Certificate)cert.BuscaCertificado(numeroSerial));
+                    status.ClientCertificates.Add(cert.BuscaCertificado(numeroSerial));
 
                     cabec.cUF = uf;
                     cabec.versaoDados = xmlVersao;
@@ -306,7 +306,7 @@ namespace alleZo
                     // compile, so client type and method change together.
                     XmlNode nodeRetorno = status.nfeStatusServicoNF(xmlConsulta.ChildNodes[1]);
 
-                    XElement xmlRetorno = XElement.Parse(((System.Xml.XmlElement)(nodeRetorno as System.Xml.XmlElement)).OuterXml);
+                    XElement xmlRetorno = XElement.Parse((nodeRetorno as System.Xml.XmlElement).OuterXml);
 
                     xmlServico = xmlRetorno;
 
@@ -321,7 +321,7 @@ namespace alleZo
                     Enderecos ww = new Enderecos();
 
                     status.Url = ww._Enderecos3(tipoEndereco); 
-                    status.ClientCertificates.Add((X509Certificate)cert.BuscaCertificado(numeroSerial));
+                    status.ClientCertificates.Add(cert.BuscaCertificado(numeroSerial));
 
                     cabec.cUF = uf;
                     cabec.versaoDados = xmlVersao;
@@ -331,7 +331,7 @@ namespace alleZo
 
                     XmlNode nodeRetorno = status.nfeStatusServicoNF(xmlConsulta.ChildNodes[1]);
 
-                    XElement xmlRetorno = XElement.Parse(((System.Xml.XmlElement)(nodeRetorno as System.Xml.XmlElement)).OuterXml);
+                    XElement xmlRetorno = XElement.Parse((nodeRetorno as System.Xml.XmlElement).OuterXml);
 
                     xmlServico = xmlRetorno;
 
@@ -346,7 +346,7 @@ namespace alleZo
                     Enderecos ww = new Enderecos();
 
                     status.Url = ww._Enderecos3(tipoEndereco);
-                    status.ClientCertificates.Add((X509Certificate)cert.BuscaCertificado(numeroSerial));
+                    status.ClientCertificates.Add(cert.BuscaCertificado(numeroSerial));
 
                     cabec.cUF = uf;
                     cabec.versaoDados = xmlVersao;
@@ -356,7 +356,7 @@ namespace alleZo
 
                     XmlNode nodeRetorno = status.nfeStatusServicoNF2(xmlConsulta.ChildNodes[1]);
 
-                    XElement xmlRetorno = XElement.Parse(((System.Xml.XmlElement)(nodeRetorno as System.Xml.XmlElement)).OuterXml);
+                    XElement xmlRetorno = XElement.Parse((nodeRetorno as System.Xml.XmlElement).OuterXml);
 
                     xmlServico = xmlRetorno;
 
@@ -371,7 +371,7 @@ namespace alleZo
                     Enderecos ww = new Enderecos();
 
                     status.Url = ww._Enderecos3(tipoEndereco);
-                    status.ClientCertificates.Add((X509Certificate)cert.BuscaCertificado(numeroSerial));
+                    status.ClientCertificates.Add(cert.BuscaCertificado(numeroSerial));
 
                     cabec.cUF = uf;
                     cabec.versaoDados = xmlVersao;
@@ -380,7 +380,7 @@ namespace alleZo
 
                     XmlNode nodeRetorno = status.nfeStatusServicoNF2(xmlConsulta.ChildNodes[1]);
 
-                    XElement xmlRetorno = XElement.Parse(((System.Xml.XmlElement)(nodeRetorno as System.Xml.XmlElement)).OuterXml);
+                    XElement xmlRetorno = XElement.Parse((nodeRetorno as System.Xml.XmlElement).OuterXml);
 
                     xmlServico = xmlRetorno;
 
@@ -397,7 +397,7 @@ namespace alleZo
                     // This URL is fixed in code and ignores Enderecos. Changing the address table
                     // does not affect this branch.
                     status.Url = "https://nfe.sefazrs.rs.gov.br/ws/NfeStatusServico/NfeStatusServico2.asmx";
-                    status.ClientCertificates.Add((X509Certificate)cert.BuscaCertificado(numeroSerial));
+                    status.ClientCertificates.Add(cert.BuscaCertificado(numeroSerial));
 
                     cabec.cUF = uf;
                     cabec.versaoDados = xmlVersao;
@@ -407,7 +407,7 @@ namespace alleZo
 
                     XmlNode nodeRetorno = status.nfeStatusServicoNF2(xmlConsulta.ChildNodes[1]);
 
-                    XElement xmlRetorno = XElement.Parse(((System.Xml.XmlElement)(nodeRetorno as System.Xml.XmlElement)).OuterXml);
+                    XElement xmlRetorno = XElement.Parse((nodeRetorno as System.Xml.XmlElement).OuterXml);
 
                     xmlServico = xmlRetorno;
 
@@ -424,7 +424,7 @@ namespace alleZo
                     // Fixed test endpoint. As with the production branch above, the address table
                     // is not used.
                     status.Url = "https://nfe-homologacao.sefazrs.rs.gov.br/ws/NfeStatusServico/NfeStatusServico2.asmx";
-                    status.ClientCertificates.Add((X509Certificate)cert.BuscaCertificado(numeroSerial));
+                    status.ClientCertificates.Add(cert.BuscaCertificado(numeroSerial));
 
                     cabec.cUF = uf;
                     cabec.versaoDados = xmlVersao;
@@ -433,7 +433,7 @@ namespace alleZo
 
                     XmlNode nodeRetorno = status.nfeStatusServicoNF2(xmlConsulta.ChildNodes[1]);
 
-                    XElement xmlRetorno = XElement.Parse(((System.Xml.XmlElement)(nodeRetorno as System.Xml.XmlElement)).OuterXml);
+                    XElement xmlRetorno = XElement.Parse((nodeRetorno as System.Xml.XmlElement).OuterXml);
 
                     xmlServico = xmlRetorno;
 
@@ -448,7 +448,7 @@ namespace alleZo
                     Enderecos ww = new Enderecos();
 
                     status.Url = ww._Enderecos3(tipoEndereco);
-                    status.ClientCertificates.Add((X509Certificate)cert.BuscaCertificado(numeroSerial));
+                    status.ClientCertificates.Add(cert.BuscaCertificado(numeroSerial));
 
                     cabec.cUF = uf;
                     cabec.versaoDados = xmlVersao;
@@ -458,7 +458,7 @@ namespace alleZo
 
                     XmlNode nodeRetorno = status.nfeStatusServicoNF2(xmlConsulta.ChildNodes[1]);
 
-                    XElement xmlRetorno = XElement.Parse(((System.Xml.XmlElement)(nodeRetorno as System.Xml.XmlElement)).OuterXml);
+                    XElement xmlRetorno = XElement.Parse((nodeRetorno as System.Xml.XmlElement).OuterXml);
 
                     xmlServico = xmlRetorno;
 
@@ -473,7 +473,7 @@ namespace alleZo
                     Enderecos ww = new Enderecos();
 
                     status.Url = ww._Enderecos3(tipoEndereco);
-                    status.ClientCertificates.Add((X509Certificate)cert.BuscaCertificado(numeroSerial));
+                    status.ClientCertificates.Add(cert.BuscaCertificado(numeroSerial));
 
                     cabec.cUF = uf;
                     cabec.versaoDados = xmlVersao;
@@ -483,7 +483,7 @@ namespace alleZo
 
                     XmlNode nodeRetorno = status.nfeStatusServicoNF2(xmlConsulta.ChildNodes[1]);
 
-                    XElement xmlRetorno = XElement.Parse(((System.Xml.XmlElement)(nodeRetorno as System.Xml.XmlElement)).OuterXml);
+                    XElement xmlRetorno = XElement.Parse((nodeRetorno as System.Xml.XmlElement).OuterXml);
 
                     xmlServico = xmlRetorno;
 
@@ -500,7 +500,7 @@ namespace alleZo
                     // The NFCe endpoint is fixed in code. It uses the version 3 client and
                     // operation.
                     status.Url = "https://homologacao.nfce.fazenda.pr.gov.br/nfce/NFeStatusServico3";
-                    status.ClientCertificates.Add((X509Certificate)cert.BuscaCertificado(numeroSerial));
+                    status.ClientCertificates.Add(cert.BuscaCertificado(numeroSerial));
 
                     cabec.cUF = uf;
                     cabec.versaoDados = xmlVersao;
@@ -510,7 +510,7 @@ namespace alleZo
 
                     XmlNode nodeRetorno = status.nfeStatusServicoNF(xmlConsulta.ChildNodes[1]);
 
-                    XElement xmlRetorno = XElement.Parse(((System.Xml.XmlElement)(nodeRetorno as System.Xml.XmlElement)).OuterXml);
+                    XElement xmlRetorno = XElement.Parse((nodeRetorno as System.Xml.XmlElement).OuterXml);
 
                     xmlServico = xmlRetorno;
 
@@ -525,7 +525,7 @@ namespace alleZo
                     Enderecos ww = new Enderecos();
 
                     status.Url = "https://nfce.fazenda.pr.gov.br/nfce/NFeStatusServico3";
-                    status.ClientCertificates.Add((X509Certificate)cert.BuscaCertificado(numeroSerial));
+                    status.ClientCertificates.Add(cert.BuscaCertificado(numeroSerial));
 
                     cabec.cUF = uf;
                     cabec.versaoDados = xmlVersao;
@@ -535,7 +535,7 @@ namespace alleZo
 
                     XmlNode nodeRetorno = status.nfeStatusServicoNF(xmlConsulta.ChildNodes[1]);
 
-                    XElement xmlRetorno = XElement.Parse(((System.Xml.XmlElement)(nodeRetorno as System.Xml.XmlElement)).OuterXml);
+                    XElement xmlRetorno = XElement.Parse((nodeRetorno as System.Xml.XmlElement).OuterXml);
 
                     xmlServico = xmlRetorno;
 
@@ -551,7 +551,7 @@ namespace alleZo
             {
                 // Same error contract as consultarServico: message text only, no exception is
                 // rethrown.
-                return ex.Message.ToString();
+                return ex.Message;
             }
         }
 
@@ -582,7 +582,7 @@ namespace alleZo
                     Enderecos ww = new Enderecos();
 
                     status.Url = ww._Enderecos3(tipoEndereco);
-                    status.ClientCertificates.Add((X509Certificate)cert.BuscaCertificado(numeroSerial));
+                    status.ClientCertificates.Add(cert.BuscaCertificado(numeroSerial));
 
                     cabec.cUF = uf;
                     cabec.versaoDados = xmlVersao;
@@ -590,7 +590,7 @@ namespace alleZo
 
                     XmlNode nodeRetorno = status.nfeStatusServicoNF2(xmlConsulta.ChildNodes[1]);
 
-                    XElement xmlRetorno = XElement.Parse(((System.Xml.XmlElement)(nodeRetorno as System.Xml.XmlElement)).OuterXml);
+                    XElement xmlRetorno = XElement.Parse((nodeRetorno as System.Xml.XmlElement).OuterXml);
 
                     xmlServico = xmlRetorno;
 
@@ -611,13 +611,13 @@ namespace alleZo
                     // Fixed version 4 endpoint. The address table is not consulted, and the query
                     // string is part of the URL as sent.
                     status.Url = "https://nfe.sefa.pr.gov.br/nfe/NFeStatusServico4?wsdl";
-                    status.ClientCertificates.Add((X509Certificate)cert.BuscaCertificado(numeroSerial));
+                    status.ClientCertificates.Add(cert.BuscaCertificado(numeroSerial));
 
                     // The version 4 operation is nfeStatusServicoNF. The request must already be
                     // laid out for version 4, because nothing here converts it.
                     XmlNode nodeRetorno = status.nfeStatusServicoNF(xmlConsulta.ChildNodes[1]);
 
-                    XElement xmlRetorno = XElement.Parse(((System.Xml.XmlElement)(nodeRetorno as System.Xml.XmlElement)).OuterXml);
+                    XElement xmlRetorno = XElement.Parse((nodeRetorno as System.Xml.XmlElement).OuterXml);
 
                     xmlServico = xmlRetorno;
 
@@ -635,7 +635,7 @@ namespace alleZo
                     Enderecos ww = new Enderecos();
 
                     status.Url = ww._Enderecos3(tipoEndereco);
-                    status.ClientCertificates.Add((X509Certificate)cert.BuscaCertificado(numeroSerial));
+                    status.ClientCertificates.Add(cert.BuscaCertificado(numeroSerial));
 
                     cabec.cUF = uf;
                     cabec.versaoDados = xmlVersao;
@@ -644,7 +644,7 @@ namespace alleZo
 
                     XmlNode nodeRetorno = status.nfeStatusServicoNF(xmlConsulta.ChildNodes[1]);
 
-                    XElement xmlRetorno = XElement.Parse(((System.Xml.XmlElement)(nodeRetorno as System.Xml.XmlElement)).OuterXml);
+                    XElement xmlRetorno = XElement.Parse((nodeRetorno as System.Xml.XmlElement).OuterXml);
 
                     xmlServico = xmlRetorno;
 
@@ -662,11 +662,11 @@ namespace alleZo
                     
                     // Fixed endpoint, independent of Enderecos.
                     status.Url = "https://nfe.svrs.rs.gov.br/ws/NfeStatusServico/NfeStatusServico4.asmx";
-                    status.ClientCertificates.Add((X509Certificate)cert.BuscaCertificado(numeroSerial));
+                    status.ClientCertificates.Add(cert.BuscaCertificado(numeroSerial));
 
                     XmlNode nodeRetorno = status.nfeStatusServicoNF(xmlConsulta.ChildNodes[1]);
 
-                    XElement xmlRetorno = XElement.Parse(((System.Xml.XmlElement)(nodeRetorno as System.Xml.XmlElement)).OuterXml);
+                    XElement xmlRetorno = XElement.Parse((nodeRetorno as System.Xml.XmlElement).OuterXml);
 
                     xmlServico = xmlRetorno;
 
@@ -684,7 +684,7 @@ namespace alleZo
                     
 
                     status.Url = ww._Enderecos3(tipoEndereco);
-                    status.ClientCertificates.Add((X509Certificate)cert.BuscaCertificado(numeroSerial));
+                    status.ClientCertificates.Add(cert.BuscaCertificado(numeroSerial));
 
                     cabec.cUF = uf;
                     cabec.versaoDados = xmlVersao;
@@ -693,7 +693,7 @@ namespace alleZo
 
                     XmlNode nodeRetorno = status.nfeStatusServicoNF2(xmlConsulta.ChildNodes[1]);
 
-                    XElement xmlRetorno = XElement.Parse(((System.Xml.XmlElement)(nodeRetorno as System.Xml.XmlElement)).OuterXml);
+                    XElement xmlRetorno = XElement.Parse((nodeRetorno as System.Xml.XmlElement).OuterXml);
 
                     xmlServico = xmlRetorno;
 
@@ -709,11 +709,11 @@ namespace alleZo
                     Enderecos ww = new Enderecos();
 
                     status.Url = "https://nfe.sefazrs.rs.gov.br/ws/NfeStatusServico/NfeStatusServico4.asmx";
-                    status.ClientCertificates.Add((X509Certificate)cert.BuscaCertificado(numeroSerial));
+                    status.ClientCertificates.Add(cert.BuscaCertificado(numeroSerial));
 
                     XmlNode nodeRetorno = status.nfeStatusServicoNF(xmlConsulta.ChildNodes[1]);
 
-                    XElement xmlRetorno = XElement.Parse(((System.Xml.XmlElement)(nodeRetorno as System.Xml.XmlElement)).OuterXml);
+                    XElement xmlRetorno = XElement.Parse((nodeRetorno as System.Xml.XmlElement).OuterXml);
 
                     xmlServico = xmlRetorno;
 
@@ -730,7 +730,7 @@ namespace alleZo
                     Enderecos ww = new Enderecos();
 
                     status.Url = "https://nfe-homologacao.sefazrs.rs.gov.br/ws/NfeStatusServico/NfeStatusServico2.asmx";
-                    status.ClientCertificates.Add((X509Certificate)cert.BuscaCertificado(numeroSerial));
+                    status.ClientCertificates.Add(cert.BuscaCertificado(numeroSerial));
 
                     cabec.cUF = uf;
                     cabec.versaoDados = xmlVersao;
@@ -739,7 +739,7 @@ namespace alleZo
 
                     // This uses the version 2 operation, to match the version 2 client above.
                     XmlNode nodeRetorno = status.nfeStatusServicoNF2(xmlConsulta.ChildNodes[1]);
-                    XElement xmlRetorno = XElement.Parse(((System.Xml.XmlElement)(nodeRetorno as System.Xml.XmlElement)).OuterXml);
+                    XElement xmlRetorno = XElement.Parse((nodeRetorno as System.Xml.XmlElement).OuterXml);
                     xmlServico = xmlRetorno;
                     return null;
                 }
@@ -752,11 +752,11 @@ namespace alleZo
                     Enderecos ww = new Enderecos();
 
                     status.Url = "https://www.svc.fazenda.gov.br/NFeStatusServico4/NFeStatusServico4.asmx";
-                    status.ClientCertificates.Add((X509Certificate)cert.BuscaCertificado(numeroSerial));
+                    status.ClientCertificates.Add(cert.BuscaCertificado(numeroSerial));
 
                     XmlNode nodeRetorno = status.nfeStatusServicoNF(xmlConsulta.ChildNodes[1]);
 
-                    XElement xmlRetorno = XElement.Parse(((System.Xml.XmlElement)(nodeRetorno as System.Xml.XmlElement)).OuterXml);
+                    XElement xmlRetorno = XElement.Parse((nodeRetorno as System.Xml.XmlElement).OuterXml);
 
                     xmlServico = xmlRetorno;
 
@@ -773,7 +773,7 @@ namespace alleZo
                     Enderecos ww = new Enderecos();
 
                     status.Url = ww._Enderecos3(tipoEndereco);
-                    status.ClientCertificates.Add((X509Certificate)cert.BuscaCertificado(numeroSerial));
+                    status.ClientCertificates.Add(cert.BuscaCertificado(numeroSerial));
 
                     cabec.cUF = uf;
                     cabec.versaoDados = xmlVersao;
@@ -783,7 +783,7 @@ namespace alleZo
 
                     XmlNode nodeRetorno = status.nfeStatusServicoNF2(xmlConsulta.ChildNodes[1]);
 
-                    XElement xmlRetorno = XElement.Parse(((System.Xml.XmlElement)(nodeRetorno as System.Xml.XmlElement)).OuterXml);
+                    XElement xmlRetorno = XElement.Parse((nodeRetorno as System.Xml.XmlElement).OuterXml);
 
                     xmlServico = xmlRetorno;
 
@@ -798,7 +798,7 @@ namespace alleZo
                     Enderecos ww = new Enderecos();
 
                     status.Url = "https://homologacao.nfce.fazenda.pr.gov.br/nfce/NFeStatusServico3";
-                    status.ClientCertificates.Add((X509Certificate)cert.BuscaCertificado(numeroSerial));
+                    status.ClientCertificates.Add(cert.BuscaCertificado(numeroSerial));
 
                     cabec.cUF = uf;
                     cabec.versaoDados = xmlVersao;
@@ -808,7 +808,7 @@ namespace alleZo
 
                     XmlNode nodeRetorno = status.nfeStatusServicoNF(xmlConsulta.ChildNodes[1]);
 
-                    XElement xmlRetorno = XElement.Parse(((System.Xml.XmlElement)(nodeRetorno as System.Xml.XmlElement)).OuterXml);
+                    XElement xmlRetorno = XElement.Parse((nodeRetorno as System.Xml.XmlElement).OuterXml);
 
                     xmlServico = xmlRetorno;
 
@@ -823,11 +823,11 @@ namespace alleZo
                     Enderecos ww = new Enderecos();
 
                     status.Url = "https://nfce-homologacao.sefazrs.rs.gov.br/ws/NfeStatusServico/NfeStatusServico4.asmx";
-                    status.ClientCertificates.Add((X509Certificate)cert.BuscaCertificado(numeroSerial));
+                    status.ClientCertificates.Add(cert.BuscaCertificado(numeroSerial));
 
                     XmlNode nodeRetorno = status.nfeStatusServicoNF(xmlConsulta.ChildNodes[1]);
 
-                    XElement xmlRetorno = XElement.Parse(((System.Xml.XmlElement)(nodeRetorno as System.Xml.XmlElement)).OuterXml);
+                    XElement xmlRetorno = XElement.Parse((nodeRetorno as System.Xml.XmlElement).OuterXml);
 
                     xmlServico = xmlRetorno;
 
@@ -842,11 +842,11 @@ namespace alleZo
 
                     // Fixed version 4 NFCe endpoint. The query string is part of the URL as sent.
                     status.Url = "https://nfce.sefa.pr.gov.br/nfce/NFeStatusServico4?wsdl";
-                    status.ClientCertificates.Add((X509Certificate)cert.BuscaCertificado(numeroSerial));
+                    status.ClientCertificates.Add(cert.BuscaCertificado(numeroSerial));
 
                     XmlNode nodeRetorno = status.nfeStatusServicoNF(xmlConsulta.ChildNodes[1]);
 
-                    XElement xmlRetorno = XElement.Parse(((System.Xml.XmlElement)(nodeRetorno as System.Xml.XmlElement)).OuterXml);
+                    XElement xmlRetorno = XElement.Parse((nodeRetorno as System.Xml.XmlElement).OuterXml);
 
                     xmlServico = xmlRetorno;
 
@@ -863,7 +863,7 @@ namespace alleZo
             catch (Exception ex)
             {
                 // The exception message is the only failure signal returned to the caller.
-                return ex.Message.ToString();
+                return ex.Message;
             }
         }
 

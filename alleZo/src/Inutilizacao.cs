@@ -147,7 +147,7 @@ namespace alleZo
             catch (Exception myerr)
             {
                 // Only the message is kept; the exception type and stack trace are lost.
-                string erro = myerr.Message.ToString();
+                string erro = myerr.Message;
                 return erro;
             }
         }
@@ -318,7 +318,7 @@ namespace alleZo
             }
             catch (Exception myerr)
             {
-                string erro = myerr.Message.ToString();
+                string erro = myerr.Message;
                 return erro;
             }
         }
@@ -478,7 +478,7 @@ namespace alleZo
             }
             catch (Exception myerr)
             {
-                string erro = myerr.Message.ToString();
+                string erro = myerr.Message;
                 return erro;
             }
         }

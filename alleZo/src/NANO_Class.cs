@@ -232,9 +232,8 @@ public class NANO_Class : NANO_Interface
     {
         try
         {
-            string conn_String = conectar;
             string pessoa = "";
-            using SqlConnection conn = new SqlConnection(conn_String.ToString());
+            using SqlConnection conn = new SqlConnection(conectar);
             conn.Open();
 
             SqlCommand comm = new SqlCommand("SELECT * FROM PESSOAS WHERE PES_CODIGO=@PES_CODIGO", conn);
@@ -254,7 +253,7 @@ public class NANO_Class : NANO_Interface
         }
         catch (Exception ex)
         {
-            return ex.Message.ToString();
+            return ex.Message;
         }
     }
     public string retornarCertificado() //SYSTEM.STRING
@@ -278,7 +277,7 @@ public class NANO_Class : NANO_Interface
         }
         catch (Exception ex)
         {
-            return ex.Message.ToString();
+            return ex.Message;
         }
     }
     public string retornarValidade() //SYSTEM.STRING
@@ -289,7 +288,7 @@ public class NANO_Class : NANO_Interface
         }
         catch (Exception ex)
         {
-            return ex.Message.ToString();
+            return ex.Message;
         }
     }
     public string retornarServico(string UF, int ambiente, string certificado, string tipoEndereco, string xmlConsulta, string xmlVersao) //SYSTEM.STRING
@@ -335,7 +334,7 @@ public class NANO_Class : NANO_Interface
 
         catch (Exception ex)
         {
-            return ex.Message.ToString();
+            return ex.Message;
         }
         
         
@@ -399,7 +398,7 @@ public class NANO_Class : NANO_Interface
         }//end try
         catch (Exception ex)
         {
-            return ex.Message.ToString();
+            return ex.Message;
         }
     }//end metodo
     public string retornarStatusNFe(string UF, string chaveNFe, int ambiente, string certificado, string tipoEndereco, string xmlConsulta, string xmlVersao) //SYSTEM.STRING
@@ -464,7 +463,7 @@ public class NANO_Class : NANO_Interface
         }//end try
         catch (Exception ex)
         {
-            return ex.Message.ToString();
+            return ex.Message;
         }
     }//end metodo
     public string retornarSalvarXmlNfe(string Documento, int Origem, string Conectar, string forma, string tipo, string finalidade, string versao) //SYSTEM.STRING
@@ -483,7 +482,7 @@ public class NANO_Class : NANO_Interface
         }//end try
         catch (Exception ex)
         {
-            return ex.Message.ToString();
+            return ex.Message;
         }
 
 
@@ -620,7 +619,7 @@ public class NANO_Class : NANO_Interface
         }
         catch (Exception ex)
         {
-            return ex.Message.ToString();
+            return ex.Message;
         }
     }//end metodo
     public string retornarProcCancel() //SYSTEM.STRING
@@ -669,7 +668,7 @@ public class NANO_Class : NANO_Interface
         }
         catch (Exception ex)
         {
-            return ex.Message.ToString();
+            return ex.Message;
         }
     }//end metodo
     public string retornarSalvarXmlCancelNfe(string Documento, int Origem, string Conectar) //SYSTEM.STRING
@@ -688,7 +687,7 @@ public class NANO_Class : NANO_Interface
         }//end try
         catch (Exception ex)
         {
-            return ex.Message.ToString();
+            return ex.Message;
         }
     } //end metodo
     public string retornarInutilizacao(string UF, int ambiente, string certificado, string tipoEndereco, string xmlInut) //SYSTEM.STRING
@@ -739,7 +738,7 @@ public class NANO_Class : NANO_Interface
         }
         catch (Exception ex)
         {
-            return ex.Message.ToString();
+            return ex.Message;
         }
     }//end metodo
     public string retornarProcInutilizacao(string versao) //SYSTEM.STRING
@@ -786,7 +785,7 @@ public class NANO_Class : NANO_Interface
         }
         catch (Exception ex)
         {
-            return ex.Message.ToString();
+            return ex.Message;
         }
     }//end metodo
     public string retornarSalvarXmlInutil(string DocumentoI, string DocumentoF, string Data, string Conectar) //SYSTEM.STRING
@@ -805,7 +804,7 @@ public class NANO_Class : NANO_Interface
         }//end try
         catch (Exception ex)
         {
-            return ex.Message.ToString();
+            return ex.Message;
         }
     } //end metodo
     public string retornarCarta(string UF, int ambiente, string certificado, string tipoEndereco, string xmlCarta) //SYSTEM.STRING
@@ -879,7 +878,7 @@ public class NANO_Class : NANO_Interface
         }
         catch (Exception ex)
         {
-            return ex.Message.ToString();
+            return ex.Message;
         }
     }//end metodo
     public string retornarProcCarta() //SYSTEM.STRING
@@ -924,7 +923,7 @@ public class NANO_Class : NANO_Interface
         }
         catch (Exception ex)
         {
-            return ex.Message.ToString();
+            return ex.Message;
         }
     }//end metodo
     public string retornarSalvarXmlCarta(string Documento, string Conectar) //SYSTEM.STRING
@@ -943,7 +942,7 @@ public class NANO_Class : NANO_Interface
         }//end try
         catch (Exception ex)
         {
-            return ex.Message.ToString();
+            return ex.Message;
         }
     } //end metodo
     public string retornarXmlCarta(string Documento, string Conectar, string endereco, int tipoRetorno, string IDTransacao, int origem) //SYSTEM.STRING
@@ -960,7 +959,7 @@ public class NANO_Class : NANO_Interface
         }//end try
         catch (Exception ex)
         {
-            return ex.Message.ToString();
+            return ex.Message;
         }
     } //end metodo
     public string retornarProtocoloCancel(string Documento, int Origem, string Conectar) //SYSTEM.STRING
@@ -977,7 +976,7 @@ public class NANO_Class : NANO_Interface
         }//end try
         catch (Exception ex)
         {
-            return ex.Message.ToString();
+            return ex.Message;
         }
     } //end metodo 
     public string retornarShCertificado()
@@ -989,7 +988,7 @@ public class NANO_Class : NANO_Interface
         }//end try
         catch (Exception ex)
         {
-            return ex.Message.ToString();
+            return ex.Message;
         }
     } //end metodo 
     public string retornarXmlNfePeriodo(string DataI, string DataF, string Conectar, string endereco) //SYSTEM.STRING
@@ -1006,7 +1005,7 @@ public class NANO_Class : NANO_Interface
         }//end try
         catch (Exception ex)
         {
-            return ex.Message.ToString();
+            return ex.Message;
         }
     } //end metodo
     public string retornarManifesto(string UF, int ambiente, string certificado, string tipoEndereco, string xmlCarta) //SYSTEM.STRING
@@ -1078,7 +1077,7 @@ public class NANO_Class : NANO_Interface
         }
         catch (Exception ex)
         {
-            return ex.Message.ToString();
+            return ex.Message;
         }
     }//end metodo
     public string retornarSalvarDestinadas(string UF, string Certificado, int tipoAmbiente, string endereco, string xmlDest, string Conectar) //SYSTEM.STRING
@@ -1151,7 +1150,7 @@ public class NANO_Class : NANO_Interface
         }//end try
         catch (Exception ex)
         {
-            return ex.Message.ToString();
+            return ex.Message;
         }
     } //end metodo
     public string retornarXmlEmitente(string xmlOrigem)
@@ -1179,7 +1178,7 @@ public class NANO_Class : NANO_Interface
         }//end try
         catch (Exception ex)
         {
-            return ex.Message.ToString();
+            return ex.Message;
         }
     } //end metodo
     public string retornarXmlChave(string xmlOrigem)
@@ -1202,7 +1201,7 @@ public class NANO_Class : NANO_Interface
         }//end try
         catch (Exception ex)
         {
-            return ex.Message.ToString();
+            return ex.Message;
         }
     } //end metodo
     public string retornarXmlCabecalho(string xmlOrigem, string Documento, string conectar)
@@ -1292,7 +1291,7 @@ public class NANO_Class : NANO_Interface
         }//end try
         catch (Exception ex)
         {
-            return ex.Message.ToString();
+            return ex.Message;
         }
 
     } //end metodo
@@ -1304,8 +1303,7 @@ public class NANO_Class : NANO_Interface
             // affected count as text, "0" when nothing matched. On a database error the message is
             // followed by this.ToString().
             this.strSQL = "DELETE FROM TRANSACOES_INVENTARIO WHERE (INV_ORIGEM=3) AND INV_DOCUMENTO_FISCAL=@INV_DOCUMENTO_FISCAL";
-            string conn_String = conectar;
-            SqlConnection conn = new SqlConnection(conn_String.ToString());
+            SqlConnection conn = new SqlConnection(conectar);
             SqlCommand comm = new SqlCommand(this.strSQL, conn);
             comm.Parameters.AddWithValue("@INV_DOCUMENTO_FISCAL", Documento);
             int rowsAffected = 0;
@@ -1330,7 +1328,7 @@ public class NANO_Class : NANO_Interface
         }
         catch (Exception ex)
         {
-            return ex.Message.ToString();
+            return ex.Message;
         }
     } //end metodo
     public string retornarXmlProduto(string xmlOrigem, string Documento, string conectar, string CFOPentrada)
@@ -1803,7 +1801,7 @@ public class NANO_Class : NANO_Interface
         }//end try
         catch (Exception ex)
         {
-            return ex.Message.ToString();
+            return ex.Message;
         }
 
     } //end metodo
@@ -1849,7 +1847,7 @@ public class NANO_Class : NANO_Interface
         }//end try
         catch (Exception ex)
         {
-            return ex.Message.ToString();
+            return ex.Message;
         }
     } //end metodo
     public string retornarXmlNumero(string xmlOrigem)
@@ -1873,7 +1871,7 @@ public class NANO_Class : NANO_Interface
         }//end try
         catch (Exception ex)
         {
-            return ex.Message.ToString();
+            return ex.Message;
         }
     } //end metodo
 
@@ -1945,7 +1943,7 @@ public class NANO_Class : NANO_Interface
         }//end try
         catch (Exception ex)
         {
-            return ex.Message.ToString();
+            return ex.Message;
         }
 
 
@@ -2057,7 +2055,7 @@ public class NANO_Class : NANO_Interface
         }//end try
         catch (Exception ex)
         {
-            return ex.Message.ToString();
+            return ex.Message;
         }
     }//end metodo
     public string retornarInutilizacao3(string UF, int ambiente, string certificado, string tipoEndereco, string xmlInut) //SYSTEM.STRING
@@ -2107,7 +2105,7 @@ public class NANO_Class : NANO_Interface
         }
         catch (Exception ex)
         {
-            return ex.Message.ToString();
+            return ex.Message;
         }
     }//end metodo
     public string retornarCancelNFe3(string UF, int ambiente, string certificado, string tipoEndereco, string xmlCancel) //SYSTEM.STRING
@@ -2181,7 +2179,7 @@ public class NANO_Class : NANO_Interface
         }
         catch (Exception ex)
         {
-            return ex.Message.ToString();
+            return ex.Message;
         }
     }//end metodo
     public string retornarServico3(string UF, int ambiente, string certificado, string tipoEndereco, string xmlConsulta, string xmlVersao) //SYSTEM.STRING
@@ -2225,7 +2223,7 @@ public class NANO_Class : NANO_Interface
 
         catch (Exception ex)
         {
-            return ex.Message.ToString();
+            return ex.Message;
         }
 
 
@@ -2300,7 +2298,7 @@ public class NANO_Class : NANO_Interface
         }
         catch (Exception ex)
         {
-            return ex.Message.ToString();
+            return ex.Message;
         }
     }//end metodo
     //método para capturar o horário padrão do computador
@@ -2318,7 +2316,7 @@ public class NANO_Class : NANO_Interface
         }
         catch (Exception ex)
         {
-            return ex.Message.ToString();
+            return ex.Message;
         }
     }//end metodo
     //método para definir a impressora qeu estará ativa
@@ -2334,7 +2332,7 @@ public class NANO_Class : NANO_Interface
         }
         catch (Exception ex)
         {
-            return ex.Message.ToString();
+            return ex.Message;
         }
     } //end metodo padrão impressora
     //método que lê parâmetros no xml da NFCe
@@ -2500,7 +2498,7 @@ public class NANO_Class : NANO_Interface
         }
         catch (Exception ex)
         {
-            return ex.Message.ToString();
+            return ex.Message;
         }
     } //end metodo
     public string retornarGerarNFe3CONTINGENCIA(string UF, string certificado, int ambiente, string xmlNFe, string tipoEndereco, string SH, string IDTOKEN, string IDCSC) //SYSTEM.STRING
@@ -2535,7 +2533,7 @@ public class NANO_Class : NANO_Interface
         }//end try
         catch (Exception ex)
         {
-            return ex.Message.ToString();
+            return ex.Message;
         }
 
 
@@ -2594,7 +2592,7 @@ public class NANO_Class : NANO_Interface
         }//end try
         catch (Exception ex)
         {
-            return ex.Message.ToString();
+            return ex.Message;
         }
 
 
@@ -2617,7 +2615,7 @@ public class NANO_Class : NANO_Interface
         }
         catch (Exception ex)
         {
-            return ex.Message.ToString();
+            return ex.Message;
         }
     } //end metodo
     public string retornarInserirCEST(string senhaBD, string conexao) //SYSTEM.STRING
@@ -2635,7 +2633,7 @@ public class NANO_Class : NANO_Interface
         }
         catch (Exception ex)
         {
-            return ex.Message.ToString();
+            return ex.Message;
         }
     } //end metodo
     public string retornarTeste(string senha) //SYSTEM.STRING
@@ -2651,7 +2649,7 @@ public class NANO_Class : NANO_Interface
         }
         catch (Exception ex)
         {
-            return ex.Message.ToString();
+            return ex.Message;
         }
     } //end met
     public string retornarXmlNfe(string Documento, int Origem, string Conectar, string endereco) //SYSTEM.STRING
@@ -2668,7 +2666,7 @@ public class NANO_Class : NANO_Interface
         }//end try
         catch (Exception ex)
         {
-            return ex.Message.ToString();
+            return ex.Message;
         }
 
 
@@ -2770,7 +2768,7 @@ public class NANO_Class : NANO_Interface
         }
         catch (Exception ex)
         {
-            return ex.Message.ToString();
+            return ex.Message;
         }
     } //end metodo
     public string retornarEnviarNFe4(string UF, string certificado, int ambiente, string xmlNFe, string tipoEndereco, string SH, string IDTOKEN, string IDCSC, string mod, string Documento, string conexao) //SYSTEM.STRING
@@ -2850,7 +2848,7 @@ public class NANO_Class : NANO_Interface
         }//end try
         catch (Exception ex)
         {
-            return ex.Message.ToString();
+            return ex.Message;
         }
     } //end metodo
     public string retornarReciboNFe4(string UF, int ambiente, string certificado, string tipoEndereco) //SYSTEM.STRING
@@ -2961,7 +2959,7 @@ public class NANO_Class : NANO_Interface
         }//end try
         catch (Exception ex)
         {
-            return ex.Message.ToString();
+            return ex.Message;
         }
     } //end metodo
     public string retornarInutilizacao4(string UF, int ambiente, string certificado, string tipoEndereco, string xmlInut) //SYSTEM.STRING
@@ -3011,7 +3009,7 @@ public class NANO_Class : NANO_Interface
         }
         catch (Exception ex)
         {
-            return ex.Message.ToString();
+            return ex.Message;
         }
     }//end metodo
     public string retornarCancelNFe4(string UF, int ambiente, string certificado, string tipoEndereco, string xmlCancel) //SYSTEM.STRING
@@ -3078,7 +3076,7 @@ public class NANO_Class : NANO_Interface
         }
         catch (Exception ex)
         {
-            return ex.Message.ToString();
+            return ex.Message;
         }
     }//end metodo
     public string retornarServico4(string UF, int ambiente, string certificado, string tipoEndereco, string xmlConsulta, string xmlVersao) //SYSTEM.STRING
@@ -3122,7 +3120,7 @@ public class NANO_Class : NANO_Interface
 
         catch (Exception ex)
         {
-            return ex.Message.ToString();
+            return ex.Message;
         }
     }//end metodo
     public string retornarCarta4(string UF, int ambiente, string certificado, string tipoEndereco, string xmlCarta) //SYSTEM.STRING
@@ -3194,7 +3192,7 @@ public class NANO_Class : NANO_Interface
         }
         catch (Exception ex)
         {
-            return ex.Message.ToString();
+            return ex.Message;
         }
     }//end metodo
     public string retornarGerarNFe4CONTINGENCIA(string UF, string certificado, int ambiente, string xmlNFe, string tipoEndereco, string SH, string IDTOKEN, string IDCSC) //SYSTEM.STRING
@@ -3228,7 +3226,7 @@ public class NANO_Class : NANO_Interface
         }//end try
         catch (Exception ex)
         {
-            return ex.Message.ToString();
+            return ex.Message;
         }
 
 
@@ -3283,7 +3281,7 @@ public class NANO_Class : NANO_Interface
         }//end try
         catch (Exception ex)
         {
-            return ex.Message.ToString();
+            return ex.Message;
         }
 
 
@@ -3304,7 +3302,7 @@ public class NANO_Class : NANO_Interface
         }//end try
         catch (Exception ex)
         {
-            return ex.Message.ToString();
+            return ex.Message;
         }
 
 
@@ -3648,7 +3646,7 @@ public class NANO_Class : NANO_Interface
         }//end try
         catch (Exception ex)
         {
-            return ex.Message.ToString();
+            return ex.Message;
         }
     } //end metodo
     public string retornarProtocolo(string Documento, string origem, string conexao, string UF, string chaveNFe, int ambiente, string certificado, string tipoEndereco, string xmlConsulta, string xmlVersao) //SYSTEM.STRING
@@ -3710,7 +3708,7 @@ public class NANO_Class : NANO_Interface
         }//end try
         catch (Exception ex)
         {
-            return ex.Message.ToString();
+            return ex.Message;
         }
     }
     public string retornarAssinarSalvar(string Documento, string Origem, string conexao, string modelo, string certificado, int ambiente, string xmlNFe, string SH, string IDTOKEN, string IDCSC) //SYSTEM.STRING
@@ -3750,7 +3748,7 @@ public class NANO_Class : NANO_Interface
         }//end try
         catch (Exception ex)
         {
-            return ex.Message.ToString();
+            return ex.Message;
         }
     }//end metodo
     public string retornarEnviarNFSe(string Documento) //SYSTEM.STRING
@@ -3795,7 +3793,7 @@ public class NANO_Class : NANO_Interface
         }//end try
         catch (Exception ex)
         {
-            return ex.Message.ToString();
+            return ex.Message;
         }
     } //end metodo
     public string retornarConsultarNFSe(string Documento) //SYSTEM.STRING
@@ -3857,7 +3855,7 @@ public class NANO_Class : NANO_Interface
         }//end try
         catch (Exception ex)
         {
-            return ex.Message.ToString();
+            return ex.Message;
         }
     } //end metodo
     public string retornarSalvarImportar(string Documento, int Origem, string Conectar, string Endereco) //SYSTEM.STRING
@@ -3892,7 +3890,7 @@ public class NANO_Class : NANO_Interface
         }//end try
         catch (Exception ex)
         {
-            return ex.Message.ToString();
+            return ex.Message;
         }
     } //end metodo
     public string retornarEnviarEmail(string emailOrigem, string senha, string emailDestino, string assunto, string mensagem, string smtp, string porta, string anexos, bool smtpAut, string empresa) //SYSTEM.STRING
@@ -3952,7 +3950,7 @@ public class NANO_Class : NANO_Interface
         }//end try
         catch (Exception ex)
         {
-            return ex.Message.ToString();
+            return ex.Message;
         }
     } //end metodo
 

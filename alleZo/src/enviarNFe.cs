@@ -152,7 +152,7 @@ namespace alleZo
             {
                 // Only the message is returned. The exception type and stack trace are lost to the
                 // caller.
-                return ex.Message.ToString();
+                return ex.Message;
             }
         }
 
@@ -355,7 +355,7 @@ namespace alleZo
             }
             catch (Exception ex)
             {
-                return ex.Message.ToString();
+                return ex.Message;
             }
         }
 
@@ -520,7 +520,7 @@ namespace alleZo
             catch (Exception ex)
             {
                 // Only the message text is passed back.
-                return ex.Message.ToString();
+                return ex.Message;
             }
         }
     }

@@ -60,7 +60,7 @@ namespace seltaVik
             }
             catch (Exception e)
             {
-                return e.Message.ToString();
+                return e.Message;
             }
         }
 
@@ -73,7 +73,7 @@ namespace seltaVik
             }
             catch (Exception e)
             {
-                return e.Message.ToString();
+                return e.Message;
             }
         }
 
@@ -86,7 +86,7 @@ namespace seltaVik
             }
             catch (Exception e)
             {
-                return e.Message.ToString();
+                return e.Message;
             }
         }
 
@@ -99,7 +99,7 @@ namespace seltaVik
             }
             catch (Exception e)
             {
-                return e.Message.ToString();
+                return e.Message;
             }
         }
 
@@ -112,7 +112,7 @@ namespace seltaVik
             }
             catch (Exception e)
             {
-                return e.Message.ToString();
+                return e.Message;
             }
         }
 
