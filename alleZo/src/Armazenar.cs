@@ -1403,11 +1403,12 @@ namespace alleZo
 
         #region [ inserirIBPT ]
         /// <summary>
-        /// Inserts one row of the tax reference table. cp5 to cp8 are parsed as doubles and cp9 and
-        /// cp10 as dates, all with the current culture, so a "," or "." decimal must match the
-        /// machine's settings. A value that does not parse stops the insert.
+        /// Inserts one row of the tax reference table. nacional to municipal are parsed as doubles
+        /// and vigenciaInicio and vigenciaFim as dates, all with the current culture, so a "," or
+        /// "." decimal must match the machine's settings. A value that does not parse stops the
+        /// insert.
         /// </summary>
-        public string inserirIBPT(string conectar, string cp1, string cp2, string cp3, string cp4, string cp5, string cp6, string cp7, string cp8, string cp9, string cp10, string cp11, string cp12)
+        public string inserirIBPT(string conectar, string ncm, string ex, string tipo, string descricao, string nacional, string importados, string estadual, string municipal, string vigenciaInicio, string vigenciaFim, string versao, string fonte)
         {
             try
             {
@@ -1445,18 +1446,18 @@ namespace alleZo
 
                 #region []
 
-                comandoBanco.Parameters.AddWithValue("@NCM", cp1);
-                comandoBanco.Parameters.AddWithValue("@EX", cp2);
-                comandoBanco.Parameters.AddWithValue("@TIPO", cp3);
-                comandoBanco.Parameters.AddWithValue("@DESCRICAO", cp4);
-                comandoBanco.Parameters.AddWithValue("@NACIONAL", Convert.ToDouble(cp5));
-                comandoBanco.Parameters.AddWithValue("@IMPORTADOS", Convert.ToDouble(cp6));
-                comandoBanco.Parameters.AddWithValue("@ESTADUAL", Convert.ToDouble(cp7));
-                comandoBanco.Parameters.AddWithValue("@MUNICIPAL", Convert.ToDouble(cp8));
-                comandoBanco.Parameters.AddWithValue("@VIGENCIAINICIO", Convert.ToDateTime(cp9));
-                comandoBanco.Parameters.AddWithValue("@VIGENCIAFIM", Convert.ToDateTime(cp10));
-                comandoBanco.Parameters.AddWithValue("@VERSAO", cp11);
-                comandoBanco.Parameters.AddWithValue("@FONTE", cp12);
+                comandoBanco.Parameters.AddWithValue("@NCM", ncm);
+                comandoBanco.Parameters.AddWithValue("@EX", ex);
+                comandoBanco.Parameters.AddWithValue("@TIPO", tipo);
+                comandoBanco.Parameters.AddWithValue("@DESCRICAO", descricao);
+                comandoBanco.Parameters.AddWithValue("@NACIONAL", Convert.ToDouble(nacional));
+                comandoBanco.Parameters.AddWithValue("@IMPORTADOS", Convert.ToDouble(importados));
+                comandoBanco.Parameters.AddWithValue("@ESTADUAL", Convert.ToDouble(estadual));
+                comandoBanco.Parameters.AddWithValue("@MUNICIPAL", Convert.ToDouble(municipal));
+                comandoBanco.Parameters.AddWithValue("@VIGENCIAINICIO", Convert.ToDateTime(vigenciaInicio));
+                comandoBanco.Parameters.AddWithValue("@VIGENCIAFIM", Convert.ToDateTime(vigenciaFim));
+                comandoBanco.Parameters.AddWithValue("@VERSAO", versao);
+                comandoBanco.Parameters.AddWithValue("@FONTE", fonte);
                 #endregion
 
                 int registro = 0;
@@ -1489,7 +1490,7 @@ namespace alleZo
         /// Inserts one CEST code with its NCM and description. Each call adds a row, with no check
         /// for an existing code.
         /// </summary>
-        public string inserirCEST(string conectar, string cp1, string cp2, string cp3)
+        public string inserirCEST(string conectar, string cest, string ncm, string descricao)
         {
             try
             {
@@ -1509,9 +1510,9 @@ namespace alleZo
 
                 #region []
 
-                comandoBanco.Parameters.AddWithValue("@CEST", cp1);
-                comandoBanco.Parameters.AddWithValue("@NCM", cp2);
-                comandoBanco.Parameters.AddWithValue("@DESCRICAO", cp3);
+                comandoBanco.Parameters.AddWithValue("@CEST", cest);
+                comandoBanco.Parameters.AddWithValue("@NCM", ncm);
+                comandoBanco.Parameters.AddWithValue("@DESCRICAO", descricao);
                 #endregion
 
                 int registro = 0;

@@ -49,7 +49,7 @@ namespace alleZo
         }
 
         //copia a tabela IBPT para o banco do ERP
-        public string carregarIBTP(string conectar)
+        public string carregarIBPT(string conectar)
         {
             Armazenar salvar = new Armazenar();
             return copiar("SELECT NCM, EX, TIPO, DESCRICAO, NACIONAL, IMPORTADOS, ESTADUAL, MUNICIPAL, VIGENCIAINICIO, VIGENCIAFIM, VERSAO, FONTE FROM IBPT",

@@ -2608,7 +2608,7 @@ public class NANO_Class : NANO_Interface
             
             DBConnect banco = new DBConnect(senhaBD);
 
-            retorno = banco.carregarIBTP(conexao);
+            retorno = banco.carregarIBPT(conexao);
             
             return retorno;
             
