@@ -255,14 +255,14 @@ namespace seltaVik
                             using (var reader = new JsonTextReader(new StringReader(jsonString)))
                             {
                                 var serializer = new JsonSerializer();
-                                var meuObjeto = serializer.Deserialize<BoletoPost>(reader);
+                                var boleto = serializer.Deserialize<BoletoPost>(reader);
 
-                                if (meuObjeto != null)
+                                if (boleto != null)
                                 {
-                                    _TXID = meuObjeto.txid;
-                                    _QRCODE = meuObjeto.qrCode;
-                                    _CODIGOBARRAS = meuObjeto.codigoBarras;
-                                    _LINHADIGITAVEL = meuObjeto.linhaDigitavel;
+                                    _TXID = boleto.txid;
+                                    _QRCODE = boleto.qrCode;
+                                    _CODIGOBARRAS = boleto.codigoBarras;
+                                    _LINHADIGITAVEL = boleto.linhaDigitavel;
                                 }
                             }
                         }
