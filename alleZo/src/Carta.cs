@@ -70,8 +70,8 @@ namespace alleZo
                     // The reply is copied into LINQ to XML through its outer markup. If the reply
                     // is not an XmlElement, the cast throws and the caller gets that exception's
                     // message.
-                    XElement x2 = XElement.Parse(((XmlElement)xRetCarta).OuterXml);
-                    xmlRetCarta = x2;
+                    XElement xmlRetorno = XElement.Parse(((XmlElement)xRetCarta).OuterXml);
+                    xmlRetCarta = xmlRetorno;
                 }
                 else if (tipoEndereco == "410107")
                 {
@@ -83,8 +83,8 @@ namespace alleZo
                     aut.versaoDados = "1.00";
                     cce.nfeCabecMsgValue = aut;
                     XmlNode xRetCarta = cce.nfeRecepcaoEvento(xmlCarta.ChildNodes[1]);
-                    XElement x2 = XElement.Parse(((XmlElement)xRetCarta).OuterXml);
-                    xmlRetCarta = x2;
+                    XElement xmlRetorno = XElement.Parse(((XmlElement)xRetCarta).OuterXml);
+                    xmlRetCarta = xmlRetorno;
                 }
                 else if (tipoEndereco == "410207")
                 {
@@ -96,8 +96,8 @@ namespace alleZo
                     aut.versaoDados = "1.00";
                     cce.nfeCabecMsgValue = aut;
                     XmlNode xRetCarta = cce.nfeRecepcaoEvento(xmlCarta.ChildNodes[1]);
-                    XElement x2 = XElement.Parse(((XmlElement)xRetCarta).OuterXml);
-                    xmlRetCarta = x2;
+                    XElement xmlRetorno = XElement.Parse(((XmlElement)xRetCarta).OuterXml);
+                    xmlRetCarta = xmlRetorno;
                 }
                 else if (tipoEndereco == "420107")
                 {
@@ -109,8 +109,8 @@ namespace alleZo
                     aut.versaoDados = "1.00";
                     cce.nfeCabecMsgValue = aut;
                     XmlNode xRetCarta = cce.nfeRecepcaoEvento(xmlCarta.ChildNodes[1]);
-                    XElement x2 = XElement.Parse(((XmlElement)xRetCarta).OuterXml);
-                    xmlRetCarta = x2;
+                    XElement xmlRetorno = XElement.Parse(((XmlElement)xRetCarta).OuterXml);
+                    xmlRetCarta = xmlRetorno;
                 }
                 else if (tipoEndereco == "420207")
                 {
@@ -122,8 +122,8 @@ namespace alleZo
                     aut.versaoDados = "1.00";
                     cce.nfeCabecMsgValue = aut;
                     XmlNode xRetCarta = cce.nfeRecepcaoEvento(xmlCarta.ChildNodes[1]);
-                    XElement x2 = XElement.Parse(((XmlElement)xRetCarta).OuterXml);
-                    xmlRetCarta = x2;
+                    XElement xmlRetorno = XElement.Parse(((XmlElement)xRetCarta).OuterXml);
+                    xmlRetCarta = xmlRetorno;
                 }
                 else if (tipoEndereco == "990107")
                 {
@@ -135,8 +135,8 @@ namespace alleZo
                     aut.versaoDados = "1.00";
                     cce.nfeCabecMsgValue = aut;
                     XmlNode xRetCarta = cce.nfeRecepcaoEvento(xmlCarta.ChildNodes[1]);
-                    XElement x2 = XElement.Parse(((XmlElement)xRetCarta).OuterXml);
-                    xmlRetCarta = x2;
+                    XElement xmlRetorno = XElement.Parse(((XmlElement)xRetCarta).OuterXml);
+                    xmlRetCarta = xmlRetorno;
                 }
                 else if (tipoEndereco == "990207")
                 {
@@ -148,8 +148,8 @@ namespace alleZo
                     aut.versaoDados = "1.00";
                     cce.nfeCabecMsgValue = aut;
                     XmlNode xRetCarta = cce.nfeRecepcaoEvento(xmlCarta.ChildNodes[1]);
-                    XElement x2 = XElement.Parse(((XmlElement)xRetCarta).OuterXml);
-                    xmlRetCarta = x2;
+                    XElement xmlRetorno = XElement.Parse(((XmlElement)xRetCarta).OuterXml);
+                    xmlRetCarta = xmlRetorno;
                 }
 
                 // Null means no exception was raised. It does not prove that any request was sent.
@@ -186,8 +186,8 @@ namespace alleZo
                     aut.versaoDados = "1.00";
                     cce.nfeCabecMsgValue = aut;
                     XmlNode xRetCarta = cce.nfeRecepcaoEvento(xmlCarta.ChildNodes[1]);
-                    XElement x2 = XElement.Parse(((XmlElement)xRetCarta).OuterXml);
-                    xmlRetCarta = x2;
+                    XElement xmlRetorno = XElement.Parse(((XmlElement)xRetCarta).OuterXml);
+                    xmlRetCarta = xmlRetorno;
                 }
                 else if (tipoEndereco == "410107")
                 {
@@ -201,8 +201,8 @@ namespace alleZo
                     aut.versaoDados = "1.00";
                     cce.nfeCabecMsgValue = aut;
                     XmlNode xRetCarta = cce.nfeRecepcaoEvento(xmlCarta.ChildNodes[1]);
-                    XElement x2 = XElement.Parse(((XmlElement)xRetCarta).OuterXml);
-                    xmlRetCarta = x2;
+                    XElement xmlRetorno = XElement.Parse(((XmlElement)xRetCarta).OuterXml);
+                    xmlRetCarta = xmlRetorno;
                 }
                 else if (tipoEndereco == "410207")
                 {
@@ -214,8 +214,8 @@ namespace alleZo
                     aut.versaoDados = "1.00";
                     cce.nfeCabecMsgValue = aut;
                     XmlNode xRetCarta = cce.nfeRecepcaoEvento(xmlCarta.ChildNodes[1]);
-                    XElement x2 = XElement.Parse(((XmlElement)xRetCarta).OuterXml);
-                    xmlRetCarta = x2;
+                    XElement xmlRetorno = XElement.Parse(((XmlElement)xRetCarta).OuterXml);
+                    xmlRetCarta = xmlRetorno;
                 }
                 else if (tipoEndereco == "420107")
                 {
@@ -227,8 +227,8 @@ namespace alleZo
                     aut.versaoDados = "1.00";
                     cce.nfeCabecMsgValue = aut;
                     XmlNode xRetCarta = cce.nfeRecepcaoEvento(xmlCarta.ChildNodes[1]);
-                    XElement x2 = XElement.Parse(((XmlElement)xRetCarta).OuterXml);
-                    xmlRetCarta = x2;
+                    XElement xmlRetorno = XElement.Parse(((XmlElement)xRetCarta).OuterXml);
+                    xmlRetCarta = xmlRetorno;
                 }
                 else if (tipoEndereco == "420207")
                 {
@@ -240,8 +240,8 @@ namespace alleZo
                     aut.versaoDados = "1.00";
                     cce.nfeCabecMsgValue = aut;
                     XmlNode xRetCarta = cce.nfeRecepcaoEvento(xmlCarta.ChildNodes[1]);
-                    XElement x2 = XElement.Parse(((XmlElement)xRetCarta).OuterXml);
-                    xmlRetCarta = x2;
+                    XElement xmlRetorno = XElement.Parse(((XmlElement)xRetCarta).OuterXml);
+                    xmlRetCarta = xmlRetorno;
                 }
                 else if (tipoEndereco == "430107")
                 {
@@ -255,8 +255,8 @@ namespace alleZo
                     aut.versaoDados = "1.00";
                     cce.nfeCabecMsgValue = aut;
                     XmlNode xRetCarta = cce.nfeRecepcaoEvento(xmlCarta.ChildNodes[1]);
-                    XElement x2 = XElement.Parse(((XmlElement)xRetCarta).OuterXml);
-                    xmlRetCarta = x2;
+                    XElement xmlRetorno = XElement.Parse(((XmlElement)xRetCarta).OuterXml);
+                    xmlRetCarta = xmlRetorno;
                 }
                 else if (tipoEndereco == "430207")
                 {
@@ -268,8 +268,8 @@ namespace alleZo
                     aut.versaoDados = "1.00";
                     cce.nfeCabecMsgValue = aut;
                     XmlNode xRetCarta = cce.nfeRecepcaoEvento(xmlCarta.ChildNodes[1]);
-                    XElement x2 = XElement.Parse(((XmlElement)xRetCarta).OuterXml);
-                    xmlRetCarta = x2;
+                    XElement xmlRetorno = XElement.Parse(((XmlElement)xRetCarta).OuterXml);
+                    xmlRetCarta = xmlRetorno;
                 }
                 else if (tipoEndereco == "990107")
                 {
@@ -281,8 +281,8 @@ namespace alleZo
                     aut.versaoDados = "1.00";
                     cce.nfeCabecMsgValue = aut;
                     XmlNode xRetCarta = cce.nfeRecepcaoEvento(xmlCarta.ChildNodes[1]);
-                    XElement x2 = XElement.Parse(((XmlElement)xRetCarta).OuterXml);
-                    xmlRetCarta = x2;
+                    XElement xmlRetorno = XElement.Parse(((XmlElement)xRetCarta).OuterXml);
+                    xmlRetCarta = xmlRetorno;
                 }
                 else if (tipoEndereco == "990207")
                 {
@@ -294,8 +294,8 @@ namespace alleZo
                     aut.versaoDados = "1.00";
                     cce.nfeCabecMsgValue = aut;
                     XmlNode xRetCarta = cce.nfeRecepcaoEvento(xmlCarta.ChildNodes[1]);
-                    XElement x2 = XElement.Parse(((XmlElement)xRetCarta).OuterXml);
-                    xmlRetCarta = x2;
+                    XElement xmlRetorno = XElement.Parse(((XmlElement)xRetCarta).OuterXml);
+                    xmlRetCarta = xmlRetorno;
                 }
                 else if (tipoEndereco == "carProNFCe")
                 {
@@ -307,8 +307,8 @@ namespace alleZo
                     aut.versaoDados = "1.00";
                     cce.nfeCabecMsgValue = aut;
                     XmlNode xRetCarta = cce.nfeRecepcaoEvento(xmlCarta.ChildNodes[1]);
-                    XElement x2 = XElement.Parse(((XmlElement)xRetCarta).OuterXml);
-                    xmlRetCarta = x2;
+                    XElement xmlRetorno = XElement.Parse(((XmlElement)xRetCarta).OuterXml);
+                    xmlRetCarta = xmlRetorno;
                 }
                 else if (tipoEndereco == "carProNFCeRS")
                 {
@@ -322,8 +322,8 @@ namespace alleZo
                     aut.versaoDados = "1.00";
                     cce.nfeCabecMsgValue = aut;
                     XmlNode xRetCarta = cce.nfeRecepcaoEvento(xmlCarta.ChildNodes[1]);
-                    XElement x2 = XElement.Parse(((XmlElement)xRetCarta).OuterXml);
-                    xmlRetCarta = x2;
+                    XElement xmlRetorno = XElement.Parse(((XmlElement)xRetCarta).OuterXml);
+                    xmlRetCarta = xmlRetorno;
                 }
                 // As in enviarCarta, a code with no matching branch returns null without sending
                 // anything.
@@ -360,8 +360,8 @@ namespace alleZo
                     // top-level node. The reply is stored in the same field the letter methods
                     // use.
                     XmlNode xRetCarta = cce.nfeRecepcaoEvento(xmlManifesto.ChildNodes[1]);
-                    XElement x2 = XElement.Parse(((XmlElement)xRetCarta).OuterXml);
-                    xmlRetCarta = x2;
+                    XElement xmlRetorno = XElement.Parse(((XmlElement)xRetCarta).OuterXml);
+                    xmlRetCarta = xmlRetorno;
                 }
                 else if (tipoAmbiente == 2)
                 {
@@ -373,8 +373,8 @@ namespace alleZo
                     aut.versaoDados = "1.00";
                     cce.nfeCabecMsgValue = aut;
                     XmlNode xRetCarta = cce.nfeRecepcaoEvento(xmlManifesto.ChildNodes[1]);
-                    XElement x2 = XElement.Parse(((XmlElement)xRetCarta).OuterXml);
-                    xmlRetCarta = x2;
+                    XElement xmlRetorno = XElement.Parse(((XmlElement)xRetCarta).OuterXml);
+                    xmlRetCarta = xmlRetorno;
                 }
 
                 // Null is returned both after a successful send and when tipoAmbiente is neither 1
@@ -412,8 +412,8 @@ namespace alleZo
                     aut.versaoDados = "1.00";
                     cce.nfeCabecMsgValue = aut;
                     XmlNode xRetCarta = cce.nfeRecepcaoEvento(xmlCarta.ChildNodes[1]);
-                    XElement x2 = XElement.Parse(((XmlElement)xRetCarta).OuterXml);
-                    xmlRetCarta = x2;
+                    XElement xmlRetorno = XElement.Parse(((XmlElement)xRetCarta).OuterXml);
+                    xmlRetCarta = xmlRetorno;
                 }
                 else if (tipoEndereco == "410107")
                 {
@@ -423,8 +423,8 @@ namespace alleZo
                     nfe.Url = "https://nfe.sefa.pr.gov.br/nfe/NFeRecepcaoEvento4?wsdl";
                     nfe.ClientCertificates.Add(objcertificado.BuscaCertificado(numeroSerial));
                     XmlNode xRetCarta = nfe.nfeRecepcaoEventoNF(xmlCarta.ChildNodes[1]);
-                    XElement x2 = XElement.Parse(((XmlElement)xRetCarta).OuterXml);
-                    xmlRetCarta = x2;
+                    XElement xmlRetorno = XElement.Parse(((XmlElement)xRetCarta).OuterXml);
+                    xmlRetCarta = xmlRetorno;
                 }
                 else if (tipoEndereco == "410207")
                 {
@@ -436,8 +436,8 @@ namespace alleZo
                     aut.versaoDados = "1.00";
                     cce.nfeCabecMsgValue = aut;
                     XmlNode xRetCarta = cce.nfeRecepcaoEvento(xmlCarta.ChildNodes[1]);
-                    XElement x2 = XElement.Parse(((XmlElement)xRetCarta).OuterXml);
-                    xmlRetCarta = x2;
+                    XElement xmlRetorno = XElement.Parse(((XmlElement)xRetCarta).OuterXml);
+                    xmlRetCarta = xmlRetorno;
                 }
                 else if (tipoEndereco == "420107")
                 {
@@ -451,8 +451,8 @@ namespace alleZo
                     cce.Url = "https://nfe.svrs.rs.gov.br/ws/recepcaoevento/recepcaoevento4.asmx";
                     cce.ClientCertificates.Add(objcertificado.BuscaCertificado(numeroSerial));
                     XmlNode xRetCarta = cce.nfeRecepcaoEvento(xmlCarta.ChildNodes[1]);
-                    XElement x2 = XElement.Parse(((XmlElement)xRetCarta).OuterXml);
-                    xmlRetCarta = x2;
+                    XElement xmlRetorno = XElement.Parse(((XmlElement)xRetCarta).OuterXml);
+                    xmlRetCarta = xmlRetorno;
                 }
                 else if (tipoEndereco == "420207")
                 {
@@ -464,8 +464,8 @@ namespace alleZo
                     aut.versaoDados = "1.00";
                     cce.nfeCabecMsgValue = aut;
                     XmlNode xRetCarta = cce.nfeRecepcaoEvento(xmlCarta.ChildNodes[1]);
-                    XElement x2 = XElement.Parse(((XmlElement)xRetCarta).OuterXml);
-                    xmlRetCarta = x2;
+                    XElement xmlRetorno = XElement.Parse(((XmlElement)xRetCarta).OuterXml);
+                    xmlRetCarta = xmlRetorno;
                 }
                 else if (tipoEndereco == "430107")
                 {
@@ -477,8 +477,8 @@ namespace alleZo
                     cce.Url = "https://nfe.sefazrs.rs.gov.br/ws/recepcaoevento/recepcaoevento4.asmx";
                     cce.ClientCertificates.Add(objcertificado.BuscaCertificado(numeroSerial));
                     XmlNode xRetCarta = cce.nfeRecepcaoEvento(xmlCarta.ChildNodes[1]);
-                    XElement x2 = XElement.Parse(((XmlElement)xRetCarta).OuterXml);
-                    xmlRetCarta = x2;
+                    XElement xmlRetorno = XElement.Parse(((XmlElement)xRetCarta).OuterXml);
+                    xmlRetCarta = xmlRetorno;
                 }
                 else if (tipoEndereco == "430207")
                 {
@@ -492,8 +492,8 @@ namespace alleZo
                     aut.versaoDados = "1.00";
                     cce.nfeCabecMsgValue = aut;
                     XmlNode xRetCarta = cce.nfeRecepcaoEvento(xmlCarta.ChildNodes[1]);
-                    XElement x2 = XElement.Parse(((XmlElement)xRetCarta).OuterXml);
-                    xmlRetCarta = x2;
+                    XElement xmlRetorno = XElement.Parse(((XmlElement)xRetCarta).OuterXml);
+                    xmlRetCarta = xmlRetorno;
                 }
                 else if (tipoEndereco == "990107")
                 {
@@ -505,8 +505,8 @@ namespace alleZo
                     aut.versaoDados = "1.00";
                     cce.nfeCabecMsgValue = aut;
                     XmlNode xRetCarta = cce.nfeRecepcaoEvento(xmlCarta.ChildNodes[1]);
-                    XElement x2 = XElement.Parse(((XmlElement)xRetCarta).OuterXml);
-                    xmlRetCarta = x2;
+                    XElement xmlRetorno = XElement.Parse(((XmlElement)xRetCarta).OuterXml);
+                    xmlRetCarta = xmlRetorno;
                 }
                 else if (tipoEndereco == "990207")
                 {
@@ -518,8 +518,8 @@ namespace alleZo
                     aut.versaoDados = "1.00";
                     cce.nfeCabecMsgValue = aut;
                     XmlNode xRetCarta = cce.nfeRecepcaoEvento(xmlCarta.ChildNodes[1]);
-                    XElement x2 = XElement.Parse(((XmlElement)xRetCarta).OuterXml);
-                    xmlRetCarta = x2;
+                    XElement xmlRetorno = XElement.Parse(((XmlElement)xRetCarta).OuterXml);
+                    xmlRetCarta = xmlRetorno;
                 }
                 else if (tipoEndereco == "carProNFCe")
                 {
@@ -531,8 +531,8 @@ namespace alleZo
                     aut.versaoDados = "1.00";
                     cce.nfeCabecMsgValue = aut;
                     XmlNode xRetCarta = cce.nfeRecepcaoEvento(xmlCarta.ChildNodes[1]);
-                    XElement x2 = XElement.Parse(((XmlElement)xRetCarta).OuterXml);
-                    xmlRetCarta = x2;
+                    XElement xmlRetorno = XElement.Parse(((XmlElement)xRetCarta).OuterXml);
+                    xmlRetCarta = xmlRetorno;
                 }
                 else if (tipoEndereco == "carProNFCeRS")
                 {
@@ -542,8 +542,8 @@ namespace alleZo
                     cce.Url = "https://nfce.sefazrs.rs.gov.br/ws/recepcaoevento/recepcaoevento4.asmx";
                     cce.ClientCertificates.Add(objcertificado.BuscaCertificado(numeroSerial));
                     XmlNode xRetCarta = cce.nfeRecepcaoEvento(xmlCarta.ChildNodes[1]);
-                    XElement x2 = XElement.Parse(((XmlElement)xRetCarta).OuterXml);
-                    xmlRetCarta = x2;
+                    XElement xmlRetorno = XElement.Parse(((XmlElement)xRetCarta).OuterXml);
+                    xmlRetCarta = xmlRetorno;
                 }
                 // Null again covers both a successful send and an unmatched tipoEndereco.
                 return null;

@@ -48,11 +48,11 @@ namespace alleZo
                     alleZo.wsServicoScan.NfeStatusServico2 status = new alleZo.wsServicoScan.NfeStatusServico2();
 
                     Certificado cert = new Certificado();
-                    Enderecos ww = new Enderecos();
+                    Enderecos enderecos = new Enderecos();
 
                     // The URL is set at run time, so it replaces whatever address the generated
                     // proxy was built with. Enderecos decides the address for this code.
-                    status.Url = ww._Enderecos(tipoEndereco);
+                    status.Url = enderecos._Enderecos(tipoEndereco);
                     // The client certificate is added before the call so it is presented during
                     // the TLS handshake. It is looked up by serial number. If the lookup fails or
                     // returns a non-certificate, the call never goes out and the error text is
@@ -89,9 +89,9 @@ namespace alleZo
                     alleZo.proServicoPr.NfeStatusServico2 status = new alleZo.proServicoPr.NfeStatusServico2();
 
                     Certificado cert = new Certificado();
-                    Enderecos ww = new Enderecos();
+                    Enderecos enderecos = new Enderecos();
 
-                    status.Url = ww._Enderecos(tipoEndereco);
+                    status.Url = enderecos._Enderecos(tipoEndereco);
                     status.ClientCertificates.Add(cert.BuscaCertificado(numeroSerial));
 
                     cabec.cUF = uf;
@@ -114,9 +114,9 @@ namespace alleZo
                     alleZo.wsServicoPr.NfeStatusServico2 status = new alleZo.wsServicoPr.NfeStatusServico2();
 
                     Certificado cert = new Certificado();
-                    Enderecos ww = new Enderecos();
+                    Enderecos enderecos = new Enderecos();
 
-                    status.Url = ww._Enderecos(tipoEndereco);
+                    status.Url = enderecos._Enderecos(tipoEndereco);
                     status.ClientCertificates.Add(cert.BuscaCertificado(numeroSerial));
 
                     cabec.cUF = uf;
@@ -139,9 +139,9 @@ namespace alleZo
                     alleZo.svc.rs.pro.servico.NfeStatusServico2 status = new alleZo.svc.rs.pro.servico.NfeStatusServico2();
 
                     Certificado cert = new Certificado();
-                    Enderecos ww = new Enderecos();
+                    Enderecos enderecos = new Enderecos();
 
-                    status.Url = ww._Enderecos(tipoEndereco);
+                    status.Url = enderecos._Enderecos(tipoEndereco);
                     status.ClientCertificates.Add(cert.BuscaCertificado(numeroSerial));
 
                     cabec.cUF = uf;
@@ -164,9 +164,9 @@ namespace alleZo
                     alleZo.svc.rs.hom.servico.NfeStatusServico2 status = new alleZo.svc.rs.hom.servico.NfeStatusServico2();
 
                     Certificado cert = new Certificado();
-                    Enderecos ww = new Enderecos();
+                    Enderecos enderecos = new Enderecos();
 
-                    status.Url = ww._Enderecos(tipoEndereco);
+                    status.Url = enderecos._Enderecos(tipoEndereco);
                     status.ClientCertificates.Add(cert.BuscaCertificado(numeroSerial));
 
                     cabec.cUF = uf;
@@ -188,9 +188,9 @@ namespace alleZo
                     alleZo.svc.an.pro.servico.NfeStatusServico2 status = new alleZo.svc.an.pro.servico.NfeStatusServico2();
 
                     Certificado cert = new Certificado();
-                    Enderecos ww = new Enderecos();
+                    Enderecos enderecos = new Enderecos();
 
-                    status.Url = ww._Enderecos(tipoEndereco);
+                    status.Url = enderecos._Enderecos(tipoEndereco);
                     status.ClientCertificates.Add(cert.BuscaCertificado(numeroSerial));
 
                     cabec.cUF = uf;
@@ -213,9 +213,9 @@ namespace alleZo
                     alleZo.svc.an.hom.servico.NfeStatusServico2 status = new alleZo.svc.an.hom.servico.NfeStatusServico2();
 
                     Certificado cert = new Certificado();
-                    Enderecos ww = new Enderecos();
+                    Enderecos enderecos = new Enderecos();
 
-                    status.Url = ww._Enderecos(tipoEndereco);
+                    status.Url = enderecos._Enderecos(tipoEndereco);
                     status.ClientCertificates.Add(cert.BuscaCertificado(numeroSerial));
 
                     cabec.cUF = uf;
@@ -263,11 +263,11 @@ namespace alleZo
                     alleZo.wsServicoScan.NfeStatusServico2 status = new alleZo.wsServicoScan.NfeStatusServico2();
 
                     Certificado cert = new Certificado();
-                    Enderecos ww = new Enderecos();
+                    Enderecos enderecos = new Enderecos();
 
                     // The address now comes from _Enderecos3, so the same code can resolve to a
                     // different endpoint than in consultarServico.
-                    status.Url = ww._Enderecos3(tipoEndereco);
+                    status.Url = enderecos._Enderecos3(tipoEndereco);
                     status.ClientCertificates.Add(cert.BuscaCertificado(numeroSerial));
 
                     cabec.cUF = uf;
@@ -291,9 +291,9 @@ namespace alleZo
                     alleZo.proServicoPr3.NfeStatusServico3 status = new alleZo.proServicoPr3.NfeStatusServico3();
 
                     Certificado cert = new Certificado();
-                    Enderecos ww = new Enderecos();
+                    Enderecos enderecos = new Enderecos();
 
-                    status.Url = ww._Enderecos3(tipoEndereco);
+                    status.Url = enderecos._Enderecos3(tipoEndereco);
                     status.ClientCertificates.Add(cert.BuscaCertificado(numeroSerial));
 
                     cabec.cUF = uf;
@@ -318,9 +318,9 @@ namespace alleZo
                     alleZo.nfe3ServicoPR.NfeStatusServico3 status = new alleZo.nfe3ServicoPR.NfeStatusServico3();
 
                     Certificado cert = new Certificado();
-                    Enderecos ww = new Enderecos();
+                    Enderecos enderecos = new Enderecos();
 
-                    status.Url = ww._Enderecos3(tipoEndereco); 
+                    status.Url = enderecos._Enderecos3(tipoEndereco); 
                     status.ClientCertificates.Add(cert.BuscaCertificado(numeroSerial));
 
                     cabec.cUF = uf;
@@ -343,9 +343,9 @@ namespace alleZo
                     alleZo.br.gov.rs.svrs.nfe.Servico.NfeStatusServico2 status = new alleZo.br.gov.rs.svrs.nfe.Servico.NfeStatusServico2();
 
                     Certificado cert = new Certificado();
-                    Enderecos ww = new Enderecos();
+                    Enderecos enderecos = new Enderecos();
 
-                    status.Url = ww._Enderecos3(tipoEndereco);
+                    status.Url = enderecos._Enderecos3(tipoEndereco);
                     status.ClientCertificates.Add(cert.BuscaCertificado(numeroSerial));
 
                     cabec.cUF = uf;
@@ -368,9 +368,9 @@ namespace alleZo
                     alleZo.svc.rs.hom.servico.NfeStatusServico2 status = new alleZo.svc.rs.hom.servico.NfeStatusServico2();
 
                     Certificado cert = new Certificado();
-                    Enderecos ww = new Enderecos();
+                    Enderecos enderecos = new Enderecos();
 
-                    status.Url = ww._Enderecos3(tipoEndereco);
+                    status.Url = enderecos._Enderecos3(tipoEndereco);
                     status.ClientCertificates.Add(cert.BuscaCertificado(numeroSerial));
 
                     cabec.cUF = uf;
@@ -392,7 +392,7 @@ namespace alleZo
                     alleZo.br.gov.rs.sefazrs.nfeServico.NfeStatusServico2 status = new alleZo.br.gov.rs.sefazrs.nfeServico.NfeStatusServico2();
 
                     Certificado cert = new Certificado();
-                    Enderecos ww = new Enderecos();
+                    Enderecos enderecos = new Enderecos();
 
                     // This URL is fixed in code and ignores Enderecos. Changing the address table
                     // does not affect this branch.
@@ -419,7 +419,7 @@ namespace alleZo
                     alleZo.br.gov.rs.sefazrs.nfehomServico.NfeStatusServico2 status = new alleZo.br.gov.rs.sefazrs.nfehomServico.NfeStatusServico2();
 
                     Certificado cert = new Certificado();
-                    Enderecos ww = new Enderecos();
+                    Enderecos enderecos = new Enderecos();
 
                     // Fixed test endpoint. As with the production branch above, the address table
                     // is not used.
@@ -445,9 +445,9 @@ namespace alleZo
                     alleZo.svc.an.pro.servico.NfeStatusServico2 status = new alleZo.svc.an.pro.servico.NfeStatusServico2();
 
                     Certificado cert = new Certificado();
-                    Enderecos ww = new Enderecos();
+                    Enderecos enderecos = new Enderecos();
 
-                    status.Url = ww._Enderecos3(tipoEndereco);
+                    status.Url = enderecos._Enderecos3(tipoEndereco);
                     status.ClientCertificates.Add(cert.BuscaCertificado(numeroSerial));
 
                     cabec.cUF = uf;
@@ -470,9 +470,9 @@ namespace alleZo
                     alleZo.svc.an.hom.servico.NfeStatusServico2 status = new alleZo.svc.an.hom.servico.NfeStatusServico2();
 
                     Certificado cert = new Certificado();
-                    Enderecos ww = new Enderecos();
+                    Enderecos enderecos = new Enderecos();
 
-                    status.Url = ww._Enderecos3(tipoEndereco);
+                    status.Url = enderecos._Enderecos3(tipoEndereco);
                     status.ClientCertificates.Add(cert.BuscaCertificado(numeroSerial));
 
                     cabec.cUF = uf;
@@ -495,7 +495,7 @@ namespace alleZo
                     alleZo.nfceHomServico.NfeStatusServico3 status = new alleZo.nfceHomServico.NfeStatusServico3();
 
                     Certificado cert = new Certificado();
-                    Enderecos ww = new Enderecos();
+                    Enderecos enderecos = new Enderecos();
 
                     // The NFCe endpoint is fixed in code. It uses the version 3 client and
                     // operation.
@@ -522,7 +522,7 @@ namespace alleZo
                     alleZo.nfceProServico.NfeStatusServico3 status = new alleZo.nfceProServico.NfeStatusServico3();
 
                     Certificado cert = new Certificado();
-                    Enderecos ww = new Enderecos();
+                    Enderecos enderecos = new Enderecos();
 
                     status.Url = "https://nfce.fazenda.pr.gov.br/nfce/NFeStatusServico3";
                     status.ClientCertificates.Add(cert.BuscaCertificado(numeroSerial));
@@ -579,9 +579,9 @@ namespace alleZo
                     alleZo.wsServicoScan.NfeStatusServico2 status = new alleZo.wsServicoScan.NfeStatusServico2();
 
                     Certificado cert = new Certificado();
-                    Enderecos ww = new Enderecos();
+                    Enderecos enderecos = new Enderecos();
 
-                    status.Url = ww._Enderecos3(tipoEndereco);
+                    status.Url = enderecos._Enderecos3(tipoEndereco);
                     status.ClientCertificates.Add(cert.BuscaCertificado(numeroSerial));
 
                     cabec.cUF = uf;
@@ -606,7 +606,7 @@ namespace alleZo
                     alleZo.proServicoPr4.NFeStatusServico4 status = new alleZo.proServicoPr4.NFeStatusServico4();
 
                     Certificado cert = new Certificado();
-                    Enderecos ww = new Enderecos();
+                    Enderecos enderecos = new Enderecos();
 
                     // Fixed version 4 endpoint. The address table is not consulted, and the query
                     // string is part of the URL as sent.
@@ -632,9 +632,9 @@ namespace alleZo
                     alleZo.nfe3ServicoPR.NfeStatusServico3 status = new alleZo.nfe3ServicoPR.NfeStatusServico3();
 
                     Certificado cert = new Certificado();
-                    Enderecos ww = new Enderecos();
+                    Enderecos enderecos = new Enderecos();
 
-                    status.Url = ww._Enderecos3(tipoEndereco);
+                    status.Url = enderecos._Enderecos3(tipoEndereco);
                     status.ClientCertificates.Add(cert.BuscaCertificado(numeroSerial));
 
                     cabec.cUF = uf;
@@ -658,7 +658,7 @@ namespace alleZo
                     alleZo.br.gov.rs.svrs.nfeServico4.NfeStatusServico4 status = new alleZo.br.gov.rs.svrs.nfeServico4.NfeStatusServico4();
 
                     Certificado cert = new Certificado();
-                    Enderecos ww = new Enderecos();
+                    Enderecos enderecos = new Enderecos();
                     
                     // Fixed endpoint, independent of Enderecos.
                     status.Url = "https://nfe.svrs.rs.gov.br/ws/NfeStatusServico/NfeStatusServico4.asmx";
@@ -680,10 +680,10 @@ namespace alleZo
                     alleZo.svc.rs.hom.servico.NfeStatusServico2 status = new alleZo.svc.rs.hom.servico.NfeStatusServico2();
 
                     Certificado cert = new Certificado();
-                    Enderecos ww = new Enderecos();
+                    Enderecos enderecos = new Enderecos();
                     
 
-                    status.Url = ww._Enderecos3(tipoEndereco);
+                    status.Url = enderecos._Enderecos3(tipoEndereco);
                     status.ClientCertificates.Add(cert.BuscaCertificado(numeroSerial));
 
                     cabec.cUF = uf;
@@ -706,7 +706,7 @@ namespace alleZo
                     alleZo.br.gov.rs.sefazrs.nfeServico4.NfeStatusServico4 status = new alleZo.br.gov.rs.sefazrs.nfeServico4.NfeStatusServico4();
 
                     Certificado cert = new Certificado();
-                    Enderecos ww = new Enderecos();
+                    Enderecos enderecos = new Enderecos();
 
                     status.Url = "https://nfe.sefazrs.rs.gov.br/ws/NfeStatusServico/NfeStatusServico4.asmx";
                     status.ClientCertificates.Add(cert.BuscaCertificado(numeroSerial));
@@ -727,7 +727,7 @@ namespace alleZo
                     alleZo.br.gov.rs.sefazrs.nfehomServico.NfeStatusServico2 status = new alleZo.br.gov.rs.sefazrs.nfehomServico.NfeStatusServico2();
 
                     Certificado cert = new Certificado();
-                    Enderecos ww = new Enderecos();
+                    Enderecos enderecos = new Enderecos();
 
                     status.Url = "https://nfe-homologacao.sefazrs.rs.gov.br/ws/NfeStatusServico/NfeStatusServico2.asmx";
                     status.ClientCertificates.Add(cert.BuscaCertificado(numeroSerial));
@@ -749,7 +749,7 @@ namespace alleZo
                     alleZo.br.gov.fazenda.svc.wwwServico4.NFeStatusServico4 status = new alleZo.br.gov.fazenda.svc.wwwServico4.NFeStatusServico4();
 
                     Certificado cert = new Certificado();
-                    Enderecos ww = new Enderecos();
+                    Enderecos enderecos = new Enderecos();
 
                     status.Url = "https://www.svc.fazenda.gov.br/NFeStatusServico4/NFeStatusServico4.asmx";
                     status.ClientCertificates.Add(cert.BuscaCertificado(numeroSerial));
@@ -770,9 +770,9 @@ namespace alleZo
                     alleZo.svc.an.hom.servico.NfeStatusServico2 status = new alleZo.svc.an.hom.servico.NfeStatusServico2();
 
                     Certificado cert = new Certificado();
-                    Enderecos ww = new Enderecos();
+                    Enderecos enderecos = new Enderecos();
 
-                    status.Url = ww._Enderecos3(tipoEndereco);
+                    status.Url = enderecos._Enderecos3(tipoEndereco);
                     status.ClientCertificates.Add(cert.BuscaCertificado(numeroSerial));
 
                     cabec.cUF = uf;
@@ -795,7 +795,7 @@ namespace alleZo
                     alleZo.nfceHomServico.NfeStatusServico3 status = new alleZo.nfceHomServico.NfeStatusServico3();
 
                     Certificado cert = new Certificado();
-                    Enderecos ww = new Enderecos();
+                    Enderecos enderecos = new Enderecos();
 
                     status.Url = "https://homologacao.nfce.fazenda.pr.gov.br/nfce/NFeStatusServico3";
                     status.ClientCertificates.Add(cert.BuscaCertificado(numeroSerial));
@@ -820,7 +820,7 @@ namespace alleZo
                     alleZo.nfceHomServico4.NFeStatusServico4 status = new alleZo.nfceHomServico4.NFeStatusServico4();
 
                     Certificado cert = new Certificado();
-                    Enderecos ww = new Enderecos();
+                    Enderecos enderecos = new Enderecos();
 
                     status.Url = "https://nfce-homologacao.sefazrs.rs.gov.br/ws/NfeStatusServico/NfeStatusServico4.asmx";
                     status.ClientCertificates.Add(cert.BuscaCertificado(numeroSerial));

@@ -23,7 +23,7 @@ namespace alleZo
         /// Uses the 2.00 data layout. Returns null when a call succeeds; a code that matches no
         /// branch, or any exception, comes back as a message text instead.
         /// </summary>
-        public string inutilizarNfe(string UF, int tipoAmbiente, string numeroSerial, string tipoEndereco, System.Xml.XmlDocument xmlCancel)
+        public string inutilizarNfe(string UF, int tipoAmbiente, string numeroSerial, string tipoEndereco, System.Xml.XmlDocument xmlInut)
         {
             try
             {
@@ -50,11 +50,11 @@ namespace alleZo
                     // Sends the document's second child node, assuming the first child is the XML
                     // declaration and the second is the request element; a document without a
                     // declaration would shift this index.
-                    System.Xml.XmlNode xRetorno = serv.nfeInutilizacaoNF2(xmlCancel.ChildNodes[1]);
+                    System.Xml.XmlNode xRetorno = serv.nfeInutilizacaoNF2(xmlInut.ChildNodes[1]);
                     // The "as" cast yields null if the response is not an element, and reading
                     // OuterXml then throws; the catch turns this into an error message.
-                    XElement arqAntigo = XElement.Parse((xRetorno as System.Xml.XmlElement).OuterXml);
-                    xmlRetInutilizacao = arqAntigo;
+                    XElement xmlRetorno = XElement.Parse((xRetorno as System.Xml.XmlElement).OuterXml);
+                    xmlRetInutilizacao = xmlRetorno;
                 }
 
                 if (tipoEndereco == "410103")
@@ -66,9 +66,9 @@ namespace alleZo
                     cabecalho.cUF = UF;
                     cabecalho.versaoDados = "2.00";
                     serv.nfeCabecMsgValue = cabecalho;
-                    System.Xml.XmlNode xRetorno = serv.nfeInutilizacaoNF2(xmlCancel.ChildNodes[1]);
-                    XElement arqAntigo = XElement.Parse((xRetorno as System.Xml.XmlElement).OuterXml);
-                    xmlRetInutilizacao = arqAntigo;
+                    System.Xml.XmlNode xRetorno = serv.nfeInutilizacaoNF2(xmlInut.ChildNodes[1]);
+                    XElement xmlRetorno = XElement.Parse((xRetorno as System.Xml.XmlElement).OuterXml);
+                    xmlRetInutilizacao = xmlRetorno;
                 }
 
                 if (tipoEndereco == "410203")
@@ -80,9 +80,9 @@ namespace alleZo
                     cabecalho.cUF = UF;
                     cabecalho.versaoDados = "2.00";
                     serv.nfeCabecMsgValue = cabecalho;
-                    System.Xml.XmlNode xRetorno = serv.nfeInutilizacaoNF2(xmlCancel.ChildNodes[1]);
-                    XElement arqAntigo = XElement.Parse((xRetorno as System.Xml.XmlElement).OuterXml);
-                    xmlRetInutilizacao = arqAntigo;
+                    System.Xml.XmlNode xRetorno = serv.nfeInutilizacaoNF2(xmlInut.ChildNodes[1]);
+                    XElement xmlRetorno = XElement.Parse((xRetorno as System.Xml.XmlElement).OuterXml);
+                    xmlRetInutilizacao = xmlRetorno;
                 }
 
                 if (tipoEndereco == "420103") //SVRS
@@ -94,9 +94,9 @@ namespace alleZo
                     cabecalho.cUF = UF;
                     cabecalho.versaoDados = "2.00";
                     serv.nfeCabecMsgValue = cabecalho;
-                    System.Xml.XmlNode xRetorno = serv.nfeInutilizacaoNF2(xmlCancel.ChildNodes[1]);
-                    XElement arqAntigo = XElement.Parse((xRetorno as System.Xml.XmlElement).OuterXml);
-                    xmlRetInutilizacao = arqAntigo;
+                    System.Xml.XmlNode xRetorno = serv.nfeInutilizacaoNF2(xmlInut.ChildNodes[1]);
+                    XElement xmlRetorno = XElement.Parse((xRetorno as System.Xml.XmlElement).OuterXml);
+                    xmlRetInutilizacao = xmlRetorno;
                 }
 
                 if (tipoEndereco == "420203") //SVRS
@@ -108,9 +108,9 @@ namespace alleZo
                     cabecalho.cUF = UF;
                     cabecalho.versaoDados = "2.00";
                     serv.nfeCabecMsgValue = cabecalho;
-                    System.Xml.XmlNode xRetorno = serv.nfeInutilizacaoNF2(xmlCancel.ChildNodes[1]);
-                    XElement arqAntigo = XElement.Parse((xRetorno as System.Xml.XmlElement).OuterXml);
-                    xmlRetInutilizacao = arqAntigo;
+                    System.Xml.XmlNode xRetorno = serv.nfeInutilizacaoNF2(xmlInut.ChildNodes[1]);
+                    XElement xmlRetorno = XElement.Parse((xRetorno as System.Xml.XmlElement).OuterXml);
+                    xmlRetInutilizacao = xmlRetorno;
                 }
 
                 if (tipoEndereco == "990103") //SVAN
@@ -122,9 +122,9 @@ namespace alleZo
                     cabecalho.cUF = UF;
                     cabecalho.versaoDados = "2.00";
                     serv.nfeCabecMsgValue = cabecalho;
-                    System.Xml.XmlNode xRetorno = serv.nfeInutilizacaoNF2(xmlCancel.ChildNodes[1]);
-                    XElement arqAntigo = XElement.Parse((xRetorno as System.Xml.XmlElement).OuterXml);
-                    xmlRetInutilizacao = arqAntigo;
+                    System.Xml.XmlNode xRetorno = serv.nfeInutilizacaoNF2(xmlInut.ChildNodes[1]);
+                    XElement xmlRetorno = XElement.Parse((xRetorno as System.Xml.XmlElement).OuterXml);
+                    xmlRetInutilizacao = xmlRetorno;
                 }
 
                 if (tipoEndereco == "990203") //SVAN
@@ -136,9 +136,9 @@ namespace alleZo
                     cabecalho.cUF = UF;
                     cabecalho.versaoDados = "2.00";
                     serv.nfeCabecMsgValue = cabecalho;
-                    System.Xml.XmlNode xRetorno = serv.nfeInutilizacaoNF2(xmlCancel.ChildNodes[1]);
-                    XElement arqAntigo = XElement.Parse((xRetorno as System.Xml.XmlElement).OuterXml);
-                    xmlRetInutilizacao = arqAntigo;
+                    System.Xml.XmlNode xRetorno = serv.nfeInutilizacaoNF2(xmlInut.ChildNodes[1]);
+                    XElement xmlRetorno = XElement.Parse((xRetorno as System.Xml.XmlElement).OuterXml);
+                    xmlRetInutilizacao = xmlRetorno;
                 }
                 if (xmlRetInutilizacao == null)
                     return "Código de endereço não atendido: " + tipoEndereco;
@@ -156,7 +156,7 @@ namespace alleZo
         /// Same flow as the 2.00 method, but with 3.10 in the header and addresses taken from
         /// _Enderecos3. It also covers codes 430103, 430203 and inuProNFCe.
         /// </summary>
-        public string inutilizarNfe3(string UF, int tipoAmbiente, string numeroSerial, string tipoEndereco, System.Xml.XmlDocument xmlCancel)
+        public string inutilizarNfe3(string UF, int tipoAmbiente, string numeroSerial, string tipoEndereco, System.Xml.XmlDocument xmlInut)
         {
             try
             {
@@ -172,9 +172,9 @@ namespace alleZo
                     cabecalho.cUF = UF;
                     cabecalho.versaoDados = "3.10";
                     serv.nfeCabecMsgValue = cabecalho;
-                    System.Xml.XmlNode xRetorno = serv.nfeInutilizacaoNF2(xmlCancel.ChildNodes[1]);
-                    XElement arqAntigo = XElement.Parse((xRetorno as System.Xml.XmlElement).OuterXml);
-                    xmlRetInutilizacao = arqAntigo;
+                    System.Xml.XmlNode xRetorno = serv.nfeInutilizacaoNF2(xmlInut.ChildNodes[1]);
+                    XElement xmlRetorno = XElement.Parse((xRetorno as System.Xml.XmlElement).OuterXml);
+                    xmlRetInutilizacao = xmlRetorno;
                 }
 
                 if (tipoEndereco == "410103")
@@ -188,9 +188,9 @@ namespace alleZo
                     cabecalho.cUF = UF;
                     cabecalho.versaoDados = "3.10";
                     serv.nfeCabecMsgValue = cabecalho;
-                    System.Xml.XmlNode xRetorno = serv.nfeInutilizacaoNF(xmlCancel.ChildNodes[1]);
-                    XElement arqAntigo = XElement.Parse((xRetorno as System.Xml.XmlElement).OuterXml);
-                    xmlRetInutilizacao = arqAntigo;
+                    System.Xml.XmlNode xRetorno = serv.nfeInutilizacaoNF(xmlInut.ChildNodes[1]);
+                    XElement xmlRetorno = XElement.Parse((xRetorno as System.Xml.XmlElement).OuterXml);
+                    xmlRetInutilizacao = xmlRetorno;
                 }
 
                 if (tipoEndereco == "410203")
@@ -202,9 +202,9 @@ namespace alleZo
                     cabecalho.cUF = UF;
                     cabecalho.versaoDados = "3.10";
                     serv.nfeCabecMsgValue = cabecalho;
-                    System.Xml.XmlNode xRetorno = serv.nfeInutilizacaoNF(xmlCancel.ChildNodes[1]);
-                    XElement arqAntigo = XElement.Parse((xRetorno as System.Xml.XmlElement).OuterXml);
-                    xmlRetInutilizacao = arqAntigo;
+                    System.Xml.XmlNode xRetorno = serv.nfeInutilizacaoNF(xmlInut.ChildNodes[1]);
+                    XElement xmlRetorno = XElement.Parse((xRetorno as System.Xml.XmlElement).OuterXml);
+                    xmlRetInutilizacao = xmlRetorno;
                 }
 
                 if (tipoEndereco == "420103") //SVRS
@@ -216,9 +216,9 @@ namespace alleZo
                     cabecalho.cUF = UF;
                     cabecalho.versaoDados = "3.10";
                     serv.nfeCabecMsgValue = cabecalho;
-                    System.Xml.XmlNode xRetorno = serv.nfeInutilizacaoNF2(xmlCancel.ChildNodes[1]);
-                    XElement arqAntigo = XElement.Parse((xRetorno as System.Xml.XmlElement).OuterXml);
-                    xmlRetInutilizacao = arqAntigo;
+                    System.Xml.XmlNode xRetorno = serv.nfeInutilizacaoNF2(xmlInut.ChildNodes[1]);
+                    XElement xmlRetorno = XElement.Parse((xRetorno as System.Xml.XmlElement).OuterXml);
+                    xmlRetInutilizacao = xmlRetorno;
                 }
 
                 if (tipoEndereco == "420203") //SVRS
@@ -231,9 +231,9 @@ namespace alleZo
                     cabecalho.cUF = UF;
                     cabecalho.versaoDados = "3.10";
                     serv.nfeCabecMsgValue = cabecalho;
-                    System.Xml.XmlNode xRetorno = serv.nfeInutilizacaoNF2(xmlCancel.ChildNodes[1]);
-                    XElement arqAntigo = XElement.Parse((xRetorno as System.Xml.XmlElement).OuterXml);
-                    xmlRetInutilizacao = arqAntigo;
+                    System.Xml.XmlNode xRetorno = serv.nfeInutilizacaoNF2(xmlInut.ChildNodes[1]);
+                    XElement xmlRetorno = XElement.Parse((xRetorno as System.Xml.XmlElement).OuterXml);
+                    xmlRetInutilizacao = xmlRetorno;
                 }
 
                 if (tipoEndereco == "430103") //SEFAZ-RS
@@ -247,9 +247,9 @@ namespace alleZo
                     cabecalho.cUF = UF;
                     cabecalho.versaoDados = "3.10";
                     serv.nfeCabecMsgValue = cabecalho;
-                    System.Xml.XmlNode xRetorno = serv.nfeInutilizacaoNF2(xmlCancel.ChildNodes[1]);
-                    XElement arqAntigo = XElement.Parse((xRetorno as System.Xml.XmlElement).OuterXml);
-                    xmlRetInutilizacao = arqAntigo;
+                    System.Xml.XmlNode xRetorno = serv.nfeInutilizacaoNF2(xmlInut.ChildNodes[1]);
+                    XElement xmlRetorno = XElement.Parse((xRetorno as System.Xml.XmlElement).OuterXml);
+                    xmlRetInutilizacao = xmlRetorno;
                 }
 
                 if (tipoEndereco == "430203") //SEFAZ-RS
@@ -263,9 +263,9 @@ namespace alleZo
                     cabecalho.cUF = UF;
                     cabecalho.versaoDados = "3.10";
                     serv.nfeCabecMsgValue = cabecalho;
-                    System.Xml.XmlNode xRetorno = serv.nfeInutilizacaoNF2(xmlCancel.ChildNodes[1]);
-                    XElement arqAntigo = XElement.Parse((xRetorno as System.Xml.XmlElement).OuterXml);
-                    xmlRetInutilizacao = arqAntigo;
+                    System.Xml.XmlNode xRetorno = serv.nfeInutilizacaoNF2(xmlInut.ChildNodes[1]);
+                    XElement xmlRetorno = XElement.Parse((xRetorno as System.Xml.XmlElement).OuterXml);
+                    xmlRetInutilizacao = xmlRetorno;
                 }
 
                 if (tipoEndereco == "990103") //SVAN
@@ -277,9 +277,9 @@ namespace alleZo
                     cabecalho.cUF = UF;
                     cabecalho.versaoDados = "3.10";
                     serv.nfeCabecMsgValue = cabecalho;
-                    System.Xml.XmlNode xRetorno = serv.nfeInutilizacaoNF2(xmlCancel.ChildNodes[1]);
-                    XElement arqAntigo = XElement.Parse((xRetorno as System.Xml.XmlElement).OuterXml);
-                    xmlRetInutilizacao = arqAntigo;
+                    System.Xml.XmlNode xRetorno = serv.nfeInutilizacaoNF2(xmlInut.ChildNodes[1]);
+                    XElement xmlRetorno = XElement.Parse((xRetorno as System.Xml.XmlElement).OuterXml);
+                    xmlRetInutilizacao = xmlRetorno;
                 }
 
                 if (tipoEndereco == "990203") //SVAN
@@ -291,9 +291,9 @@ namespace alleZo
                     cabecalho.cUF = UF;
                     cabecalho.versaoDados = "3.10";
                     serv.nfeCabecMsgValue = cabecalho;
-                    System.Xml.XmlNode xRetorno = serv.nfeInutilizacaoNF2(xmlCancel.ChildNodes[1]);
-                    XElement arqAntigo = XElement.Parse((xRetorno as System.Xml.XmlElement).OuterXml);
-                    xmlRetInutilizacao = arqAntigo;
+                    System.Xml.XmlNode xRetorno = serv.nfeInutilizacaoNF2(xmlInut.ChildNodes[1]);
+                    XElement xmlRetorno = XElement.Parse((xRetorno as System.Xml.XmlElement).OuterXml);
+                    xmlRetInutilizacao = xmlRetorno;
                 }
 
                 // Uses a text code instead of a six-digit one, and its operation is named
@@ -307,9 +307,9 @@ namespace alleZo
                     cabecalho.cUF = UF;
                     cabecalho.versaoDados = "3.10";
                     serv.nfeCabecMsgValue = cabecalho;
-                    System.Xml.XmlNode xRetorno = serv.nfeInutilizacaoNF3(xmlCancel.ChildNodes[1]);
-                    XElement arqAntigo = XElement.Parse((xRetorno as System.Xml.XmlElement).OuterXml);
-                    xmlRetInutilizacao = arqAntigo;
+                    System.Xml.XmlNode xRetorno = serv.nfeInutilizacaoNF3(xmlInut.ChildNodes[1]);
+                    XElement xmlRetorno = XElement.Parse((xRetorno as System.Xml.XmlElement).OuterXml);
+                    xmlRetInutilizacao = xmlRetorno;
                 }
                 // As in the 2.00 method, null stands for success.
                 if (xmlRetInutilizacao == null)
@@ -327,7 +327,7 @@ namespace alleZo
         /// Version 4 flow. Forces TLS 1.2 before any request; the setting is process-wide, so it
         /// also affects every other connection opened later in the program.
         /// </summary>
-        public string inutilizarNfe4(string UF, int tipoAmbiente, string numeroSerial, string tipoEndereco, System.Xml.XmlDocument xmlCancel)
+        public string inutilizarNfe4(string UF, int tipoAmbiente, string numeroSerial, string tipoEndereco, System.Xml.XmlDocument xmlInut)
         {
             try
             {
@@ -346,9 +346,9 @@ namespace alleZo
                     cabecalho.cUF = UF;
                     cabecalho.versaoDados = "3.10";
                     serv.nfeCabecMsgValue = cabecalho;
-                    System.Xml.XmlNode xRetorno = serv.nfeInutilizacaoNF2(xmlCancel.ChildNodes[1]);
-                    XElement arqAntigo = XElement.Parse((xRetorno as System.Xml.XmlElement).OuterXml);
-                    xmlRetInutilizacao = arqAntigo;
+                    System.Xml.XmlNode xRetorno = serv.nfeInutilizacaoNF2(xmlInut.ChildNodes[1]);
+                    XElement xmlRetorno = XElement.Parse((xRetorno as System.Xml.XmlElement).OuterXml);
+                    xmlRetInutilizacao = xmlRetorno;
                 }
 
                 if (tipoEndereco == "410103")
@@ -360,9 +360,9 @@ namespace alleZo
                     // call is posted to it as it stands.
                     serv.Url = "https://nfe.sefa.pr.gov.br/nfe/NFeInutilizacao4?wsdl";
                     serv.ClientCertificates.Add(certificado.BuscaCertificado(numeroSerial));
-                    System.Xml.XmlNode xRetorno = serv.nfeInutilizacaoNF(xmlCancel.ChildNodes[1]);
-                    XElement arqAntigo = XElement.Parse((xRetorno as System.Xml.XmlElement).OuterXml);
-                    xmlRetInutilizacao = arqAntigo;
+                    System.Xml.XmlNode xRetorno = serv.nfeInutilizacaoNF(xmlInut.ChildNodes[1]);
+                    XElement xmlRetorno = XElement.Parse((xRetorno as System.Xml.XmlElement).OuterXml);
+                    xmlRetInutilizacao = xmlRetorno;
                 }
 
                 if (tipoEndereco == "410203")
@@ -370,9 +370,9 @@ namespace alleZo
                     proInutilizacaoPr4.NFeInutilizacao4 serv = new proInutilizacaoPr4.NFeInutilizacao4();
                     serv.Url = "https://homologacao.nfe.sefa.pr.gov.br/nfe/NFeInutilizacao4?wsdl";
                     serv.ClientCertificates.Add(certificado.BuscaCertificado(numeroSerial));
-                    System.Xml.XmlNode xRetorno = serv.nfeInutilizacaoNF(xmlCancel.ChildNodes[1]);
-                    XElement arqAntigo = XElement.Parse((xRetorno as System.Xml.XmlElement).OuterXml);
-                    xmlRetInutilizacao = arqAntigo;
+                    System.Xml.XmlNode xRetorno = serv.nfeInutilizacaoNF(xmlInut.ChildNodes[1]);
+                    XElement xmlRetorno = XElement.Parse((xRetorno as System.Xml.XmlElement).OuterXml);
+                    xmlRetInutilizacao = xmlRetorno;
                 }
 
                 if (tipoEndereco == "420103") //SVRS
@@ -384,9 +384,9 @@ namespace alleZo
                     // Fixed address; the address table is not consulted for this code.
                     serv.Url = "https://nfe.svrs.rs.gov.br/ws/nfeinutilizacao/nfeinutilizacao4.asmx";
                     serv.ClientCertificates.Add(certificado.BuscaCertificado(numeroSerial));
-                    System.Xml.XmlNode xRetorno = serv.nfeInutilizacaoNF(xmlCancel.ChildNodes[1]);
-                    XElement arqAntigo = XElement.Parse((xRetorno as System.Xml.XmlElement).OuterXml);
-                    xmlRetInutilizacao = arqAntigo;
+                    System.Xml.XmlNode xRetorno = serv.nfeInutilizacaoNF(xmlInut.ChildNodes[1]);
+                    XElement xmlRetorno = XElement.Parse((xRetorno as System.Xml.XmlElement).OuterXml);
+                    xmlRetInutilizacao = xmlRetorno;
                 }
 
                 if (tipoEndereco == "420203") //SVRS
@@ -398,9 +398,9 @@ namespace alleZo
                     cabecalho.cUF = UF;
                     cabecalho.versaoDados = "3.10";
                     serv.nfeCabecMsgValue = cabecalho;
-                    System.Xml.XmlNode xRetorno = serv.nfeInutilizacaoNF2(xmlCancel.ChildNodes[1]);
-                    XElement arqAntigo = XElement.Parse((xRetorno as System.Xml.XmlElement).OuterXml);
-                    xmlRetInutilizacao = arqAntigo;
+                    System.Xml.XmlNode xRetorno = serv.nfeInutilizacaoNF2(xmlInut.ChildNodes[1]);
+                    XElement xmlRetorno = XElement.Parse((xRetorno as System.Xml.XmlElement).OuterXml);
+                    xmlRetInutilizacao = xmlRetorno;
                 }
 
                 if (tipoEndereco == "430103") //SEFAZ-RS
@@ -410,9 +410,9 @@ namespace alleZo
                     br.gov.rs.sefazrs.nfeInut4.NFeInutilizacao4 serv = new br.gov.rs.sefazrs.nfeInut4.NFeInutilizacao4();
                     serv.Url = "https://nfe.sefazrs.rs.gov.br/ws/nfeinutilizacao/nfeinutilizacao4.asmx";  //endereco da sefaz-rs
                     serv.ClientCertificates.Add(certificado.BuscaCertificado(numeroSerial));
-                    System.Xml.XmlNode xRetorno = serv.nfeInutilizacaoNF(xmlCancel.ChildNodes[1]);
-                    XElement arqAntigo = XElement.Parse((xRetorno as System.Xml.XmlElement).OuterXml);
-                    xmlRetInutilizacao = arqAntigo;
+                    System.Xml.XmlNode xRetorno = serv.nfeInutilizacaoNF(xmlInut.ChildNodes[1]);
+                    XElement xmlRetorno = XElement.Parse((xRetorno as System.Xml.XmlElement).OuterXml);
+                    xmlRetInutilizacao = xmlRetorno;
                 }
 
                 if (tipoEndereco == "430203") //SEFAZ-RS
@@ -424,9 +424,9 @@ namespace alleZo
                     cabecalho.cUF = UF;
                     cabecalho.versaoDados = "3.10";
                     serv.nfeCabecMsgValue = cabecalho;
-                    System.Xml.XmlNode xRetorno = serv.nfeInutilizacaoNF2(xmlCancel.ChildNodes[1]);
-                    XElement arqAntigo = XElement.Parse((xRetorno as System.Xml.XmlElement).OuterXml);
-                    xmlRetInutilizacao = arqAntigo;
+                    System.Xml.XmlNode xRetorno = serv.nfeInutilizacaoNF2(xmlInut.ChildNodes[1]);
+                    XElement xmlRetorno = XElement.Parse((xRetorno as System.Xml.XmlElement).OuterXml);
+                    xmlRetInutilizacao = xmlRetorno;
                 }
 
                 if (tipoEndereco == "990103") //SVAN
@@ -438,9 +438,9 @@ namespace alleZo
                     cabecalho.cUF = UF;
                     cabecalho.versaoDados = "3.10";
                     serv.nfeCabecMsgValue = cabecalho;
-                    System.Xml.XmlNode xRetorno = serv.nfeInutilizacaoNF2(xmlCancel.ChildNodes[1]);
-                    XElement arqAntigo = XElement.Parse((xRetorno as System.Xml.XmlElement).OuterXml);
-                    xmlRetInutilizacao = arqAntigo;
+                    System.Xml.XmlNode xRetorno = serv.nfeInutilizacaoNF2(xmlInut.ChildNodes[1]);
+                    XElement xmlRetorno = XElement.Parse((xRetorno as System.Xml.XmlElement).OuterXml);
+                    xmlRetInutilizacao = xmlRetorno;
                 }
 
                 if (tipoEndereco == "990203") //SVAN
@@ -452,9 +452,9 @@ namespace alleZo
                     cabecalho.cUF = UF;
                     cabecalho.versaoDados = "3.10";
                     serv.nfeCabecMsgValue = cabecalho;
-                    System.Xml.XmlNode xRetorno = serv.nfeInutilizacaoNF2(xmlCancel.ChildNodes[1]);
-                    XElement arqAntigo = XElement.Parse((xRetorno as System.Xml.XmlElement).OuterXml);
-                    xmlRetInutilizacao = arqAntigo;
+                    System.Xml.XmlNode xRetorno = serv.nfeInutilizacaoNF2(xmlInut.ChildNodes[1]);
+                    XElement xmlRetorno = XElement.Parse((xRetorno as System.Xml.XmlElement).OuterXml);
+                    xmlRetInutilizacao = xmlRetorno;
                 }
 
                 // Same call as in the version-3 method; only the TLS setting made above differs.
@@ -467,9 +467,9 @@ namespace alleZo
                     cabecalho.cUF = UF;
                     cabecalho.versaoDados = "3.10";
                     serv.nfeCabecMsgValue = cabecalho;
-                    System.Xml.XmlNode xRetorno = serv.nfeInutilizacaoNF3(xmlCancel.ChildNodes[1]);
-                    XElement arqAntigo = XElement.Parse((xRetorno as System.Xml.XmlElement).OuterXml);
-                    xmlRetInutilizacao = arqAntigo;
+                    System.Xml.XmlNode xRetorno = serv.nfeInutilizacaoNF3(xmlInut.ChildNodes[1]);
+                    XElement xmlRetorno = XElement.Parse((xRetorno as System.Xml.XmlElement).OuterXml);
+                    xmlRetInutilizacao = xmlRetorno;
                 }
                 // Null stands for success.
                 if (xmlRetInutilizacao == null)
