@@ -414,12 +414,12 @@ public class NANO_Class : NANO_Interface
 
             XmlDocument sref = new XmlDocument();
 
-            ConsultaNfe Cancel = new ConsultaNfe();
+            ConsultaNfe consulta = new ConsultaNfe();
 
-            string retorno = Cancel.consultarNfe(UF, chaveNFe, ambiente, certificado, tipoEndereco,xmlConsulta2,xmlVersao);
+            string retorno = consulta.consultarNfe(UF, chaveNFe, ambiente, certificado, tipoEndereco,xmlConsulta2,xmlVersao);
             if (retorno == null)
             {
-                sref.LoadXml(Cancel._xmlStatusNFe.ToString());
+                sref.LoadXml(consulta._xmlStatusNFe.ToString());
 
                 chav_NFe = "";
                 prot_NFe = "";
@@ -452,7 +452,7 @@ public class NANO_Class : NANO_Interface
                     // Reloaded for each retConsSitNFe. With none in the response, xmlNFeConsulta
                     // keeps the document from an earlier call.
                     xmlNFeConsulta = new XmlDocument();
-                    xmlNFeConsulta.LoadXml(Cancel._xmlStatusNFe.ToString());
+                    xmlNFeConsulta.LoadXml(consulta._xmlStatusNFe.ToString());
 
                 }
 
@@ -498,14 +498,14 @@ public class NANO_Class : NANO_Interface
 
         XmlDocument sref = new XmlDocument();
 
-        ConsultaNfe CancelR = new ConsultaNfe();
+        ConsultaNfe consulta = new ConsultaNfe();
 
         // Queries the Recibo saved by the last send on this instance. This method has no
         // try/catch, so failures reach the COM caller as exceptions, not message strings.
-        string retorno = CancelR.consultarRecibo(UF, ambiente, certificado, tipoEndereco, Recibo);
+        string retorno = consulta.consultarRecibo(UF, ambiente, certificado, tipoEndereco, Recibo);
         if (retorno == null)
         {
-            sref.LoadXml(CancelR._xmlStatusNFe.ToString());
+            sref.LoadXml(consulta._xmlStatusNFe.ToString());
 
             XmlNodeList retEnviList = sref.GetElementsByTagName("retConsReciNFe");
             foreach (XmlNode retEnvi in retEnviList)
@@ -745,8 +745,8 @@ public class NANO_Class : NANO_Interface
     {
         try
         {
-            string cancelamento = "";
-            string autorizacao = "";
+            string retInutilizacao = "";
+            string inutilizacao = "";
 
 
             Ferramentas fer = new Ferramentas();
@@ -754,29 +754,27 @@ public class NANO_Class : NANO_Interface
             // instance. Both are replaced by their namespace-stripped forms.
             xmlInutAssinada = fer.RemoveNS(xmlInutAssinada);
 
-            XmlNodeList cancel = xmlInutAssinada.GetElementsByTagName("inutNFe");
+            XmlNodeList inutNFe = xmlInutAssinada.GetElementsByTagName("inutNFe");
 
             xmlInutRetorno = fer.RemoveNS(xmlInutRetorno);
 
-            XmlNodeList ret = xmlInutRetorno.GetElementsByTagName("retInutNFe");
+            XmlNodeList retInutNFe = xmlInutRetorno.GetElementsByTagName("retInutNFe");
 
-            for (int i = 0; i < ret.Count; i++)
+            for (int i = 0; i < retInutNFe.Count; i++)
             {
-                // Here cancelamento holds the retInutNFe children from the response; autorizacao
-                // below holds the inutNFe children from the request.
-                cancelamento = ret[i].InnerXml;
+                retInutilizacao = retInutNFe[i].InnerXml;
             }
 
-            for (int j = 0; j < cancel.Count; j++)
+            for (int j = 0; j < inutNFe.Count; j++)
             {
                 XmlDocument doc = new XmlDocument();
 
-                autorizacao = cancel[j].InnerXml;
+                inutilizacao = inutNFe[j].InnerXml;
 
                 // The request children go inside inutNFe and the response children inside
                 // retInutNFe. Every versao attribute comes from the argument, so a quote in it
                 // makes LoadXml throw.
-                doc.LoadXml("<?xml version='1.0' encoding='UTF-8' ?>" + "<ProcInutNFe xmlns='http://www.portalfiscal.inf.br/nfe' versao='" + versao + "'>" + "<inutNFe versao='" + versao + "' xmlns='http://www.portalfiscal.inf.br/nfe'>" + autorizacao + "</inutNFe>" + "<retInutNFe  versao='" + versao + "' xmlns='http://www.portalfiscal.inf.br/nfe'>" + cancelamento + "</retInutNFe>" + "</ProcInutNFe>");
+                doc.LoadXml("<?xml version='1.0' encoding='UTF-8' ?>" + "<ProcInutNFe xmlns='http://www.portalfiscal.inf.br/nfe' versao='" + versao + "'>" + "<inutNFe versao='" + versao + "' xmlns='http://www.portalfiscal.inf.br/nfe'>" + inutilizacao + "</inutNFe>" + "<retInutNFe  versao='" + versao + "' xmlns='http://www.portalfiscal.inf.br/nfe'>" + retInutilizacao + "</retInutNFe>" + "</ProcInutNFe>");
 
                 xmlInutProc = new XmlDocument();
                 xmlInutProc.LoadXml(doc.OuterXml);
@@ -817,12 +815,12 @@ public class NANO_Class : NANO_Interface
             prot_Carta = "";
             chav_NFe = "";
 
-            XmlDocument xmlCancel2 = new XmlDocument();
-            xmlCancel2.LoadXml(xmlCarta);
+            XmlDocument xmlCarta2 = new XmlDocument();
+            xmlCarta2.LoadXml(xmlCarta);
 
             Assinatura oAss = new Assinatura();
 
-            string retorno = oAss.AssinarNFe(certificado, "infEvento", xmlCancel2);
+            string retorno = oAss.AssinarNFe(certificado, "infEvento", xmlCarta2);
 
             if (retorno == null)
             {
@@ -886,7 +884,7 @@ public class NANO_Class : NANO_Interface
         try
         {
             string autorizacao = "";
-            string cancelamento = "";
+            string carta = "";
 
 
             Ferramentas fer = new Ferramentas();
@@ -894,29 +892,29 @@ public class NANO_Class : NANO_Interface
             // are replaced by their namespace-stripped forms.
             xmlCartaAssinada = fer.RemoveNS(xmlCartaAssinada);
 
-            XmlNodeList cancelNFe = xmlCartaAssinada.GetElementsByTagName("evento");
+            XmlNodeList cartaNFe = xmlCartaAssinada.GetElementsByTagName("evento");
 
             xmlCartaEvento = fer.RemoveNS(xmlCartaEvento);
 
-            XmlNodeList retCancNFe = xmlCartaEvento.GetElementsByTagName("retEvento");
+            XmlNodeList retCartaNFe = xmlCartaEvento.GetElementsByTagName("retEvento");
 
-            for (int i = 0; i < retCancNFe.Count; i++)
+            for (int i = 0; i < retCartaNFe.Count; i++)
             {
-                autorizacao = retCancNFe[i].InnerXml;
+                autorizacao = retCartaNFe[i].InnerXml;
             }
 
-            for (int j = 0; j < cancelNFe.Count; j++)
+            for (int j = 0; j < cartaNFe.Count; j++)
             {
-                XmlDocument docCanc = new XmlDocument();
+                XmlDocument docCarta = new XmlDocument();
 
-                cancelamento = cancelNFe[j].InnerXml;
+                carta = cartaNFe[j].InnerXml;
 
                 // Same wrapping as the cancellation proc: the children are copied, and evento and
                 // retEvento get the literal versao '1.00'.
-                docCanc.LoadXml("<?xml version='1.0' encoding='UTF-8' ?>" + "<procEventoNFe versao='1.00' xmlns='http://www.portalfiscal.inf.br/nfe'>" + "<evento versao='1.00' xmlns='http://www.portalfiscal.inf.br/nfe'>" + cancelamento + "</evento>" + "<retEvento  versao='1.00' xmlns='http://www.portalfiscal.inf.br/nfe'>" + autorizacao + "</retEvento>" + "</procEventoNFe>");
+                docCarta.LoadXml("<?xml version='1.0' encoding='UTF-8' ?>" + "<procEventoNFe versao='1.00' xmlns='http://www.portalfiscal.inf.br/nfe'>" + "<evento versao='1.00' xmlns='http://www.portalfiscal.inf.br/nfe'>" + carta + "</evento>" + "<retEvento  versao='1.00' xmlns='http://www.portalfiscal.inf.br/nfe'>" + autorizacao + "</retEvento>" + "</procEventoNFe>");
 
                 xmlCartaProc = new XmlDocument();
-                xmlCartaProc.LoadXml(docCanc.OuterXml);
+                xmlCartaProc.LoadXml(docCarta.OuterXml);
             }
 
             return null;
@@ -1015,12 +1013,12 @@ public class NANO_Class : NANO_Interface
             string cStat = "";
             string xMotivo = "";
 
-            XmlDocument xmlCancel2 = new XmlDocument();
-            xmlCancel2.LoadXml(xmlCarta);
+            XmlDocument xmlCarta2 = new XmlDocument();
+            xmlCarta2.LoadXml(xmlCarta);
 
             Assinatura oAss = new Assinatura();
 
-            string retorno = oAss.AssinarNFe(certificado, "infEvento", xmlCancel2);
+            string retorno = oAss.AssinarNFe(certificado, "infEvento", xmlCarta2);
 
             if (retorno == null)
             {
@@ -1120,7 +1118,6 @@ public class NANO_Class : NANO_Interface
                         {
                             XmlElement resNF2 = (XmlElement)resNF;
 
-                            string NSU = resNF2.GetElementsByTagName("CNPJ")[0].InnerText;
                             string chNFe = resNF2.GetElementsByTagName("chNFe")[0].InnerText;
                             string CNPJ = resNF2.GetElementsByTagName("CNPJ")[0].InnerText;
                             string xNome = resNF2.GetElementsByTagName("xNome")[0].InnerText;
@@ -1193,8 +1190,8 @@ public class NANO_Class : NANO_Interface
 
             foreach (XmlNode inf in infProt)
             {
-                XmlElement emi2 = (XmlElement)inf;
-                retorno = emi2.GetElementsByTagName("chNFe")[0].InnerText;
+                XmlElement inf2 = (XmlElement)inf;
+                retorno = inf2.GetElementsByTagName("chNFe")[0].InnerText;
             }
             return retorno;
 
@@ -1208,8 +1205,8 @@ public class NANO_Class : NANO_Interface
     {
         try
         {
-            string natOp = "";
-            string modelo = "";
+            string nNF = "";
+            string serie = "";
             string dEmi = "";
             string chave = "";
             string vBC = "0";
@@ -1231,61 +1228,59 @@ public class NANO_Class : NANO_Interface
 
             XmlNodeList ide = xml.GetElementsByTagName("ide");
 
-            foreach (XmlNode dest in ide)
+            foreach (XmlNode ideNo in ide)
             {
-                XmlElement dest2 = (XmlElement)dest;
-                // natOp receives the nNF text and modelo the serie text. salvarXMLNFeDados takes
-                // them positionally in that order.
-                natOp = dest2.GetElementsByTagName("nNF")[0].InnerText;
-                modelo = dest2.GetElementsByTagName("serie")[0].InnerText;
+                XmlElement ideEle = (XmlElement)ideNo;
+                nNF = ideEle.GetElementsByTagName("nNF")[0].InnerText;
+                serie = ideEle.GetElementsByTagName("serie")[0].InnerText;
 
-                if (dest2.GetElementsByTagName("dEmi")[0] != null)
+                if (ideEle.GetElementsByTagName("dEmi")[0] != null)
                 {
-                    dEmi = dest2.GetElementsByTagName("dEmi")[0].InnerText;
+                    dEmi = ideEle.GetElementsByTagName("dEmi")[0].InnerText;
                 }
                 // Checked after dEmi, so dhEmi wins when both are present.
-                if (dest2.GetElementsByTagName("dhEmi")[0] != null)
+                if (ideEle.GetElementsByTagName("dhEmi")[0] != null)
                 {
-                    dEmi = dest2.GetElementsByTagName("dhEmi")[0].InnerText;
+                    dEmi = ideEle.GetElementsByTagName("dhEmi")[0].InnerText;
                 }
 
                 
             }
 
-            XmlNodeList TrecebidoI = xml.GetElementsByTagName("ICMSTot");
+            XmlNodeList icmsTotList = xml.GetElementsByTagName("ICMSTot");
 
-            foreach (XmlNode TrecebidoID in TrecebidoI)
+            foreach (XmlNode icmsTot in icmsTotList)
             {
-                XmlElement TrecebidoE = (XmlElement)TrecebidoID;
+                XmlElement icmsTotEle = (XmlElement)icmsTot;
 
                 // Once an ICMSTot exists, all thirteen totals are required and any missing one
                 // throws. Without ICMSTot every total stays "0".
-                vBC       = TrecebidoE.GetElementsByTagName("vBC")[0].InnerText;
-                vICMS     = TrecebidoE.GetElementsByTagName("vICMS")[0].InnerText;
-                vBCST     = TrecebidoE.GetElementsByTagName("vBCST")[0].InnerText;
-                vST       = TrecebidoE.GetElementsByTagName("vST")[0].InnerText;
-                vProd     = TrecebidoE.GetElementsByTagName("vProd")[0].InnerText;
-                vFrete    = TrecebidoE.GetElementsByTagName("vFrete")[0].InnerText;
-                vSeg      = TrecebidoE.GetElementsByTagName("vSeg")[0].InnerText;
-                vDesc     = TrecebidoE.GetElementsByTagName("vDesc")[0].InnerText;
-                vIPI      = TrecebidoE.GetElementsByTagName("vIPI")[0].InnerText;
-                vPIS      = TrecebidoE.GetElementsByTagName("vPIS")[0].InnerText;
-                vCOFINS   = TrecebidoE.GetElementsByTagName("vCOFINS")[0].InnerText;
-                vOutro    = TrecebidoE.GetElementsByTagName("vOutro")[0].InnerText;
-                vNF       = TrecebidoE.GetElementsByTagName("vNF")[0].InnerText;
+                vBC       = icmsTotEle.GetElementsByTagName("vBC")[0].InnerText;
+                vICMS     = icmsTotEle.GetElementsByTagName("vICMS")[0].InnerText;
+                vBCST     = icmsTotEle.GetElementsByTagName("vBCST")[0].InnerText;
+                vST       = icmsTotEle.GetElementsByTagName("vST")[0].InnerText;
+                vProd     = icmsTotEle.GetElementsByTagName("vProd")[0].InnerText;
+                vFrete    = icmsTotEle.GetElementsByTagName("vFrete")[0].InnerText;
+                vSeg      = icmsTotEle.GetElementsByTagName("vSeg")[0].InnerText;
+                vDesc     = icmsTotEle.GetElementsByTagName("vDesc")[0].InnerText;
+                vIPI      = icmsTotEle.GetElementsByTagName("vIPI")[0].InnerText;
+                vPIS      = icmsTotEle.GetElementsByTagName("vPIS")[0].InnerText;
+                vCOFINS   = icmsTotEle.GetElementsByTagName("vCOFINS")[0].InnerText;
+                vOutro    = icmsTotEle.GetElementsByTagName("vOutro")[0].InnerText;
+                vNF       = icmsTotEle.GetElementsByTagName("vNF")[0].InnerText;
             }
 
             XmlNodeList infProt = xml.GetElementsByTagName("infProt");
 
             foreach (XmlNode inf in infProt)
             {
-                XmlElement emi2 = (XmlElement)inf;
-                chave = emi2.GetElementsByTagName("chNFe")[0].InnerText;
+                XmlElement inf2 = (XmlElement)inf;
+                chave = inf2.GetElementsByTagName("chNFe")[0].InnerText;
             }
 
             Armazenar salvarXml = new Armazenar();
             // retorno here is the class field, not a local.
-            retorno = salvarXml.salvarXMLNFeDados(Documento, conectar, natOp, modelo, dEmi, chave, vBC, vICMS, vBCST, vST, vProd, vFrete, vSeg, vDesc, vIPI, vPIS, vCOFINS, vOutro, vNF);
+            retorno = salvarXml.salvarXMLNFeDados(Documento, conectar, nNF, serie, dEmi, chave, vBC, vICMS, vBCST, vST, vProd, vFrete, vSeg, vDesc, vIPI, vPIS, vCOFINS, vOutro, vNF);
 
             return retorno;
         }//end try
@@ -1335,22 +1330,22 @@ public class NANO_Class : NANO_Interface
     {
         try
         {
-            string natOp = "0";
+            string nNF = "0";
             XmlDocument xml = new XmlDocument();
             xml.Load(xmlOrigem);
 
             XmlNodeList ide = xml.GetElementsByTagName("ide");
 
-            foreach (XmlNode dest in ide)
+            foreach (XmlNode ideNo in ide)
             {
-                XmlElement dest2 = (XmlElement)dest;
-                natOp = dest2.GetElementsByTagName("nNF")[0].InnerText;
+                XmlElement ideEle = (XmlElement)ideNo;
+                nNF = ideEle.GetElementsByTagName("nNF")[0].InnerText;
             }
 
             XmlNodeList det = xml.GetElementsByTagName("det");
 
 
-            foreach (XmlNode TrecebidoD in det)
+            foreach (XmlNode detNo in det)
             {
                 // Every field is reset per det, so no value carries over from the previous item.
                 string cProd = "";
@@ -1383,95 +1378,95 @@ public class NANO_Class : NANO_Interface
                 string CFOP = "";
                 string CEST2 = "";
 
-                XmlElement TrecebidoE = (XmlElement)TrecebidoD;
+                XmlElement detEle = (XmlElement)detNo;
 
-                cDesc = TrecebidoE.GetElementsByTagName("xProd")[0].InnerText;
-                cProd = TrecebidoE.GetElementsByTagName("cProd")[0].InnerText;
-                cDesc = TrecebidoE.GetElementsByTagName("xProd")[0].InnerText;
-                qCom = TrecebidoE.GetElementsByTagName("qCom")[0].InnerText;
-                vUnCom = TrecebidoE.GetElementsByTagName("vUnCom")[0].InnerText;
-                especifica = TrecebidoE.GetElementsByTagName("NCM")[0].InnerText;
-                CFOP = TrecebidoE.GetElementsByTagName("CFOP")[0].InnerText;
+                cDesc = detEle.GetElementsByTagName("xProd")[0].InnerText;
+                cProd = detEle.GetElementsByTagName("cProd")[0].InnerText;
+                cDesc = detEle.GetElementsByTagName("xProd")[0].InnerText;
+                qCom = detEle.GetElementsByTagName("qCom")[0].InnerText;
+                vUnCom = detEle.GetElementsByTagName("vUnCom")[0].InnerText;
+                especifica = detEle.GetElementsByTagName("NCM")[0].InnerText;
+                CFOP = detEle.GetElementsByTagName("CFOP")[0].InnerText;
 
-                if (TrecebidoE.GetElementsByTagName("CEST")[0] != null)
+                if (detEle.GetElementsByTagName("CEST")[0] != null)
                 {
-                    CEST2 = TrecebidoE.GetElementsByTagName("CEST")[0].InnerText;
+                    CEST2 = detEle.GetElementsByTagName("CEST")[0].InnerText;
                 }
-                if (TrecebidoE.GetElementsByTagName("uCom")[0] != null)
+                if (detEle.GetElementsByTagName("uCom")[0] != null)
                 {
-                    unidade = TrecebidoE.GetElementsByTagName("uCom")[0].InnerText;
+                    unidade = detEle.GetElementsByTagName("uCom")[0].InnerText;
                 }
-                if (TrecebidoE.GetElementsByTagName("cEAN")[0] != null)
+                if (detEle.GetElementsByTagName("cEAN")[0] != null)
                 {
-                    Codbarra = TrecebidoE.GetElementsByTagName("cEAN")[0].InnerText;
+                    Codbarra = detEle.GetElementsByTagName("cEAN")[0].InnerText;
                 }
-                if (TrecebidoE.GetElementsByTagName("vDesc")[0] != null)
+                if (detEle.GetElementsByTagName("vDesc")[0] != null)
                 {
-                    vDesc = TrecebidoE.GetElementsByTagName("vDesc")[0].InnerText;
+                    vDesc = detEle.GetElementsByTagName("vDesc")[0].InnerText;
                 }
-                if (TrecebidoE.GetElementsByTagName("vOutro")[0] != null)
+                if (detEle.GetElementsByTagName("vOutro")[0] != null)
                 {
-                    outras = TrecebidoE.GetElementsByTagName("vOutro")[0].InnerText;
+                    outras = detEle.GetElementsByTagName("vOutro")[0].InnerText;
                 }
 
-                XmlNodeList prod = TrecebidoE.GetElementsByTagName("prod");
+                XmlNodeList prod = detEle.GetElementsByTagName("prod");
 
-                foreach (XmlNode med in prod)
+                foreach (XmlNode prodNo in prod)
                 {
-                    XmlElement medicao = (XmlElement)med;
+                    XmlElement prodEle = (XmlElement)prodNo;
 
-                    XmlNodeList med3 = medicao.GetElementsByTagName("med");
-                    foreach (XmlNode med2 in med3)
+                    XmlNodeList medList = prodEle.GetElementsByTagName("med");
+                    foreach (XmlNode medNo in medList)
                     {
-                        XmlElement medicao2 = (XmlElement)med2;
+                        XmlElement medEle = (XmlElement)medNo;
 
-                        if (medicao2.GetElementsByTagName("nLote")[0] != null)
+                        if (medEle.GetElementsByTagName("nLote")[0] != null)
                         {
-                            lote = medicao2.GetElementsByTagName("nLote")[0].InnerText;
+                            lote = medEle.GetElementsByTagName("nLote")[0].InnerText;
                         }
-                        if (medicao2.GetElementsByTagName("qLote")[0] != null)
+                        if (medEle.GetElementsByTagName("qLote")[0] != null)
                         {
-                            volume = medicao2.GetElementsByTagName("qLote")[0].InnerText;
+                            volume = medEle.GetElementsByTagName("qLote")[0].InnerText;
                         }
-                        if (medicao2.GetElementsByTagName("dFab")[0] != null)
+                        if (medEle.GetElementsByTagName("dFab")[0] != null)
                         {
-                            dFab = medicao2.GetElementsByTagName("dFab")[0].InnerText;
+                            dFab = medEle.GetElementsByTagName("dFab")[0].InnerText;
                         }
-                        if (medicao2.GetElementsByTagName("dVal")[0] != null)
+                        if (medEle.GetElementsByTagName("dVal")[0] != null)
                         {
-                            dVal = medicao2.GetElementsByTagName("dVal")[0].InnerText;
+                            dVal = medEle.GetElementsByTagName("dVal")[0].InnerText;
                         }
-                        if (medicao2.GetElementsByTagName("cProdANVISA")[0] != null)
+                        if (medEle.GetElementsByTagName("cProdANVISA")[0] != null)
                         {
-                            codAnvisa = medicao2.GetElementsByTagName("cProdANVISA")[0].InnerText;
+                            codAnvisa = medEle.GetElementsByTagName("cProdANVISA")[0].InnerText;
                         }
                     }
 
-                    XmlNodeList med4 = medicao.GetElementsByTagName("rastro");
-                    foreach (XmlNode med5 in med4)
+                    XmlNodeList rastroList = prodEle.GetElementsByTagName("rastro");
+                    foreach (XmlNode rastroNo in rastroList)
                     {
-                        XmlElement medicao3 = (XmlElement)med5;
+                        XmlElement rastroEle = (XmlElement)rastroNo;
 
-                        if (medicao3.GetElementsByTagName("nLote")[0] != null)
+                        if (rastroEle.GetElementsByTagName("nLote")[0] != null)
                         {
-                            lote = medicao3.GetElementsByTagName("nLote")[0].InnerText;
+                            lote = rastroEle.GetElementsByTagName("nLote")[0].InnerText;
                         }
-                        if (medicao3.GetElementsByTagName("qLote")[0] != null)
+                        if (rastroEle.GetElementsByTagName("qLote")[0] != null)
                         {
-                            volume = medicao3.GetElementsByTagName("qLote")[0].InnerText;
+                            volume = rastroEle.GetElementsByTagName("qLote")[0].InnerText;
                         }
-                        if (medicao3.GetElementsByTagName("dFab")[0] != null)
+                        if (rastroEle.GetElementsByTagName("dFab")[0] != null)
                         {
-                            dFab = medicao3.GetElementsByTagName("dFab")[0].InnerText;
+                            dFab = rastroEle.GetElementsByTagName("dFab")[0].InnerText;
                         }
-                        if (medicao3.GetElementsByTagName("dVal")[0] != null)
+                        if (rastroEle.GetElementsByTagName("dVal")[0] != null)
                         {
-                            dVal = medicao3.GetElementsByTagName("dVal")[0].InnerText;
+                            dVal = rastroEle.GetElementsByTagName("dVal")[0].InnerText;
                         }
                         // One lot row is written per rastro entry, each with the values gathered
                         // so far for this item.
                         Armazenar salvarXml2 = new Armazenar();
-                        retorno = salvarXml2.salvarXMLNFeLoteInserir(natOp, conectar, Documento, cProd, cDesc, lote, volume, dFab, dVal);
+                        retorno = salvarXml2.salvarXMLNFeLoteInserir(nNF, conectar, Documento, cProd, cDesc, lote, volume, dFab, dVal);
 
                     }
                     // The empty-lot row is written only when no med or rastro supplied nLote. A
@@ -1480,35 +1475,35 @@ public class NANO_Class : NANO_Interface
                     if (lote == "")
                     {
                         Armazenar salvarXml2 = new Armazenar();
-                        retorno = salvarXml2.salvarXMLNFeLoteInserir(natOp, conectar, Documento, cProd, cDesc, "", volume, dFab, dVal);
+                        retorno = salvarXml2.salvarXMLNFeLoteInserir(nNF, conectar, Documento, cProd, cDesc, "", volume, dFab, dVal);
                     }
                 }
 
-                XmlNodeList imposto = TrecebidoE.GetElementsByTagName("imposto");
+                XmlNodeList imposto = detEle.GetElementsByTagName("imposto");
 
                 foreach (XmlNode imp in imposto)
                 {
-                    XmlElement med = (XmlElement)imp;
-                    XmlNodeList ICMS = med.GetElementsByTagName("ICMS");
+                    XmlElement impostoEle = (XmlElement)imp;
+                    XmlNodeList ICMS = impostoEle.GetElementsByTagName("ICMS");
 
-                    foreach (XmlNode imc in ICMS)
+                    foreach (XmlNode icmsNo in ICMS)
                     {
-                        XmlElement med2 = (XmlElement)imc;
+                        XmlElement icmsEle = (XmlElement)icmsNo;
 
-                        XmlNodeList ICMS00 = med2.GetElementsByTagName("ICMS00");
+                        XmlNodeList ICMS00 = icmsEle.GetElementsByTagName("ICMS00");
 
                         foreach (XmlNode ic00 in ICMS00)
                         {
-                            XmlElement med3 = (XmlElement)ic00;
+                            XmlElement iCMS00 = (XmlElement)ic00;
 
-                            origem = med3.GetElementsByTagName("orig")[0].InnerText;
-                            clasFiscal = med3.GetElementsByTagName("CST")[0].InnerText;
-                            vlrICMS = med3.GetElementsByTagName("vICMS")[0].InnerText;
-                            aliqA = med3.GetElementsByTagName("pICMS")[0].InnerText;
-                            baseA = med3.GetElementsByTagName("vBC")[0].InnerText;
+                            origem = iCMS00.GetElementsByTagName("orig")[0].InnerText;
+                            clasFiscal = iCMS00.GetElementsByTagName("CST")[0].InnerText;
+                            vlrICMS = iCMS00.GetElementsByTagName("vICMS")[0].InnerText;
+                            aliqA = iCMS00.GetElementsByTagName("pICMS")[0].InnerText;
+                            baseA = iCMS00.GetElementsByTagName("vBC")[0].InnerText;
                         }
 
-                        XmlNodeList ICMS10 = med2.GetElementsByTagName("ICMS10");
+                        XmlNodeList ICMS10 = icmsEle.GetElementsByTagName("ICMS10");
                         foreach (XmlNode ic10 in ICMS10)
                         {
                             XmlElement iCMS10 = (XmlElement)ic10;
@@ -1525,14 +1520,14 @@ public class NANO_Class : NANO_Interface
                             if (iCMS10.GetElementsByTagName("pMVAST")[0] != null)
                             {
                                 // The test is on the ICMS10 group, but the value read is the first
-                                // pMVAST anywhere in the item. The same applies to the TrecebidoE
+                                // pMVAST anywhere in the item. The same applies to the detEle
                                 // reads in the ICMS30, ICMS40, ICMS70 and ICMS90 branches below.
-                                pMVAST = TrecebidoE.GetElementsByTagName("pMVAST")[0].InnerText;
+                                pMVAST = detEle.GetElementsByTagName("pMVAST")[0].InnerText;
                             }
 
                         }
 
-                        XmlNodeList ICMS20 = med2.GetElementsByTagName("ICMS20");
+                        XmlNodeList ICMS20 = icmsEle.GetElementsByTagName("ICMS20");
                         foreach (XmlNode ic20 in ICMS20)
                         {
                             XmlElement iCMS20 = (XmlElement)ic20;
@@ -1544,7 +1539,7 @@ public class NANO_Class : NANO_Interface
                             baseA = iCMS20.GetElementsByTagName("vBC")[0].InnerText;
                         }
 
-                        XmlNodeList ICMS30 = med2.GetElementsByTagName("ICMS30");
+                        XmlNodeList ICMS30 = icmsEle.GetElementsByTagName("ICMS30");
                         foreach (XmlNode ic30 in ICMS30)
                         {
                             XmlElement iCMS30 = (XmlElement)ic30;
@@ -1554,23 +1549,23 @@ public class NANO_Class : NANO_Interface
 
                             if (iCMS30.GetElementsByTagName("vBCST")[0] != null)
                             {
-                                vBCST = TrecebidoE.GetElementsByTagName("vBCST")[0].InnerText;
+                                vBCST = detEle.GetElementsByTagName("vBCST")[0].InnerText;
                             }
                             if (iCMS30.GetElementsByTagName("pICMSST")[0] != null)
                             {
-                                pICMSST = TrecebidoE.GetElementsByTagName("pICMSST")[0].InnerText;
+                                pICMSST = detEle.GetElementsByTagName("pICMSST")[0].InnerText;
                             }
                             if (iCMS30.GetElementsByTagName("vICMSST")[0] != null)
                             {
-                                vSTR = TrecebidoE.GetElementsByTagName("vICMSST")[0].InnerText;
+                                vSTR = detEle.GetElementsByTagName("vICMSST")[0].InnerText;
                             }
                             if (iCMS30.GetElementsByTagName("pMVAST")[0] != null)
                             {
-                                pMVAST = TrecebidoE.GetElementsByTagName("pMVAST")[0].InnerText;
+                                pMVAST = detEle.GetElementsByTagName("pMVAST")[0].InnerText;
                             }
                         }
 
-                        XmlNodeList ICMS40 = med2.GetElementsByTagName("ICMS40");
+                        XmlNodeList ICMS40 = icmsEle.GetElementsByTagName("ICMS40");
                         foreach (XmlNode ic40 in ICMS40)
                         {
                             XmlElement iCMS40 = (XmlElement)ic40;
@@ -1580,23 +1575,23 @@ public class NANO_Class : NANO_Interface
 
                             if (iCMS40.GetElementsByTagName("vBCST")[0] != null)
                             {
-                                vBCST = TrecebidoE.GetElementsByTagName("vBCST")[0].InnerText;
+                                vBCST = detEle.GetElementsByTagName("vBCST")[0].InnerText;
                             }
                             if (iCMS40.GetElementsByTagName("pICMSST")[0] != null)
                             {
-                                pICMSST = TrecebidoE.GetElementsByTagName("pICMSST")[0].InnerText;
+                                pICMSST = detEle.GetElementsByTagName("pICMSST")[0].InnerText;
                             }
                             if (iCMS40.GetElementsByTagName("vICMSST")[0] != null)
                             {
-                                vSTR = TrecebidoE.GetElementsByTagName("vICMSST")[0].InnerText;
+                                vSTR = detEle.GetElementsByTagName("vICMSST")[0].InnerText;
                             }
                             if (iCMS40.GetElementsByTagName("pMVAST")[0] != null)
                             {
-                                pMVAST = TrecebidoE.GetElementsByTagName("pMVAST")[0].InnerText;
+                                pMVAST = detEle.GetElementsByTagName("pMVAST")[0].InnerText;
                             }
                         }
 
-                        XmlNodeList ICMS51 = med2.GetElementsByTagName("ICMS51");
+                        XmlNodeList ICMS51 = icmsEle.GetElementsByTagName("ICMS51");
                         foreach (XmlNode ic51 in ICMS51)
                         {
                             XmlElement iCMS51 = (XmlElement)ic51;
@@ -1618,7 +1613,7 @@ public class NANO_Class : NANO_Interface
                             }
                         }
 
-                        XmlNodeList ICMS60 = med2.GetElementsByTagName("ICMS60");
+                        XmlNodeList ICMS60 = icmsEle.GetElementsByTagName("ICMS60");
                         foreach (XmlNode ic60 in ICMS60)
                         {
                             XmlElement iCMS60 = (XmlElement)ic60;
@@ -1627,7 +1622,7 @@ public class NANO_Class : NANO_Interface
                             clasFiscal = iCMS60.GetElementsByTagName("CST")[0].InnerText;
                         }
 
-                        XmlNodeList ICMS70 = med2.GetElementsByTagName("ICMS70");
+                        XmlNodeList ICMS70 = icmsEle.GetElementsByTagName("ICMS70");
                         foreach (XmlNode ic70 in ICMS70)
                         {
                             XmlElement iCMS70 = (XmlElement)ic70;
@@ -1637,35 +1632,35 @@ public class NANO_Class : NANO_Interface
 
                             if (iCMS70.GetElementsByTagName("vICMS")[0] != null)
                             {
-                                vlrICMS = TrecebidoE.GetElementsByTagName("vICMS")[0].InnerText;
+                                vlrICMS = detEle.GetElementsByTagName("vICMS")[0].InnerText;
                             }
                             if (iCMS70.GetElementsByTagName("pICMS")[0] != null)
                             {
-                                aliqA = TrecebidoE.GetElementsByTagName("pICMS")[0].InnerText;
+                                aliqA = detEle.GetElementsByTagName("pICMS")[0].InnerText;
                             }
                             if (iCMS70.GetElementsByTagName("vBC")[0] != null)
                             {
-                                baseA = TrecebidoE.GetElementsByTagName("vBC")[0].InnerText;
+                                baseA = detEle.GetElementsByTagName("vBC")[0].InnerText;
                             }
                             if (iCMS70.GetElementsByTagName("vBCST")[0] != null)
                             {
-                                vBCST = TrecebidoE.GetElementsByTagName("vBCST")[0].InnerText;
+                                vBCST = detEle.GetElementsByTagName("vBCST")[0].InnerText;
                             }
                             if (iCMS70.GetElementsByTagName("pICMSST")[0] != null)
                             {
-                                pICMSST = TrecebidoE.GetElementsByTagName("pICMSST")[0].InnerText;
+                                pICMSST = detEle.GetElementsByTagName("pICMSST")[0].InnerText;
                             }
                             if (iCMS70.GetElementsByTagName("vICMSST")[0] != null)
                             {
-                                vSTR = TrecebidoE.GetElementsByTagName("vICMSST")[0].InnerText;
+                                vSTR = detEle.GetElementsByTagName("vICMSST")[0].InnerText;
                             }
                             if (iCMS70.GetElementsByTagName("pMVAST")[0] != null)
                             {
-                                pMVAST = TrecebidoE.GetElementsByTagName("pMVAST")[0].InnerText;
+                                pMVAST = detEle.GetElementsByTagName("pMVAST")[0].InnerText;
                             }
                         }
 
-                        XmlNodeList ICMS90 = med2.GetElementsByTagName("ICMS90");
+                        XmlNodeList ICMS90 = icmsEle.GetElementsByTagName("ICMS90");
                         foreach (XmlNode ic90 in ICMS90)
                         {
                             XmlElement iCMS90 = (XmlElement)ic90;
@@ -1699,91 +1694,91 @@ public class NANO_Class : NANO_Interface
                             }
                             if (iCMS90.GetElementsByTagName("pMVAST")[0] != null)
                             {
-                                pMVAST = TrecebidoE.GetElementsByTagName("pMVAST")[0].InnerText;
+                                pMVAST = detEle.GetElementsByTagName("pMVAST")[0].InnerText;
                             }
                         }
 
                         //CSOSN Simples Nacional
 
-                        XmlNodeList ICMSSN101 = med2.GetElementsByTagName("ICMSSN101");
-                        foreach (XmlNode ic90 in ICMSSN101)
+                        XmlNodeList ICMSSN101 = icmsEle.GetElementsByTagName("ICMSSN101");
+                        foreach (XmlNode icsn in ICMSSN101)
                         {
-                            XmlElement iCMS90 = (XmlElement)ic90;
-                            aliqRed = iCMS90.GetElementsByTagName("vCredICMSSN")[0].InnerText;
+                            XmlElement iCMSSN = (XmlElement)icsn;
+                            aliqRed = iCMSSN.GetElementsByTagName("vCredICMSSN")[0].InnerText;
                         }
 
                         // ICMSSN201 and ICMSSN202 only fill vSTR; origem and clasFiscal keep their
                         // defaults for them.
-                        XmlNodeList ICMSSN201 = med2.GetElementsByTagName("ICMSSN201");
-                        foreach (XmlNode ic90 in ICMSSN201)
+                        XmlNodeList ICMSSN201 = icmsEle.GetElementsByTagName("ICMSSN201");
+                        foreach (XmlNode icsn in ICMSSN201)
                         {
-                            XmlElement iCMS90 = (XmlElement)ic90;
-                            vSTR = iCMS90.GetElementsByTagName("vICMSST")[0].InnerText;
+                            XmlElement iCMSSN = (XmlElement)icsn;
+                            vSTR = iCMSSN.GetElementsByTagName("vICMSST")[0].InnerText;
                         }
 
-                        XmlNodeList ICMSSN202 = med2.GetElementsByTagName("ICMSSN202");
-                        foreach (XmlNode ic90 in ICMSSN202)
+                        XmlNodeList ICMSSN202 = icmsEle.GetElementsByTagName("ICMSSN202");
+                        foreach (XmlNode icsn in ICMSSN202)
                         {
-                            XmlElement iCMS90 = (XmlElement)ic90;
-                            vSTR = iCMS90.GetElementsByTagName("vICMSST")[0].InnerText;
+                            XmlElement iCMSSN = (XmlElement)icsn;
+                            vSTR = iCMSSN.GetElementsByTagName("vICMSST")[0].InnerText;
                         }
 
-                        XmlNodeList ICMSSN900 = med2.GetElementsByTagName("ICMSSN900");
-                        foreach (XmlNode ic90 in ICMSSN900)
+                        XmlNodeList ICMSSN900 = icmsEle.GetElementsByTagName("ICMSSN900");
+                        foreach (XmlNode icsn in ICMSSN900)
                         {
-                            XmlElement iCMS90 = (XmlElement)ic90;
+                            XmlElement iCMSSN = (XmlElement)icsn;
                             // orig is required in ICMSSN900, and a missing one throws. The other
                             // tags are optional.
-                            origem = iCMS90.GetElementsByTagName("orig")[0].InnerText;
+                            origem = iCMSSN.GetElementsByTagName("orig")[0].InnerText;
 
-                            if (iCMS90.GetElementsByTagName("CST")[0] != null)
+                            if (iCMSSN.GetElementsByTagName("CST")[0] != null)
                             {
-                                clasFiscal = iCMS90.GetElementsByTagName("CST")[0].InnerText;
+                                clasFiscal = iCMSSN.GetElementsByTagName("CST")[0].InnerText;
                             }
-                            if (iCMS90.GetElementsByTagName("vICMS")[0] != null)
+                            if (iCMSSN.GetElementsByTagName("vICMS")[0] != null)
                             {
-                                vlrICMS = iCMS90.GetElementsByTagName("vICMS")[0].InnerText;
+                                vlrICMS = iCMSSN.GetElementsByTagName("vICMS")[0].InnerText;
                             }
-                            if (iCMS90.GetElementsByTagName("pICMS")[0] != null)
+                            if (iCMSSN.GetElementsByTagName("pICMS")[0] != null)
                             {
-                                aliqA = iCMS90.GetElementsByTagName("pICMS")[0].InnerText;
+                                aliqA = iCMSSN.GetElementsByTagName("pICMS")[0].InnerText;
                             }
-                            if (iCMS90.GetElementsByTagName("vBC")[0] != null)
+                            if (iCMSSN.GetElementsByTagName("vBC")[0] != null)
                             {
-                                baseA = iCMS90.GetElementsByTagName("vBC")[0].InnerText;
+                                baseA = iCMSSN.GetElementsByTagName("vBC")[0].InnerText;
                             }
-                            if (iCMS90.GetElementsByTagName("vBCST")[0] != null)
+                            if (iCMSSN.GetElementsByTagName("vBCST")[0] != null)
                             {
-                                vBCST = iCMS90.GetElementsByTagName("vBCST")[0].InnerText;
+                                vBCST = iCMSSN.GetElementsByTagName("vBCST")[0].InnerText;
                             }
-                            if (iCMS90.GetElementsByTagName("pICMSST")[0] != null)
+                            if (iCMSSN.GetElementsByTagName("pICMSST")[0] != null)
                             {
-                                pICMSST = iCMS90.GetElementsByTagName("pICMSST")[0].InnerText;
+                                pICMSST = iCMSSN.GetElementsByTagName("pICMSST")[0].InnerText;
                             }
-                            if (iCMS90.GetElementsByTagName("vICMSST")[0] != null)
+                            if (iCMSSN.GetElementsByTagName("vICMSST")[0] != null)
                             {
-                                vSTR = iCMS90.GetElementsByTagName("vICMSST")[0].InnerText;
+                                vSTR = iCMSSN.GetElementsByTagName("vICMSST")[0].InnerText;
                             }
-                            if (iCMS90.GetElementsByTagName("pMVAST")[0] != null)
+                            if (iCMSSN.GetElementsByTagName("pMVAST")[0] != null)
                             {
-                                pMVAST = iCMS90.GetElementsByTagName("pMVAST")[0].InnerText;
+                                pMVAST = iCMSSN.GetElementsByTagName("pMVAST")[0].InnerText;
                             }
                         }
 
                     }
 
-                    XmlNodeList IPI = med.GetElementsByTagName("IPI");
+                    XmlNodeList IPI = impostoEle.GetElementsByTagName("IPI");
 
-                    foreach (XmlNode imi in IPI)
+                    foreach (XmlNode ipiNo in IPI)
                     {
-                        XmlElement ipi = (XmlElement)imi;
+                        XmlElement ipi = (XmlElement)ipiNo;
                         XmlNodeList IPITrib = ipi.GetElementsByTagName("IPITrib");
 
-                        foreach (XmlNode agi in IPITrib)
+                        foreach (XmlNode ipiTribNo in IPITrib)
                         {
-                            XmlElement ombrio = (XmlElement)agi;
+                            XmlElement ipiTribEle = (XmlElement)ipiTribNo;
                             // vIPI is taken only from IPITrib; an item without it sends "0".
-                            vIPI = ombrio.GetElementsByTagName("vIPI")[0].InnerText;
+                            vIPI = ipiTribEle.GetElementsByTagName("vIPI")[0].InnerText;
                         }
                     }
                 }
@@ -1793,7 +1788,7 @@ public class NANO_Class : NANO_Interface
                 // with no recognized ICMS group sends the defaults "0" + "00" = "000". cstA is
                 // always "1" and predBC always "0". CFOPentrada comes from the caller, CFOP from
                 // the item.
-                retorno = salvarXml.salvarXMLNFeProInserir(natOp, conectar, cProd, cDesc, qCom, vUnCom, cstA, 
+                retorno = salvarXml.salvarXMLNFeProInserir(nNF, conectar, cProd, cDesc, qCom, vUnCom, cstA, 
                     origem + clasFiscal, baseA, aliqA, vlrICMS, especifica, vIPI, unidade, lote, volume, dFab, dVal, pMVAST, 
                     predBC, vBCST, pICMSST, vSTR, vDesc, CFOPentrada, Codbarra, Documento, outras, CFOP, CEST2);
             }
@@ -1820,21 +1815,21 @@ public class NANO_Class : NANO_Interface
 
             XmlNodeList cobr = xml.GetElementsByTagName("cobr");
 
-            foreach (XmlNode dest2 in cobr)
+            foreach (XmlNode cobrNo in cobr)
             {
-                XmlElement dest = (XmlElement)dest2;
+                XmlElement cobrEle = (XmlElement)cobrNo;
 
-                XmlNodeList dup = dest.GetElementsByTagName("dup");
+                XmlNodeList dup = cobrEle.GetElementsByTagName("dup");
 
-                foreach (XmlNode transp in dup)
+                foreach (XmlNode dupNo in dup)
                 {
-                    XmlElement transp2 = (XmlElement)transp;
+                    XmlElement dupEle = (XmlElement)dupNo;
 
 
 
-                    nDup = transp2.GetElementsByTagName("nDup")[0].InnerText;
-                    dVenc = transp2.GetElementsByTagName("dVenc")[0].InnerText;
-                    vValor = transp2.GetElementsByTagName("vDup")[0].InnerText;
+                    nDup = dupEle.GetElementsByTagName("nDup")[0].InnerText;
+                    dVenc = dupEle.GetElementsByTagName("dVenc")[0].InnerText;
+                    vValor = dupEle.GetElementsByTagName("vDup")[0].InnerText;
 
                     Armazenar salvarXml = new Armazenar();
                     // One row is saved per dup. retorno is the class field, shared with other
@@ -1854,19 +1849,19 @@ public class NANO_Class : NANO_Interface
     {
         try
         {
-            string natOp = "";
+            string nNF = "";
             XmlDocument xml = new XmlDocument();
             xml.Load(xmlOrigem);
 
             XmlNodeList ide = xml.GetElementsByTagName("ide");
 
-            foreach (XmlNode dest in ide)
+            foreach (XmlNode ideNo in ide)
             {
-                XmlElement dest2 = (XmlElement)dest;
-                natOp = dest2.GetElementsByTagName("nNF")[0].InnerText;
+                XmlElement ideEle = (XmlElement)ideNo;
+                nNF = ideEle.GetElementsByTagName("nNF")[0].InnerText;
             }
 
-            return natOp;
+            return nNF;
 
         }//end try
         catch (Exception ex)
@@ -1959,13 +1954,13 @@ public class NANO_Class : NANO_Interface
 
         XmlDocument sref = new XmlDocument();
 
-        ConsultaNfe CancelR = new ConsultaNfe();
+        ConsultaNfe consulta = new ConsultaNfe();
 
         // Uses the Recibo from the last send. With no try/catch, exceptions go to the COM caller.
-        string retorno = CancelR.consultarRecibo3(UF, ambiente, certificado, tipoEndereco, Recibo);
+        string retorno = consulta.consultarRecibo3(UF, ambiente, certificado, tipoEndereco, Recibo);
         if (retorno == null)
         {
-            sref.LoadXml(CancelR._xmlStatusNFe.ToString());
+            sref.LoadXml(consulta._xmlStatusNFe.ToString());
 
             XmlNodeList retEnviList = sref.GetElementsByTagName("retConsReciNFe");
             foreach (XmlNode retEnvi in retEnviList)
@@ -2010,12 +2005,12 @@ public class NANO_Class : NANO_Interface
 
             XmlDocument sref = new XmlDocument();
 
-            ConsultaNfe Cancel = new ConsultaNfe();
+            ConsultaNfe consulta = new ConsultaNfe();
 
-            string retorno = Cancel.consultarNfe3(UF, chaveNFe, ambiente, certificado, tipoEndereco, xmlConsulta2,xmlVersao);
+            string retorno = consulta.consultarNfe3(UF, chaveNFe, ambiente, certificado, tipoEndereco, xmlConsulta2,xmlVersao);
             if (retorno == null)
             {
-                sref.LoadXml(Cancel._xmlStatusNFe.ToString());
+                sref.LoadXml(consulta._xmlStatusNFe.ToString());
 
                 chav_NFe = "";
                 prot_NFe = "";
@@ -2044,7 +2039,7 @@ public class NANO_Class : NANO_Interface
                     }
 
                     xmlNFeConsulta = new XmlDocument();
-                    xmlNFeConsulta.LoadXml(Cancel._xmlStatusNFe.ToString());
+                    xmlNFeConsulta.LoadXml(consulta._xmlStatusNFe.ToString());
 
                 }
 
@@ -2239,12 +2234,12 @@ public class NANO_Class : NANO_Interface
             prot_Carta = "";
             chav_NFe = "";
 
-            XmlDocument xmlCancel2 = new XmlDocument();
-            xmlCancel2.LoadXml(xmlCarta);
+            XmlDocument xmlCarta2 = new XmlDocument();
+            xmlCarta2.LoadXml(xmlCarta);
 
             Assinatura oAss = new Assinatura();
 
-            string retorno = oAss.AssinarNFe(certificado, "infEvento", xmlCancel2);
+            string retorno = oAss.AssinarNFe(certificado, "infEvento", xmlCarta2);
 
             if (retorno == null)
             {
@@ -2713,7 +2708,7 @@ public class NANO_Class : NANO_Interface
         try
         {
             string autorizacao = "";
-            string cancelamento = "";
+            string notaFiscal = "";
             string ID = "";
 
             Ferramentas fer = new Ferramentas();
@@ -2750,12 +2745,12 @@ public class NANO_Class : NANO_Interface
             {
                 XmlDocument doc2 = new XmlDocument();
 
-                cancelamento = NFe[j].InnerXml;
+                notaFiscal = NFe[j].InnerXml;
 
                 // The NFe children, including the Signature, are re-wrapped under a fresh NFe
                 // element. The versao attributes come from the argument, so a quote inside versao
                 // makes LoadXml throw.
-                doc2.LoadXml("<?xml version='1.0' encoding='UTF-8' ?>" + "<nfeProc xmlns='http://www.portalfiscal.inf.br/nfe' versao='" + versao + "'>" + "<NFe xmlns='http://www.portalfiscal.inf.br/nfe'>" + cancelamento + "</NFe>" + "<protNFe versao='" + versao + "'>" + "<infProt Id='" + ID + "'>" + autorizacao + "</infProt>" + "</protNFe>" + "</nfeProc>");
+                doc2.LoadXml("<?xml version='1.0' encoding='UTF-8' ?>" + "<nfeProc xmlns='http://www.portalfiscal.inf.br/nfe' versao='" + versao + "'>" + "<NFe xmlns='http://www.portalfiscal.inf.br/nfe'>" + notaFiscal + "</NFe>" + "<protNFe versao='" + versao + "'>" + "<infProt Id='" + ID + "'>" + autorizacao + "</infProt>" + "</protNFe>" + "</nfeProc>");
 
                 xmlNFeProc = new XmlDocument();
                 // Only the last NFe element survives. With no NFe, xmlNFeProc keeps its earlier
@@ -2861,13 +2856,13 @@ public class NANO_Class : NANO_Interface
 
         XmlDocument sref = new XmlDocument();
 
-        ConsultaNfe CancelR = new ConsultaNfe();
+        ConsultaNfe consulta = new ConsultaNfe();
 
         // Uses the Recibo from the last send. With no try/catch, exceptions go to the COM caller.
-        string retorno = CancelR.consultarRecibo4(UF, ambiente, certificado, tipoEndereco, Recibo);
+        string retorno = consulta.consultarRecibo4(UF, ambiente, certificado, tipoEndereco, Recibo);
         if (retorno == null)
         {
-            sref.LoadXml(CancelR._xmlStatusNFe.ToString());
+            sref.LoadXml(consulta._xmlStatusNFe.ToString());
 
             XmlNodeList retEnviList = sref.GetElementsByTagName("retConsReciNFe");
             foreach (XmlNode retEnvi in retEnviList)
@@ -2915,12 +2910,12 @@ public class NANO_Class : NANO_Interface
 
             XmlDocument sref = new XmlDocument();
 
-            ConsultaNfe Cancel = new ConsultaNfe();
+            ConsultaNfe consulta = new ConsultaNfe();
 
-            string retorno = Cancel.consultarNfe4(UF, chaveNFe, ambiente, certificado, tipoEndereco, xmlConsulta2, xmlVersao);
+            string retorno = consulta.consultarNfe4(UF, chaveNFe, ambiente, certificado, tipoEndereco, xmlConsulta2, xmlVersao);
             if (retorno == null)
             {
-                sref.LoadXml(Cancel._xmlStatusNFe.ToString());
+                sref.LoadXml(consulta._xmlStatusNFe.ToString());
 
                 chav_NFe = "";
                 prot_NFe = "";
@@ -2949,7 +2944,7 @@ public class NANO_Class : NANO_Interface
                     }
 
                     xmlNFeConsulta = new XmlDocument();
-                    xmlNFeConsulta.LoadXml(Cancel._xmlStatusNFe.ToString());
+                    xmlNFeConsulta.LoadXml(consulta._xmlStatusNFe.ToString());
 
                 }//end foreach
                 return cStat + " - " + xMotivo;
@@ -3133,12 +3128,12 @@ public class NANO_Class : NANO_Interface
             prot_Carta = "";
             chav_NFe = "";
 
-            XmlDocument xmlCancel2 = new XmlDocument();
-            xmlCancel2.LoadXml(xmlCarta);
+            XmlDocument xmlCarta2 = new XmlDocument();
+            xmlCarta2.LoadXml(xmlCarta);
 
             Assinatura oAss = new Assinatura();
 
-            string retorno = oAss.AssinarNFe(certificado, "infEvento", xmlCancel2);
+            string retorno = oAss.AssinarNFe(certificado, "infEvento", xmlCarta2);
 
             if (retorno == null)
             {
@@ -3587,18 +3582,18 @@ public class NANO_Class : NANO_Interface
             XmlDocument xmlConsulta2 = new XmlDocument();
             xmlConsulta2.LoadXml(xmlConsulta);
 
-            ConsultaNfe Cancel = new ConsultaNfe();
+            ConsultaNfe consulta = new ConsultaNfe();
 
             XmlDocument sref = new XmlDocument();
 
-            string retorno = Cancel.consultarNfe4(UF, chaveNFe, ambiente, certificado, tipoEndereco, xmlConsulta2, xmlVersao);
+            string retorno = consulta.consultarNfe4(UF, chaveNFe, ambiente, certificado, tipoEndereco, xmlConsulta2, xmlVersao);
             if (retorno == null)
             {
                 xmlNFeConsulta = new XmlDocument();
                 // Must be loaded before retornarProcNFe, which reads infProt from this field.
-                xmlNFeConsulta.LoadXml(Cancel._xmlStatusNFe.ToString());
+                xmlNFeConsulta.LoadXml(consulta._xmlStatusNFe.ToString());
 
-                sref.LoadXml(Cancel._xmlStatusNFe.ToString());
+                sref.LoadXml(consulta._xmlStatusNFe.ToString());
 
                 XmlNodeList retEnviList = sref.GetElementsByTagName("retConsSitNFe");
                 foreach (XmlNode retEnvi in retEnviList)
@@ -3660,17 +3655,17 @@ public class NANO_Class : NANO_Interface
             XmlDocument xmlConsulta2 = new XmlDocument();
             xmlConsulta2.LoadXml(xmlConsulta);
 
-            ConsultaNfe Cancel = new ConsultaNfe();
+            ConsultaNfe consulta = new ConsultaNfe();
 
             XmlDocument sref = new XmlDocument();
 
-            string retorno = Cancel.consultarNfe4(UF, chaveNFe, ambiente, certificado, tipoEndereco, xmlConsulta2, xmlVersao);
+            string retorno = consulta.consultarNfe4(UF, chaveNFe, ambiente, certificado, tipoEndereco, xmlConsulta2, xmlVersao);
             if (retorno == null)
             {
                 xmlNFeConsulta = new XmlDocument();
-                xmlNFeConsulta.LoadXml(Cancel._xmlStatusNFe.ToString());
+                xmlNFeConsulta.LoadXml(consulta._xmlStatusNFe.ToString());
 
-                sref.LoadXml(Cancel._xmlStatusNFe.ToString());
+                sref.LoadXml(consulta._xmlStatusNFe.ToString());
 
                 XmlNodeList retEnviList = sref.GetElementsByTagName("retConsSitNFe");
                 foreach (XmlNode retEnvi in retEnviList)
@@ -3843,14 +3838,14 @@ public class NANO_Class : NANO_Interface
             }
             if (cStat == "3")
             {
-                return retorno.ToString();
+                return retorno;
             }
             if (cStat == "4")
             {
                 return "Processado com Sucesso!";
             }
             // Any other Situacao comes back as is, and "" when the response element is missing.
-            return cStat.ToString();
+            return cStat;
 
         }//end try
         catch (Exception ex)
@@ -3926,7 +3921,7 @@ public class NANO_Class : NANO_Interface
                 {
                     // The file is opened here, so a path that cannot be read aborts the whole send
                     // with its message.
-                    Attachment data = new Attachment(arquivo.ToString());
+                    Attachment data = new Attachment(arquivo);
                     mMailMessage.Attachments.Add(data);
                 }
             }
