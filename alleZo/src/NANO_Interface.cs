@@ -167,8 +167,9 @@ namespace alleZo
         [DispId(62)]
         String retornarGerarNFe4CONTINGENCIA(String UF, String certificado, int ambiente, String xmlNFe, String tipoEndereco, String SH, String IDTOKEN, String IDCSC);
         /// <summary>
-        /// Origem is a String here and in 145, but an int in retornarSalvarXmlNfe and similar
-        /// members. Early-bound callers must pass the exact type of each member.
+        /// Origem is a String here, in retornarProtocolo and in retornarAssinarSalvar, but an int in
+        /// retornarSalvarXmlNfe and similar members. Early-bound callers must pass the exact type
+        /// of each member.
         /// </summary>
         [DispId(63)]
         String retornarGerarProc(String Documento, String origem, String conexao, String UF, String chaveNFe, int ambiente, String certificado, String tipoEndereco, String xmlConsulta, String xmlVersao);
