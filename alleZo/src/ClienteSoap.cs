@@ -117,7 +117,7 @@ namespace alleZo
             string cabecalho = null;
             CabecalhoNFe cabec = Cabecalho();
             if (cabec != null)
-                cabecalho = "<nfeCabecMsg xmlns=\"" + ns + "\"><cUF>" + SecurityElementEscape(cabec.cUF) + "</cUF><versaoDados>" + SecurityElementEscape(cabec.versaoDados) + "</versaoDados></nfeCabecMsg>";
+                cabecalho = "<nfeCabecMsg xmlns=\"" + ns + "\"><cUF>" + Escapar(cabec.cUF) + "</cUF><versaoDados>" + Escapar(cabec.versaoDados) + "</versaoDados></nfeCabecMsg>";
             XmlNode dados = nfeDadosMsg is XmlDocument ? ((XmlDocument)nfeDadosMsg).DocumentElement : nfeDadosMsg;
             string corpo = "<nfeDadosMsg xmlns=\"" + ns + "\">" + dados.OuterXml + "</nfeDadosMsg>";
             return Enviar(cabecalho, corpo, ns + "/" + operacao, true).FirstChild;
@@ -128,7 +128,7 @@ namespace alleZo
             return null;
         }
 
-        static string SecurityElementEscape(string texto)
+        static string Escapar(string texto)
         {
             return System.Security.SecurityElement.Escape(texto ?? "");
         }
