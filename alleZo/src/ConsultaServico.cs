@@ -1,7 +1,6 @@
 using System;
 using System.Xml;
 using System.Xml.Linq;
-using System.Security.Cryptography.X509Certificates;
 
 namespace alleZo
 {
