@@ -42,7 +42,11 @@ certificado() {
     [ -e "$lojas/MY" ] || ln -sfn My "$lojas/MY"
     case "$(certmgr -list -c My 2>/dev/null)" in *"CN=EMPRESA TESTE LTDA"*) return ;; esac
     local t; t=$(mktemp -d)
-    openssl req -x509 -newkey rsa:2048 -nodes -keyout "$t/nano.key" -out "$t/nano.pem" -days 3650 \
+    # Mono loses the private key when d, dP, dQ or qInv is a byte short (about one key in 60):
+    # a new key until all four are at full length (rows 5 and 8-10 of asn1parse).
+    until openssl genrsa -traditional -out "$t/nano.key" 2048 2>/dev/null && openssl asn1parse -in "$t/nano.key" |
+        awk -F'l= *' 'NR==5 && $3+0<256 || NR>7 && $3+0<128 {exit 1}'; do :; done
+    openssl req -x509 -new -key "$t/nano.key" -out "$t/nano.pem" -days 3650 \
         -subj "/CN=EMPRESA TESTE LTDA:12345678000195" -set_serial 0x$CERTIFICADO_SERIE \
         -addext keyUsage=critical,digitalSignature 2>/dev/null
     openssl pkcs12 -export -legacy -in "$t/nano.pem" -inkey "$t/nano.key" -out "$t/nano.pfx" -passout pass:nano
